@@ -1,0 +1,55 @@
+using Prism.Commands;
+using System;
+using System.Runtime.CompilerServices;
+using Xamarin.Forms;
+
+namespace FENNORIX.Controls
+{
+    /// <summary>
+    /// Image button that shows half opacity while its command cannot run.
+    /// </summary>
+    class CustomImageButton : ImageButton
+    {
+        public CustomImageButton()
+        {
+        }
+        /// <summary>
+        /// Unsubscribes from the command that is about to be replaced, so it no longer updates this
+        /// button.
+        /// </summary>
+        protected override void OnPropertyChanging([CallerMemberName] string propertyName = null)
+        {
+            if (propertyName == nameof(Command))
+            {
+                if (Command != null)
+                    Command.CanExecuteChanged -= Command_CanExecuteChanged;
+            }
+            base.OnPropertyChanging(propertyName);
+
+        }
+        protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            // Subscribes to the new command; Opacity changes only when it raises
+            // CanExecuteChanged.
+            if (propertyName == nameof(Command))
+            {
+                if (Command != null)
+                    Command.CanExecuteChanged += Command_CanExecuteChanged;
+            }
+            base.OnPropertyChanged(propertyName);
+        }
+
+        private void Command_CanExecuteChanged(object sender, EventArgs e)
+        {
+            var command = Command;
+            if (command.CanExecute(CommandParameter))
+            {
+                Opacity = 1;
+            }
+            else
+            {
+                Opacity = .5;
+            }
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using Plugin.Media.Abstractions;
+using System;
+using Xamarin.Forms;
+
+namespace FENNORIX.Converters
+{
+    internal class MediaFileToImageSourceConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            MediaFile mf = value as MediaFile;
+
+            if (mf != null)
+            {
+                // The stream is opened lazily each time the image source is loaded, not during
+                // conversion.
+                return ImageSource.FromStream(() =>
+                {
+                    return mf.GetStream();
+                });
+            }
+            else
+                return null;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return null;
+        }
+    }
+}
