@@ -19,7 +19,7 @@ using Xamarin.Essentials;
 using XF.Material.Forms;
 using Xamarin.Forms.Internals;
 using Prism.Navigation;
-using FENNORIX.Model.User;
+using static FENNORIX.Model.User;
 using System.Net.Http.Headers;
 using System.Net.Http;
 using FFImageLoading;

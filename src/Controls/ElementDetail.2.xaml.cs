@@ -20,11 +20,6 @@ namespace FENNORIX.Controls
         private Label linksLabel;
         private StackLayout links;
 
-        public ElementDetail()
-        {
-            InitializeComponent();
-        }
-
         private void InitializeComponent()
         {
             var content = new StackLayout
@@ -48,7 +43,7 @@ namespace FENNORIX.Controls
                 SnapPointsAlignment = SnapPointsAlignment.Center,
                 SnapPointsType = SnapPointsType.MandatorySingle
             };
-            carousel.ItemTemplate = new DataTemplate(CreateGalleryItem);
+            carousel.ItemTemplate = CreateGalleryItemTemplate();
             galleryCarousel.Children.Add(carousel);
 
             var galleryTitle = new Label
@@ -110,7 +105,7 @@ namespace FENNORIX.Controls
             map = new StackLayout { Padding = 0, Spacing = 16 };
             map.SetBinding(BindableLayout.ItemsSourceProperty, "Element.Positions");
             map.SetBinding(IsVisibleProperty, new Binding("Element.Positions", converter: Converter("cnvNullToBool")));
-            BindableLayout.SetItemTemplate(map, new DataTemplate(CreatePositionItem));
+            BindableLayout.SetItemTemplate(map, LoadDataTemplate());
             content.Children.Add(map);
 
             brandsLabel = SectionLabel(new Thickness(0, 40, 0, 10), "brands");
@@ -130,7 +125,7 @@ namespace FENNORIX.Controls
             };
             brands.SetBinding(BindableLayout.ItemsSourceProperty, "Element.Brands");
             brands.SetBinding(IsVisibleProperty, new Binding("Element.Brands", converter: Converter("cnvNullToBool")));
-            BindableLayout.SetItemTemplate(brands, new DataTemplate(CreateBrandItem));
+            BindableLayout.SetItemTemplate(brands, CreateValueItemTemplate());
             content.Children.Add(brands);
 
             linksLabel = SectionLabel(new Thickness(0, 40, 0, 10), "shopnow");
@@ -141,7 +136,7 @@ namespace FENNORIX.Controls
             links = new StackLayout { Padding = 0, Spacing = 0 };
             links.SetBinding(BindableLayout.ItemsSourceProperty, "Element.ShopLinks");
             links.SetBinding(IsVisibleProperty, new Binding("Element.ShopLinks", converter: Converter("cnvNullToBool")));
-            BindableLayout.SetItemTemplate(links, new DataTemplate(CreateShopLinkItem));
+            BindableLayout.SetItemTemplate(links, CreateShopLinkTemplate());
             content.Children.Add(links);
 
             content.Children.Add(SectionLabel(new Thickness(0, 40, 0, 10), "contacts"));

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace FENNORIX.Controls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ElementDetail : ContentView
     {
         public static readonly BindableProperty ShowGalleryProperty = BindableProperty.Create(

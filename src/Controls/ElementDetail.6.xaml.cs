@@ -8,7 +8,6 @@ using AiForms.Effects;
 
 namespace FENNORIX.Controls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ElementDetail : ContentView
     {
         /// <summary>

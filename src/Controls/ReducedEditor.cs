@@ -10,7 +10,7 @@ namespace FENNORIX.Controls
         public static readonly BindableProperty EditorMinHeightProperty =
            BindableProperty.Create(propertyName: "EditorMinHeight",
           returnType: typeof(int),
-          declaringType: typeof(MenuButton),
+          declaringType: typeof(ReducedEditor),
           defaultValue: 0);
 
 		/// <summary>

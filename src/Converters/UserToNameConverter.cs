@@ -14,7 +14,7 @@ namespace FENNORIX.Converters
             if (user != null)
             {
                 // Guests show the localized guest label instead of their nickname.
-                if (user.Type == UserType.Guest)
+                if (user.Type == User.UserType.Guest)
                 {
                     return AppResources.guest;
                 }

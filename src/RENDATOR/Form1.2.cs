@@ -54,7 +54,7 @@ namespace RENDATOR
                         if (this.chkFromFile.Checked)
                         {
                             num3 = INRIX[k].reference_speed;
-                            if (this.chkVTTI.Checked)
+                            if (this.chkVELNONIX.Checked)
                             {
                                 num4 = this.VTTISpeed(INRIX[k].reference_speed);
                             }
@@ -138,14 +138,14 @@ namespace RENDATOR
             double num14 = 0.0;
             this.InitializeTimeSlices();
             // thisday is 1-based. timeindices[thisday - 1] is the first record of the day. For
-            // every day but the last, the range ends at timeindices[thisday]; for the last day it
-            // ends at the final record.
-            num2 = (thisday - 1) < (this.cmbDate.Items.Count - 1) ? timeindices[thisday] : INRIX.Count - 1;
+            // every day but the last, the range ends just before timeindices[thisday], the next
+            // day's first record; for the last day it ends at the final record.
+            num2 = (thisday - 1) < (this.cmbDate.Items.Count - 1) ? timeindices[thisday] - 1 : INRIX.Count - 1;
             this.Duration.Clear();
             this.Extent.Clear();
             this.Duration.Add(new DurationData());
             int num16 = (60 * this.NumberOfHours()) / this.timeresolution;
-            double num17 = num16 * this.RelevantTMC.Count;
+            double num17 = num16 * (this.RelevantTMC.Count - 1);
             for (int i = 1; i <= (RelevantTMC.Count - 1); i++)
             {
                 this.Duration.Add(new DurationData());
@@ -176,7 +176,7 @@ namespace RENDATOR
                     if (this.chkFromFile.Checked)
                     {
                         num5 = INRIX[n].reference_speed;
-                        if (this.chkVTTI.Checked)
+                        if (this.chkVELNONIX.Checked)
                         {
                             num6 = this.VTTISpeed(INRIX[n].reference_speed);
                         }
@@ -395,8 +395,8 @@ namespace RENDATOR
                 {
                     VehDelayX = 0;
                 }
-                // The expected count includes the unused index-0 TMC. Example: 48 slices × 11
-                // entries = 528 expected, and 500 matched gives (1 - 500/528) × 100 ≈ 5.3%.
+                // The expected count leaves out the unused index-0 TMC. Example: 48 slices × 10
+                // TMCs = 480 expected, and 456 matched gives (1 - 456/480) × 100 = 5%.
                 MissingDataX = (1.0 - (num14 / num17)) * 100.0;
             }
         }
@@ -451,8 +451,8 @@ namespace RENDATOR
 
         private void btnImport_Click(object sender, EventArgs e)
         {
-            this.iResponse = (short)Interaction.MsgBox("Import INRIX data now?", MsgBoxStyle.OkCancel, null);
-            if (this.iResponse == ((double)MsgBoxResult.Cancel))
+            iResponse = (short)Interaction.MsgBox("Import INRIX data now?", MsgBoxStyle.OkCancel, null);
+            if (iResponse == ((double)MsgBoxResult.Cancel))
             {
                 return;
             }
@@ -479,8 +479,8 @@ namespace RENDATOR
             cancel = false;
             if (this.ProgramAbort == false)
             {
-                this.iResponse = ((short)Interaction.MsgBox("Exit program?", MsgBoxStyle.OkCancel, null));
-                if (this.iResponse == ((double)MsgBoxResult.Cancel))
+                iResponse = ((short)Interaction.MsgBox("Exit program?", MsgBoxStyle.OkCancel, null));
+                if (iResponse == ((double)MsgBoxResult.Cancel))
                 {
                     cancel = true;
                     e.Cancel = cancel;
@@ -493,8 +493,8 @@ namespace RENDATOR
 
         private void Form1_Paint(object sender, PaintEventArgs e)
         {
-            // Drawing code renders into mainbmp, and Refresh makes Paint copy it to the form.
-            e.Graphics.DrawImage(this.mainbmp, 0x0, 0x0);
+            // Drawing code renders into b1, and Refresh makes Paint copy it to the form.
+            e.Graphics.DrawImage(this.b1, 0x0, 0x0);
         }
 
         private void cmbDate_SelectedIndexChanged(object sender, EventArgs e)
@@ -554,8 +554,8 @@ namespace RENDATOR
         {
             if (this.DataImported)
             {
-                this.iResponse = ((short)Interaction.MsgBox("Import INRIX data now?", MsgBoxStyle.OkCancel, null));
-                if (this.iResponse == ((double)MsgBoxResult.Cancel))
+                iResponse = ((short)Interaction.MsgBox("Import INRIX data now?", MsgBoxStyle.OkCancel, null));
+                if (iResponse == ((double)MsgBoxResult.Cancel))
                 {
                     return;
                 }
@@ -644,7 +644,7 @@ namespace RENDATOR
                 this.updownFFS.Value = this.trackBarFFS.Value;
                 this.SpeedChanging = false;
             }
-            if (this.chkVTTI.Checked && !this.chkFromFile.Checked)
+            if (this.chkVELNONIX.Checked && !this.chkFromFile.Checked)
             {
                 this.ExecuteVTTIModel();
             }
@@ -800,7 +800,7 @@ namespace RENDATOR
 
         private void chkVTTI_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.chkVTTI.Checked && !this.chkFromFile.Checked)
+            if (this.chkVELNONIX.Checked && !this.chkFromFile.Checked)
             {
                 this.ExecuteVTTIModel();
                 this.trackBarFFS.Enabled = true;
@@ -823,7 +823,7 @@ namespace RENDATOR
 
         private void chkFromFile_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.chkVTTI.Checked && !this.chkFromFile.Checked)
+            if (this.chkVELNONIX.Checked && !this.chkFromFile.Checked)
             {
                 this.ExecuteVTTIModel();
                 this.trackBarFFS.Enabled = true;
@@ -942,7 +942,7 @@ namespace RENDATOR
             this.btnWavelet.Enabled = true;
             if (this.chkTypical.Checked)
             {
-                this.iResponse = ((short)Interaction.MsgBox("Warning: If Period is switched to Annual, this feature will require maximum computation time to draw a typical heat map, based on all INRIX data in memory", MsgBoxStyle.OkOnly, null));
+                iResponse = ((short)Interaction.MsgBox("Warning: If Period is switched to Annual, this feature will require maximum computation time to draw a typical heat map, based on all INRIX data in memory", MsgBoxStyle.OkOnly, null));
             }
             if (this.DataImported)
             {
@@ -965,8 +965,8 @@ namespace RENDATOR
 
         private void btnWavelet_Click(object sender, EventArgs e)
         {
-            this.iResponse = ((short)Interaction.MsgBox("To import the wavelet data, the program must switch to 0th percentile annual data. Import wavelet data now?", MsgBoxStyle.OkCancel, null));
-            if (this.iResponse == ((double)MsgBoxResult.Cancel))
+            iResponse = ((short)Interaction.MsgBox("To import the wavelet data, the program must switch to 0th percentile annual data. Import wavelet data now?", MsgBoxStyle.OkCancel, null));
+            if (iResponse == ((double)MsgBoxResult.Cancel))
             {
                 this.chkWavelet.Checked = false;
             }
@@ -1020,7 +1020,7 @@ namespace RENDATOR
                                         // The file name includes dc.count, which goes up after
                                         // each view, so every open view keeps its own bitmap.
                                         string sFile = this.tempPath + @"\temp\map" + dc.count + ".bmp";
-                                        this.mapbmp.Save(sFile, ImageFormat.Bmp);
+                                        this.b2.Save(sFile, ImageFormat.Bmp);
                                         if (this.lblX3.Text != "All days")
                                         {
                                             dc.X1 = this.lblX1.Text.ToString();
@@ -1085,9 +1085,9 @@ namespace RENDATOR
                 wdmatrix.Add(temp);
             }
 
-            // The column count is taken from the first TMC, and shorter rows are padded with
-            // zeros.
-            double[,] matrix = new double[countofTMCid - 1, wdmatrix[0].Count];
+            // The column count is taken from the TMC with the most records, and shorter rows are
+            // padded with zeros.
+            double[,] matrix = new double[countofTMCid - 1, wdmatrix.Max(r => r.Count)];
             for (int i = 1; i < countofTMCid; i++)
             {
                 for (int j = 0; j < wdmatrix[i - 1].Count; j++)

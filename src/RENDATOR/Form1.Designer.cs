@@ -772,7 +772,7 @@ namespace RENDATOR
             chkVELNONIX.TabIndex = 94;
             chkVELNONIX.Text = "Cutoff Model";
             chkVELNONIX.UseVisualStyleBackColor = true;
-            chkVELNONIX.CheckedChanged += new System.EventHandler(this.chkVELNONIX_CheckedChanged);
+            chkVELNONIX.CheckedChanged += new System.EventHandler(this.chkVTTI_CheckedChanged);
             // updownCutOff
             updownCutOff.Enabled = false;
             updownCutOff.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));

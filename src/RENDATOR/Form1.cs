@@ -72,7 +72,7 @@ namespace RENDATOR
 
 
             // this defaults the ending date to be the length of the data if there is not a selection
-            endindex = cmbDate.SelectedIndex < cmbDate.Items.Count - 1 ? timeindices[cmbDate.SelectedIndex + 1] : INRIX.Count - 1;
+            endindex = cmbDate.SelectedIndex < cmbDate.Items.Count - 1 ? timeindices[cmbDate.SelectedIndex + 1] - 1 : INRIX.Count - 1;
 
             // clears duration and extent objects from memory
             Duration.Clear();
@@ -153,7 +153,7 @@ namespace RENDATOR
             }
 
             // used to calculate missing data
-            totalelements = totaltimestamps * RelevantTMC.Count;
+            totalelements = totaltimestamps * (RelevantTMC.Count - 1);
 
             // distance labels along the congestion box, in miles in proportional mode and in segments otherwise
             if (chkLabels.Checked)
@@ -265,7 +265,7 @@ namespace RENDATOR
                                 // where the measured speeds are much lower than the reference speeds recorded in the INRIX database
                                 if (chkVELNONIX.Checked)
                                 {
-                                    cutoff = VELNONIXSpeed(INRIX[i].reference_speed);
+                                    cutoff = VTTISpeed(INRIX[i].reference_speed);
                                 }
                                 else
                                 {
@@ -847,6 +847,8 @@ namespace RENDATOR
                                                                 tempIntensity.Average();
                         }
                     }
+                    // The placeholder at 0 is no day, so it leaves the list before the ranking.
+                    Annual.RemoveAt(0);
                     progressBar1.Value = 0;
                 }
 
@@ -914,6 +916,7 @@ namespace RENDATOR
                         break;
                 }
 
+                dayselectionnumber = Math.Min(dayselectionnumber, Annual.Count - 1);
                 // this chooses what to print to the congestion metrics table on the interface
                 lblDurationResult.Text = Annual[dayselectionnumber].DurationX.ToString() + " minutes";
                 // tempPercentMissing is filled only when Annual is rebuilt above, so on a cached
@@ -992,6 +995,7 @@ namespace RENDATOR
                         dayselectionnumber = 0;
                         break;
                 }
+                dayselectionnumber = Math.Min(dayselectionnumber, Annual.Count - 1);
                 // ExtentY of 0 means no congested row was recorded for that day.
                 if (Annual[dayselectionnumber].ExtentY > 0)
                 {
@@ -1069,7 +1073,7 @@ namespace RENDATOR
 
                 lblX1.Text = "";
                 lblX2.Text = "";
-                lblX3.Text = "All Days";
+                lblX3.Text = "All days";
                 lblX4.Text = "";
                 lblX5.Text = "";
                 lblY1.Text = "0";

@@ -324,7 +324,7 @@ namespace RENDATOR
 			eventArgs = Convert.ToInt16(CommonDialogOpen.ShowDialog());
 			if (CommonDialogOpen.FileName != "" & Information.Err().Number == 0 & eventArgs == 1)
 			{
-				if (Dir(MainFilename, FileAttribute.Normal) != "" & Dir(TMCFilename, FileAttribute.Normal) != "")
+				if (Dir(MainFilename, FileAttribute.Normal) != "" & Dir(CommonDialogOpen.FileName, FileAttribute.Normal) != "")
 				{
 					TMCFilename = CommonDialogOpen.FileName;
 					txtTMC.Text = TMCFilename;
@@ -701,6 +701,7 @@ namespace RENDATOR
 				lblImport.Text = "Unexpected format of main INRIX file";
 				lblImport.Refresh();
 				FileClose(1);
+				TMCReadError = true;
 				return;
 			}
 			else if (Mid(InputStr, 1, 33) != "tmc_code,measurement_tstamp,speed")
@@ -708,6 +709,7 @@ namespace RENDATOR
 				lblImport.Text = "Unexpected format of main INRIX file";
 				lblImport.Refresh();
 				FileClose(1);
+				TMCReadError = true;
 				return;
 			}
 			// A fourth column beginning with "refer" means there is no average_speed column, so it
@@ -744,6 +746,7 @@ namespace RENDATOR
 						groupBox1.Enabled = true;
 						btnImport.Enabled = true;
 						FileClose(1);
+						TMCReadError = true;
 						return;
 					}
 					// read to find the records in RelevantTMC
@@ -826,7 +829,7 @@ namespace RENDATOR
 					// End of file reached, so normal end of program
 					if (FileSystem.EOF(1))
 					{
-						lblImport.Text = "Successfully imported " + (i - 1).ToString() + " records";
+						lblImport.Text = "Successfully imported " + (INRIX.Count - 1).ToString() + " records";
 						lblImport.Refresh();
 						Application.DoEvents();
 						groupBoxUniversal.Enabled = true;

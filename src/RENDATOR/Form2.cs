@@ -356,11 +356,12 @@ namespace RENDATOR
 
             for (int i = 0; i < dc.rows.Count; i++)
             {
-                // A mile lies in a row when it is between the row's start mile (clength minus
-                // length) and its end mile (clength), both ends included. With clength 5.0 and
+                // A mile lies in a row when it is after the row's start mile (clength minus
+                // length) and not after its end mile (clength), so a mile on a boundary between
+                // rows lies in the earlier one only. With clength 5.0 and
                 // length 2.0 the row covers miles 3.0 to 5.0. Mile 4.0 gives percent 0.5, the
                 // point halfway between the start and end coordinates.
-                if (mile1 >= (dc.rows[i].clength - dc.rows[i].length) && mile1 <= dc.rows[i].clength)
+                if (mile1 > (dc.rows[i].clength - dc.rows[i].length) && mile1 <= dc.rows[i].clength)
                 {
                     double percent1 = (mile1 - (dc.rows[i].clength - dc.rows[i].length)) / dc.rows[i].length;
                     double tempLat1 = dc.rows[i].slat + (percent1 * (dc.rows[i].elat - dc.rows[i].slat));
@@ -368,7 +369,7 @@ namespace RENDATOR
                     PointLatLng marker1 = new PointLatLng(tempLat1, tempLon1);
                     milepoints.Add(marker1);
                 }
-                if (mile2 >= (dc.rows[i].clength - dc.rows[i].length) && mile2 <= dc.rows[i].clength)
+                if (mile2 > (dc.rows[i].clength - dc.rows[i].length) && mile2 <= dc.rows[i].clength)
                 {
                     double percent2 = (mile2 - (dc.rows[i].clength - dc.rows[i].length)) / dc.rows[i].length;
                     double tempLat2 = dc.rows[i].slat + (percent2 * (dc.rows[i].elat - dc.rows[i].slat));
@@ -376,7 +377,7 @@ namespace RENDATOR
                     PointLatLng marker2 = new PointLatLng(tempLat2, tempLon2);
                     milepoints.Add(marker2);
                 }
-                if (mile3 >= (dc.rows[i].clength - dc.rows[i].length) && mile3 <= dc.rows[i].clength)
+                if (mile3 > (dc.rows[i].clength - dc.rows[i].length) && mile3 <= dc.rows[i].clength)
                 {
                     double percent3 = (mile3 - (dc.rows[i].clength - dc.rows[i].length)) / dc.rows[i].length;
                     double tempLat3 = dc.rows[i].slat + (percent3 * (dc.rows[i].elat - dc.rows[i].slat));

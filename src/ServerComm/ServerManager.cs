@@ -201,7 +201,7 @@ namespace FENNORIX.ServerComm
                     "application/json"
                 );
 
-                var res = await Client.PostAsync("https://www.storeportal.example/wp-json/jwt-auth/v1/token", content);
+                var res = await Client.PostAsync(ServerStrings.Host("https://www.storeportal.example/wp-json/jwt-auth/v1/token"), content);
 
                 // 403 is reported as Unauthorized, which callers use to force a logout. Any other
                 // failure status is a generic Error. Both clear the stored session.
@@ -967,7 +967,7 @@ namespace FENNORIX.ServerComm
         /// </summary>
         private static async Task<ServerResponse<string>> GetServiceTokenAsync(string url)
         {
-            using (var msg = new HttpRequestMessage(HttpMethod.Get, url))
+            using (var msg = new HttpRequestMessage(HttpMethod.Get, ServerStrings.Host(url)))
             {
                 if (msg.Headers.TryAddWithoutValidation("token", "YOUR_SERVICE_TOKEN"))
                 {
@@ -996,7 +996,7 @@ namespace FENNORIX.ServerComm
 
             try
             {
-                var request = new HttpRequestMessage(Method, Uri);
+                var request = new HttpRequestMessage(Method, ServerStrings.Host(Uri));
 
                 if (!string.IsNullOrWhiteSpace(Payload))
                 {
@@ -1092,7 +1092,7 @@ namespace FENNORIX.ServerComm
         {
             try
             {
-                var request = new HttpRequestMessage(Method, Uri);
+                var request = new HttpRequestMessage(Method, ServerStrings.Host(Uri));
 
                 if (!string.IsNullOrWhiteSpace(Payload))
                 {
@@ -1129,7 +1129,7 @@ namespace FENNORIX.ServerComm
 
             try
             {
-                var wp = new WordPressClient("https://www.storeportal.example/wp-json/wp/v2", "");
+                var wp = new WordPressClient(ServerStrings.Host("https://www.storeportal.example/wp-json/wp/v2"), "");
                 wp.SetJWToken(CurrentToken);
                 var media = await wp.Media.Create(Payload, filename);
                 return new ServerResponse<int>(media.Id, ServerStatus.OK);

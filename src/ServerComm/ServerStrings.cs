@@ -21,7 +21,17 @@ namespace FENNORIX.ServerComm
         /// WEBSITE ends with a slash, so the paths built from it below start without one; removing
         /// it would join host and path.
         /// </summary>
-        public const string WEBSITE = "https://www.retail-network.example/";
+        public static string WEBSITE => Host("https://www.retail-network.example/");
+
+        /// <summary>
+        /// Every backend address passes through here. When the environment variable FENNORIX_SERVER
+        /// is set (for example "http://127.0.0.1:5080"), its scheme and host replace the address's
+        /// own and the path and query are kept; unset, the address is returned as it is.
+        /// </summary>
+        public static string Host(string url) {
+            var server = System.Environment.GetEnvironmentVariable("FENNORIX_SERVER");
+            return string.IsNullOrEmpty(server) ? url : server.TrimEnd('/') + new System.Uri(url).PathAndQuery;
+        }
 
         /// <summary>
         /// BASE_PATH has no trailing slash, unlike WEBSITE, so paths built from it must start with

@@ -7,6 +7,7 @@ using Prism.Services;
 using FENNORIX.Localizations;
 using FENNORIX.ServerComm;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 
 namespace FENNORIX.ViewModels {
     public class AffiliationCategoriesPageViewModel : SearchInitialAndRegionViewModelBase {
@@ -84,7 +85,7 @@ namespace FENNORIX.ViewModels {
                 return;
             Loading = true;
             var response = await ServerManager.GetExtendedAffiliationCategoriesListAsync();
-            if (response.Status == ResponseStatus.OK) {
+            if (response.Status == ServerStatus.OK) {
                 // Categories with no affiliations are dropped, so every listed category opens a
                 // non-empty list.
                 AvailableCategories = response.Response

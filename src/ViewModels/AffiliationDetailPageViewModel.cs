@@ -11,6 +11,7 @@ using Xamarin.Essentials;
 
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 
 namespace FENNORIX.ViewModels {
@@ -68,8 +69,8 @@ namespace FENNORIX.ViewModels {
         public bool CanOpenPhone => Element != null && !string.IsNullOrWhiteSpace(Element.PhoneNumber);
         public bool CanOpenEmail => Element != null && !string.IsNullOrWhiteSpace(Element.Email);
 
-        private Map _map;
-        public Map MapControl {
+        private Xamarin.Forms.GoogleMaps.Map _map;
+        public Xamarin.Forms.GoogleMaps.Map MapControl {
             get { return _map; }
             // The handler is unhooked from the old map before it is replaced. This stops a
             // discarded map from calling back here, and stops a double subscription when the same

@@ -8,6 +8,7 @@ using Prism.Services;
 
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 
 namespace FENNORIX.ViewModels {
@@ -141,7 +142,7 @@ namespace FENNORIX.ViewModels {
                 // Loading stays on for the whole request and is cleared after either outcome.
                 Loading = true;
                 var response = await ServerManager.GetAffiliationsListAsync();
-                if(response.Status == ResponseStatus.OK) {
+                if(response.Status == ServerStatus.OK) {
                     AvailableAffiliations = response.Response.ConvertAll(a => new Commandable<Affiliation>(a, SelectAffiliationAction));
                     PopulateLists();
                     FilterAction();

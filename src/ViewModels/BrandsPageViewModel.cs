@@ -9,6 +9,7 @@ namespace FENNORIX.ViewModels
     using System.Linq;
     using FENNORIX.Localizations;
     using FENNORIX.Model;
+    using FENNORIX.Misc;
     using FENNORIX.ServerComm;
     using Xamarin.Forms.GoogleMaps;
 
@@ -145,7 +146,7 @@ namespace FENNORIX.ViewModels
             Loading = true;
 
             var resShops = await ServerManager.GetShopsForBrandAsync(brand.Id.ToString());
-            if (resShops.Status != ServerManager.ResponseStatus.Ok)
+            if (resShops.Status != ServerStatus.OK)
             {
                 await DialogService.DisplayAlertAsync(AppResources.error, AppResources.genericNetworkError, AppResources.popupDismiss);
                 SelectedBrand = null;
@@ -154,7 +155,7 @@ namespace FENNORIX.ViewModels
             }
 
             var resShowrooms = await ServerManager.GetShowroomsForBrandAsync(brand.Id.ToString());
-            if (resShowrooms.Status != ServerManager.ResponseStatus.Ok)
+            if (resShowrooms.Status != ServerStatus.OK)
             {
                 await DialogService.DisplayAlertAsync(AppResources.error, AppResources.genericNetworkError, AppResources.popupDismiss);
                 SelectedBrand = null;
@@ -252,7 +253,7 @@ namespace FENNORIX.ViewModels
             Loading = true;
 
             var res = await ServerManager.GetBrandsListAsync();
-            if (res.Status == ServerManager.ResponseStatus.Ok)
+            if (res.Status == ServerStatus.OK)
             {
                 AvailableBrands = res.Response.ConvertAll(b => new Commandable<Brand>(b, SelectBrandAction));
                 // Applies any text typed before the list arrived. It is still skipped while

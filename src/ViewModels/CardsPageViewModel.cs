@@ -57,7 +57,7 @@ namespace FENNORIX.ViewModels
             var resElements = await ServerManager.GetUserElementsAsync();
 
             // Both requests must succeed. If either fails, the page shows an error and goes back.
-            if (res.Status == ServerManager.ResponseStatus.Ok && resElements.Status == ServerManager.ResponseStatus.Ok)
+            if (res.Status == ServerStatus.OK && resElements.Status == ServerStatus.OK)
             {
                 Cards = res.Response;
 

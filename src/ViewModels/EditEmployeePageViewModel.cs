@@ -127,7 +127,7 @@ namespace FENNORIX.ViewModels
                     Description = Role,
                     EntityId = EntityId,
                 });
-                if (res.Status == ServerManager.ResponseStatus.Ok)
+                if (res.Status == ServerStatus.OK)
                 {
                     var p = new NavigationParameters();
                     // "forceReload" makes the list page fetch again instead of keeping its loaded
@@ -154,7 +154,7 @@ namespace FENNORIX.ViewModels
                     EntityId = EntityId,
                 });
 
-                if (res.Status == ServerManager.ResponseStatus.Ok)
+                if (res.Status == ServerStatus.OK)
                 {
                     var p = new NavigationParameters();
                     p.Add("forceReload", true);
@@ -174,7 +174,7 @@ namespace FENNORIX.ViewModels
             Loading = true;
 
             var res = await ServerManager.GetUserElementsAsync();
-            if (res.Status == ServerManager.ResponseStatus.Ok)
+            if (res.Status == ServerStatus.OK)
             {
                 // One button per element, plus a final cancel button. With 3 elements there are 4
                 // buttons: indexes 0–2 pick an element and 3 cancels.

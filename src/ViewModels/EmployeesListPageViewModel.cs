@@ -83,14 +83,14 @@ namespace FENNORIX.ViewModels
         }
 
         public DelegateCommand AddEmployee { get; set; }
-        public DelegateCommand ToggleShowFilter { get; set; }
+        public DelegateCommand OpenSearchCommand { get; set; }
 
         public EmployeesListPageViewModel(INavigationService navigationService, IPageDialogService dialogService) : base(navigationService, dialogService)
         {
             Title = AppResources.employeesList.ToUpper();
 
             AddEmployee = new DelegateCommand(AddEmployeeAction);
-            ToggleShowFilter = new DelegateCommand(() => ShowFilter = !ShowFilter);
+            OpenSearchCommand = new DelegateCommand(() => ShowFilter = !ShowFilter);
         }
 
         private async void AddEmployeeAction()
@@ -159,7 +159,7 @@ namespace FENNORIX.ViewModels
             if (await DialogService.DisplayAlertAsync(AppResources.delete, AppResources.employeeDeleteConfirmMessage, AppResources.delete, AppResources.popupCancel))
             {
                 var res = await ServerManager.DeleteEmployeeAsync(employee.Id);
-                if (res.Status == ServerManager.ResponseStatus.Ok)
+                if (res.Status == ServerStatus.OK)
                 {
                     // After a successful server delete, the row is dropped locally instead of
                     // refetching. Where is lazy, so the filter runs on each enumeration over the
@@ -209,7 +209,7 @@ namespace FENNORIX.ViewModels
             Loading = true;
 
             var res = await ServerManager.GetEmployeesAsync();
-            if (res.Status == ServerManager.ResponseStatus.Ok)
+            if (res.Status == ServerStatus.OK)
             {
                 // Each employee is wrapped with all row commands bound to this view model's
                 // actions.

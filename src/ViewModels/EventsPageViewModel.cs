@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FENNORIX.Helpers;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 using Prism.Commands;
 using Prism.Navigation;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FENNORIX.Helpers;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 using Prism.Commands;
 using Prism.Navigation;

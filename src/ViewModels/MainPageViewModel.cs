@@ -141,28 +141,28 @@ namespace FENNORIX.ViewModels
                 // stops the rest, and none of the properties below are set.
                 var firstGalleryResult = await ServerManager.GetMainPageFirstGalleryAsync();
 
-                if (firstGalleryResult.Status != CommStatus.OK)
+                if (firstGalleryResult.Status != ServerStatus.OK)
                 {
                     throw new Exception("First Gallery Failed");
                 }
 
                 var secondGalleryResult = await ServerManager.GetMainPageSecondGalleryAsync();
 
-                if (secondGalleryResult.Status != CommStatus.OK)
+                if (secondGalleryResult.Status != ServerStatus.OK)
                 {
                     throw new Exception("Second Gallery Failed");
                 }
 
                 var firstAdvertisementResult = await ServerManager.GetMainPageFirstAdvertisementAsync();
 
-                if (firstAdvertisementResult.Status != CommStatus.OK)
+                if (firstAdvertisementResult.Status != ServerStatus.OK)
                 {
                     throw new Exception("First Advertisement Failed");
                 }
 
                 var secondAdvertisementResult = await ServerManager.GetMainPageSecondAdvertisementAsync();
 
-                if (secondAdvertisementResult.Status != CommStatus.OK)
+                if (secondAdvertisementResult.Status != ServerStatus.OK)
                 {
                     throw new Exception("Second Advertisement Failed");
                 }

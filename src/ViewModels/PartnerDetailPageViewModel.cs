@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.Model.Support;
 using Prism.Commands;
 using Prism.Common;
@@ -21,7 +22,7 @@ namespace FENNORIX.ViewModels
 	/// </summary>
 	public class PartnerDetailPageViewModel : ViewModelBase
 	{
-		private Map _map;
+		private Xamarin.Forms.GoogleMaps.Map _map;
 		private Partner _element;
 		private List<Commandable<string>> _gallery;
 
@@ -59,7 +60,7 @@ namespace FENNORIX.ViewModels
 		public bool CanOpenPhone => Element != null && !string.IsNullOrWhiteSpace(Element.PhoneNumber);
 		public bool CanOpenEmail => Element != null && !string.IsNullOrWhiteSpace(Element.Email);
 
-		public Map MapControl {
+		public Xamarin.Forms.GoogleMaps.Map MapControl {
 			get => _map;
 			set {
 				// The handler is removed from the old map first. Without this, reassigning the map

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.Model.Support;
 using FENNORIX.ServerComm;
 using Prism.Commands;
@@ -153,7 +154,7 @@ namespace FENNORIX.ViewModels
 
 			Loading = true;
 			var response = await ServerManager.GetPartnersListAsync();
-			if (response.Status == ServerResponseStatus.OK) {
+			if (response.Status == ServerStatus.OK) {
 				// Sorted by name before materializing. Regions and initials are derived from this
 				// one list, and filtering re-enumerates it.
 				AvailablePartners = response.Response.OrderBy(p => p.Name).Select(p => new Commandable<Partner>(p, SelectPartnerAction)).ToList();

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using FENNORIX.Localizations;
 using FENNORIX.ServerComm;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm.Data;
 using Plugin.GoogleAnalytics;
 using Plugin.Media;
@@ -86,7 +87,7 @@ namespace FENNORIX.ViewModels
                 gallery = Gallery.Select(g => new ImageUpload(g.Target.GetStream(), "gallery_" + Guid.NewGuid().ToString() + ".jpg")).ToList();
             }
             var response = await ServerManager.PostPostAsync(PostTitle, PostContent, header, gallery);
-            if (response.Status == Enums.ServerResponseStatus.Ok)
+            if (response.Status == ServerStatus.OK)
             {
                 GoogleAnalytics.Current.Tracker.SendEvent("Reposting", "Post Added");
                 NavigationParameters p = new NavigationParameters();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 using Plugin.GoogleAnalytics;
 using Plugin.Media;
@@ -72,7 +73,7 @@ namespace FENNORIX.ViewModels
         {
             Loading = true;
             var response = await ServerManager.GetElementOfUser(userId);
-            if (response.Status != Enums.ServerResponseStatus.Ok)
+            if (response.Status != ServerStatus.OK)
             {
                 await DialogService.DisplayAlertAsync(AppResources.error, AppResources.genericNetworkError, AppResources.popupDismiss);
                 Loading = false;
@@ -107,7 +108,7 @@ namespace FENNORIX.ViewModels
             Loading = true;
 
             var response = await ServerManager.PostCommentAsync(NewCommentText, Post.Id);
-            if (response.Status == Enums.ServerResponseStatus.Ok)
+            if (response.Status == ServerStatus.OK)
             {
                 // Clearing the text disables AddComment through the observed property.
                 NewCommentText = "";
@@ -115,7 +116,7 @@ namespace FENNORIX.ViewModels
                 // The full comment list is fetched again after posting instead of being appended
                 // locally.
                 var getResponse = await ServerManager.GetCommentsForPostAsync(Post.Id);
-                if (getResponse.Status == Enums.ServerResponseStatus.Ok)
+                if (getResponse.Status == ServerStatus.OK)
                 {
                     // Assigning both keeps the Post object and the bound list identical.
                     Comments = Post.Comments = getResponse.Response;
@@ -195,7 +196,7 @@ namespace FENNORIX.ViewModels
             }
             // Comments are requested on every navigation to this page, once a Post is set.
             var c = await ServerManager.GetCommentsForPostAsync(Post.Id);
-            if (c.Status == Enums.ServerResponseStatus.Ok)
+            if (c.Status == ServerStatus.OK)
             {
                 Comments = Post.Comments = c.Response;
             }

@@ -1,5 +1,6 @@
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 using Prism.Commands;
 using Prism.Navigation;
@@ -119,7 +120,7 @@ namespace FENNORIX.ViewModels
             Loading = true;
 
             var serverResponse = await ServerManager.GetPostsListAsync();
-            if (serverResponse.Status == ServerResponseStatus.Success)
+            if (serverResponse.Status == ServerStatus.OK)
             {
                 // Each post gets ItemSelectedAction, so tapping one opens its detail page.
                 AvailablePosts = serverResponse.Response.ConvertAll(p => new Commandable<Post>(p, ItemSelectedAction));

@@ -3,6 +3,7 @@ using System.Linq;
 using FENNORIX.Helpers;
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 using Prism.Navigation;
 using Prism.Services;
@@ -50,7 +51,7 @@ namespace FENNORIX.ViewModels
 			Loading = true;
 
 			var response = await ServerManager.GetSeasonalDiscoveryCategoriesAsync();
-            if (response.Status == ServerManager.Status.OK)
+            if (response.Status == ServerStatus.OK)
             {
                 // Each category carries its own command, which opens the list page for that
                 // category.

@@ -62,7 +62,7 @@ namespace FENNORIX.ViewModels
 			Loading = true;
 
 			var response = await ServerManager.GetSeasonalDiscoveryDetailAsync(parameters.GetValue<int>(ID_PARAM_KEY));
-            if (response.Status == ServerManager.Status.OK)
+            if (response.Status == ServerStatus.OK)
             {
                 Element = response.Response;
             }

@@ -3,6 +3,7 @@ using System.Linq;
 using FENNORIX.Helpers;
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 using Prism.Navigation;
 using Prism.Services;
@@ -55,7 +56,7 @@ namespace FENNORIX.ViewModels
 			Loading = true;
 
 			var response = await ServerManager.GetSeasonalDiscoveryListForCategoryAsync(parameters.GetValue<int>(ID_PARAM_KEY));
-            if (response.Status == ServerManager.Status.OK)
+            if (response.Status == ServerStatus.OK)
             {
                 // Each entry carries a command that opens its detail page.
                 Elements = response.Response.Select(s => new Commandable<SeasonalDiscovery>(s, OpenDetailAction)).ToList();

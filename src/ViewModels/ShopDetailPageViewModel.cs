@@ -1,5 +1,6 @@
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 using FFImageLoading.Forms;
 using Plugin.GoogleAnalytics;
@@ -47,7 +48,7 @@ namespace FENNORIX.ViewModels
         }
 
 
-        private Map _map;
+        private Xamarin.Forms.GoogleMaps.Map _map;
 
         public DelegateCommand OpenInstagram { get; set; }
         public DelegateCommand OpenFacebook { get; set; }
@@ -66,7 +67,7 @@ namespace FENNORIX.ViewModels
         /// </summary>
         public bool CanOpenPhone => Element?.Phone != null && !string.IsNullOrWhiteSpace(Element.Phone);
         public bool CanOpenEmail => Element?.Email != null && !string.IsNullOrWhiteSpace(Element.Email);
-        public Map MapControl { 
+        public Xamarin.Forms.GoogleMaps.Map MapControl { 
             get { return _map; }
             set
             {
@@ -204,7 +205,7 @@ namespace FENNORIX.ViewModels
 
             Loading = true;
             ServerResponse<Shop> response = await ServerManager.GetShopDetailAsync(parameters.GetValue<string>("id"));
-            if (response.Status == ServerStatus.Success)
+            if (response.Status == ServerStatus.OK)
             {
                 Element = response.Response;
                 // Update gallery

@@ -8,6 +8,7 @@ using Prism.Commands;
 using Prism.Services;
 using FENNORIX.ServerComm;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.Localizations;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
@@ -176,7 +177,7 @@ namespace FENNORIX.ViewModels
             ShowRegionSearch = filterCategory != "id_categoria=3800";
             var request = await ServerManager.GetShopsListAsync(filterCategory);
 
-            if (request.Status == ServerResponseStatus.Success)
+            if (request.Status == ServerStatus.OK)
             {
                 // Each shop is wrapped with ItemSelectedAction as its tap handler.
                 AvailableShops = request.Response.OrderBy(s => s.Name).Select(s => new Commandable<Shop>(s, ItemSelectedAction) { Filtered = true }).ToList();

@@ -6,6 +6,7 @@ using Prism.Commands;
 using Prism.Services;
 using FENNORIX.ServerComm;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.Localizations;
 using Xamarin.Forms.GoogleMaps;
 using Xamarin.Essentials;
@@ -212,7 +213,7 @@ namespace FENNORIX.ViewModels
             Loading = true;
             var request = await ServerManager.GetShowroomDetailAsync(parameters.GetValue<string>("id"));
 
-            if (request.Status == ServerResponseStatus.Success)
+            if (request.Status == ServerStatus.OK)
             {
                 Element = request.Response;
 

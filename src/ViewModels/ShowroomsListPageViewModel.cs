@@ -1,5 +1,6 @@
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 using Prism.Commands;
 using Prism.Navigation;
@@ -169,7 +170,7 @@ namespace FENNORIX.ViewModels
                 return;
             Loading = true;
             var sres = await ServerManager.GetShowroomsListAsync();
-            if (sres.Status == ServerResponseStatus.OK)
+            if (sres.Status == ServerStatus.OK)
             {
                 AvailableShowrooms = sres.Response.ConvertAll(s => new Commandable<Showroom>(s, ItemSelectedAction));
 

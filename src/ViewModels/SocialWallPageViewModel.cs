@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FENNORIX.Localizations;
 using FENNORIX.Model;
+using FENNORIX.Misc;
 using FENNORIX.ServerComm;
 using Prism.Commands;
 using Prism.Navigation;
@@ -59,7 +60,7 @@ namespace FENNORIX.ViewModels
             Loading = true;
 
             var res = await ServerManager.GetSocialWallAsync();
-            if (res.Status == Enums.SocialWallStatus.Success)
+            if (res.Status == ServerStatus.OK)
             {
                 // Each post is wrapped with ItemSelectedAction, so tapping it opens its link.
                 AvailableSocialWallPosts = res.Response.ConvertAll(i => new Commandable<SocialWallPost>(i, ItemSelectedAction));

@@ -164,7 +164,7 @@ namespace FENNORIX.ViewModels
             // posts in the same second get the same name.
             var response = await ServerManager.PostImageToWallAsync(ImageTitle, "", CurrentFile.GetStream(), DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".jpg");
 
-            if (response.Status == ServerResponse.ResponseStatus.OK)
+            if (response.Status == ServerStatus.OK)
             {
                 GoogleAnalytics.Current.Tracker.SendEvent("ImageWall", "Image Added");
                 var param = new Prism.Navigation.NavigationParameters();

@@ -2,6 +2,7 @@ using FormsControls.Base;
 using Prism.Mvvm;
 using System.ComponentModel;
 using System.Linq;
+using FENNORIX.Misc;
 using FENNORIX.Model;
 using FENNORIX.ViewModels;
 using Xamarin.Forms;

@@ -28,7 +28,7 @@ namespace FENNORIX.Views
             {
                 BackgroundColor = Color.White
             };
-            expandable.SetValue(Layout.PaddingProperty, new Thickness(0, 0));
+            expandable.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0, 0));
             expandable.SetValue(StackLayout.SpacingProperty, 0d);
             expandable.SetValue(ExpandableView.CollapseAnimationLengthProperty, 160u);
             expandable.SetValue(ExpandableView.ExpandAnimationLengthProperty, 160u);

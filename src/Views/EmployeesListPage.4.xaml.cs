@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace FENNORIX.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeesListPage : AnimationPage
     {
         // Builds the expanded part of an employee entry: contact details and the action bar.
@@ -126,7 +125,8 @@ namespace FENNORIX.Views
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return value;
             if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value;
+                // App.xaml's font names are OnPlatform<string>, which a cast to string can't unwrap.
+                return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
             return null;
         }
     }

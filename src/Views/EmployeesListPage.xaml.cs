@@ -86,7 +86,7 @@ namespace FENNORIX.Views
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
 
-            mainGrid.Children.Add(new CustomNavigationBar());
+            mainGrid.Children.Add(new CustomNavigationBar { ShowSearchButton = true });
 
             var contentStack = new StackLayout
             {
@@ -147,7 +147,7 @@ namespace FENNORIX.Views
                 MinimumHeightRequest = 100d,
                 Text = (string)new TranslateExtension { Text = "noResults" }.ProvideValue(null),
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
-                FontFamily = (string)Application.Current.Resources["Helvetica"]
+                FontFamily = (string)FindResource("Helvetica")
             };
             noResultsLabel.SetBinding(IsVisibleProperty, new Binding("AvailableEmployees",
                 converter: (IValueConverter)Application.Current.Resources["cnvNullToBool"],
@@ -159,6 +159,45 @@ namespace FENNORIX.Views
 
             mainGrid.Children.Add(contentStack);
             Content = mainGrid;
+        }
+
+        /// <summary>
+        /// The black search bar of the filter, as EmployeesListPage.xaml lays it out.
+        /// </summary>
+        private object CreateFilterView()
+        {
+            var bar = new StackLayout
+            {
+                BackgroundColor = Color.Black,
+                Padding = new Thickness(20, 0, 20, 5).Scale(),
+                Spacing = 10,
+                Orientation = StackOrientation.Horizontal
+            };
+            bar.Children.Add(new FFImageLoading.Forms.CachedImage
+            {
+                Source = "ic_search_md",
+                HeightRequest = 28,
+                Aspect = Aspect.AspectFit,
+                VerticalOptions = LayoutOptions.Center
+            });
+
+            var entry = new WhiteCursorEntry
+            {
+                TextColor = Color.White,
+                PlaceholderColor = Color.FromHex("#D6D6D6"),
+                FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Entry)),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                HorizontalTextAlignment = TextAlignment.Start,
+                BackgroundColor = Color.Black,
+                FontFamily = (string)FindResource("Helvetica"),
+                Placeholder = (string)new TranslateExtension { Text = "searchEmployeePlaceholder" }.ProvideValue(null),
+                VerticalOptions = LayoutOptions.Center
+            };
+            entry.SetValue(AiForms.Effects.AlterColor.OnProperty, true);
+            entry.SetValue(AiForms.Effects.AlterColor.AccentProperty, Color.Black);
+            entry.SetBinding(Entry.TextProperty, new Binding("FilterText", BindingMode.TwoWay));
+            bar.Children.Add(entry);
+            return bar;
         }
     }
 }

@@ -9,11 +9,6 @@ namespace FENNORIX.Views
 {
 	public partial class EventsPage : AnimationPage
 	{
-		public EventsPage()
-		{
-			InitializeComponent();
-		}
-
 		private sealed partial class EventTemplate
 		{
 			/// <summary>
@@ -143,7 +138,8 @@ namespace FENNORIX.Views
 				// entry for the key; the "as" casts at the call sites then yield null fonts or
 				// converters instead of throwing.
 				Application.Current?.Resources?.TryGetValue(key, out value);
-				return value;
+				// App.xaml's font names are OnPlatform<string>, which "as string" would turn into null.
+				return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
 			}
 		}
 	}

@@ -18,6 +18,9 @@ namespace FENNORIX.Views
 
             // Must follow InitializeComponent, which creates headerImage.
             headerImage.PropertyChanged += HeaderImage_PropertyChanged;
+
+            // upcomingEvents is the layout whose BindableLayout.ItemsSource is UpcomingEvents.
+            BindableLayout.SetItemTemplate(upcomingEvents, new DataTemplate(() => new EventTemplate().LoadDataTemplate()));
         }
 
         void HeaderImage_PropertyChanged(object sender, PropertyChangedEventArgs e)

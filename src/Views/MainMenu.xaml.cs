@@ -25,7 +25,7 @@ namespace FENNORIX.Views
         /// Gets the nav page.
         /// </summary>
         /// <value>The nav page.</value>
-        private NavigationPage navPage => Application.Current?.MainPage as NavigationPage;
+        private Xamarin.Forms.NavigationPage navPage => Xamarin.Forms.Application.Current?.MainPage as Xamarin.Forms.NavigationPage;
 
         /// <summary>
         /// Gets the back command.

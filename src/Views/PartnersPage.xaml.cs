@@ -1,8 +1,10 @@
+using FENNORIX.Misc;
 using FENNORIX.ViewModels;
 using System;
 using System.ComponentModel;
 using System.Linq;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace FENNORIX.Views {
 	/// <summary>

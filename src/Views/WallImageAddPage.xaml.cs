@@ -26,7 +26,7 @@ namespace FENNORIX.Views
 
             // The system navigation bar is hidden, so the safe area keeps the custom bar in row 0
             // clear of the iOS status bar.
-            Page.SetUseSafeArea(this.On<iOS>(), true);
+            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(this.On<iOS>(), true);
         }
 
         #endregion

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FENNORIX.Model;
 
 namespace FENNORIX.ServerComm.Data
 {

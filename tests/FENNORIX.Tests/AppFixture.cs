@@ -1,0 +1,85 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using FENNORIX;
+using FENNORIX.ServerComm;
+using PhoneHost;
+using Xamarin.Forms;
+using Xunit;
+
+namespace FENNORIX.Tests
+{
+    /// <summary>
+    /// Starts stubs/Server on a free loopback port, points the app at it (FENNORIX_SERVER), gives the
+    /// device a fresh folder, and starts the app once through the phone stand-in, as its Main does.
+    /// </summary>
+    public class AppFixture : IDisposable
+    {
+        public static readonly string Root = FindRoot();
+        public readonly string Server;
+        readonly Process server;
+        public App App { get; }
+
+        public AppFixture()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Server = $"http://127.0.0.1:{port}";
+            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(Root, "stubs/Server/bin/Debug/net10.0/Server.dll")}\" --urls {Server}")
+            { RedirectStandardOutput = true, UseShellExecute = false });
+            server.OutputDataReceived += (s, e) => { };
+            server.BeginOutputReadLine();
+            Assert.True(Phone.WaitFor(() => { try { return new TcpClient("127.0.0.1", port).Connected; } catch { return false; } }, 30000), "server did not start");
+            Environment.SetEnvironmentVariable("FENNORIX_SERVER", Server);
+            Environment.SetEnvironmentVariable("FENNORIX_DEVICE_DIR", Directory.CreateTempSubdirectory("fennorix-device").FullName);
+            App = Phone.Start();
+            Phone.WaitFor(() => Phone.CurrentPage?.BindingContext != null);
+        }
+
+        public void Dispose()
+        {
+            try { server.Kill(true); } catch { }
+        }
+
+        static string FindRoot()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "test.sh"))) dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        /// <summary>Runs the phone's start (stubs/Phone's Main) in a process of its own, on a device folder.</summary>
+        public string RunPhone(string deviceDir)
+        {
+            var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Phone.dll")}\"")
+            { RedirectStandardOutput = true, UseShellExecute = false };
+            psi.Environment["FENNORIX_SERVER"] = Server;
+            psi.Environment["FENNORIX_DEVICE_DIR"] = deviceDir;
+            using (var p = Process.Start(psi))
+            {
+                var output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit(60000);
+                return output;
+            }
+        }
+
+        /// <summary>Waits until the page the user sees is a T, and returns it.</summary>
+        public T PageIs<T>(int timeoutMs = 20000) where T : Page
+        {
+            Phone.WaitFor(() => Phone.CurrentPage is T page && page.BindingContext != null, timeoutMs);
+            return Assert.IsAssignableFrom<T>(Phone.CurrentPage);
+        }
+
+        /// <summary>Opens a page by its registered name through the app's own App.NavigateRoot.</summary>
+        public Task Navigate(string uri, Prism.Navigation.INavigationParameters parameters = null) => App.NavigateRoot(uri, parameters);
+    }
+
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<AppFixture> { }
+}
