@@ -13,8 +13,6 @@ namespace RENDATOR
             this.Text = "Help";
             this.Icon = FENNORIX.Properties.Resources.Facilities;
             this.ClientSize = new Size(520, 230);
-            this.KeyPreview = true;
-            this.KeyDown += (s, e) => { if (e.KeyCode == Keys.Escape) Close(); };
             this.Controls.Add(new Label
             {
                 Dock = DockStyle.Fill,

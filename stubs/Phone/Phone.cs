@@ -106,6 +106,8 @@ namespace PhoneHost
             Console.WriteLine($"Page: {page.GetType().Name}");
             Console.WriteLine($"Title: {page.Title ?? (page.BindingContext as FENNORIX.ViewModels.ViewModelBase)?.Title}");
             Console.WriteLine($"View model: {page.BindingContext?.GetType().Name}");
+            var user = FENNORIX.ServerComm.ServerManager.CurrentUser;
+            Console.WriteLine($"User: {user?.Nickname} ({user?.Type})");
             return 0;
         }
 
@@ -117,6 +119,23 @@ namespace PhoneHost
         class SystemResources : ISystemResourcesProvider
         {
             public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+        }
+
+        /// <summary>The app's own file store (Xamarin.Forms keeps its image cache there), a folder of the device.</summary>
+        class AppStore : IIsolatedStorageFile
+        {
+            static readonly string root = Path.Combine(Environment.GetEnvironmentVariable("FENNORIX_DEVICE_DIR") ?? Path.Combine(Path.GetTempPath(), "fennorix-device"), "appstore");
+            static string At(string path) => Path.Combine(root, path);
+            public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(At(path)); return Task.CompletedTask; }
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(At(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(At(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(At(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(At(path)));
+                return Task.FromResult<Stream>(new FileStream(At(path), mode, access, share));
+            }
         }
 
         class PhoneDeviceInfo : DeviceInfo
@@ -167,7 +186,7 @@ namespace PhoneHost
             }
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri);
-            public IIsolatedStorageFile GetUserStoreForApplication() => null;
+            public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
             public void OpenUriAction(Uri uri) { lock (Shown) Shown.Add($"uri: {uri}"); }
             public void StartTimer(TimeSpan interval, Func<bool> callback)
             {

@@ -7,6 +7,8 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using FENNORIX;
 using FENNORIX.ServerComm;
+using FENNORIX.ViewModels;
+using FENNORIX.Views;
 using PhoneHost;
 using Xamarin.Forms;
 using Xunit;
@@ -74,6 +76,37 @@ namespace FENNORIX.Tests
         {
             Phone.WaitFor(() => Phone.CurrentPage is T page && page.BindingContext != null, timeoutMs);
             return Assert.IsAssignableFrom<T>(Phone.CurrentPage);
+        }
+
+        /// <summary>Runs a command as a button does: only when it can execute.</summary>
+        public static void Tap(System.Windows.Input.ICommand command, object parameter = null)
+        {
+            Assert.True(command.CanExecute(parameter), "the command can't execute");
+            Device.BeginInvokeOnMainThread(() => command.Execute(parameter));
+        }
+
+        /// <summary>Signs out as the app does (ServerManager.Logout) and waits for the login page.</summary>
+        public LoginPageViewModel AtLogin()
+        {
+            Device.BeginInvokeOnMainThread(ServerManager.Logout);
+            return (LoginPageViewModel)PageIs<LoginPage>().BindingContext;
+        }
+
+        /// <summary>Signs in from the login page as a user does, and waits for the main page.</summary>
+        public MainPageViewModel SignIn(string username, string password)
+        {
+            var vm = AtLogin();
+            vm.Username = username;
+            vm.Password = password;
+            Tap(vm.Login);
+            return (MainPageViewModel)PageIs<MainPage>().BindingContext;
+        }
+
+        /// <summary>Continues as guest from the login page, and waits for the main page.</summary>
+        public MainPageViewModel AsGuest()
+        {
+            Tap(AtLogin().LoginAsGuest);
+            return (MainPageViewModel)PageIs<MainPage>().BindingContext;
         }
 
         /// <summary>Opens a page by its registered name through the app's own App.NavigateRoot.</summary>
