@@ -776,8 +776,8 @@ namespace RENDATOR
                         DrawTypicalBox();
 
                     progressBar1.Value = 0;
-                    progressBar1.Maximum = cmbDate.Items.Count - 1;
-                    for (int i = 1; i <= cmbDate.Items.Count - 1; i++)
+                    progressBar1.Maximum = cmbDate.Items.Count;
+                    for (int i = 1; i <= cmbDate.Items.Count; i++)
                     {
                         if (((cmbDate.Items[i - 1].ToString().Substring(5, 2) == "01" & !chkJan.Checked) ||
                             (cmbDate.Items[i - 1].ToString().Substring(5, 2) == "02" & !chkFeb.Checked) ||
@@ -825,7 +825,7 @@ namespace RENDATOR
                     // the entries were added. It must run before the sort below, because it pairs
                     // entries with dates by insertion order. VariabilityX is the day's IntensityX
                     // minus the mean over the included days, e.g. 12.0 - 8.5 = 3.5.
-                    for (var i = 1; i <= cmbDate.Items.Count - 1; i++)
+                    for (var i = 1; i <= cmbDate.Items.Count; i++)
                     {
                         if (((cmbDate.Items[i - 1].ToString().Substring(5, 2) == "01" & !chkJan.Checked) ||
                          (cmbDate.Items[i - 1].ToString().Substring(5, 2) == "02" & !chkFeb.Checked) ||

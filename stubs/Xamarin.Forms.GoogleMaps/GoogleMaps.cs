@@ -1,6 +1,6 @@
-// Stand-in for the Xamarin.Forms.GoogleMaps map library (Map, Pin, Polygon, Position, Distance, MapSpan,
+// Stand-in for the Xamarin.Forms.GoogleMaps map library (Map, Pin, Position, Distance, MapSpan,
 // MapStyle, UiSettings, BitmapDescriptor(Factory), InfoWindowClickedEventArgs). Written from the app's
-// callers, not from the library's source. The map keeps its pins, polygons and region, creates a pin per
+// callers, not from the library's source. The map keeps its pins and region, creates a pin per
 // ItemsSource item from ItemTemplate, and raises InfoWindowClicked for a pin; drawing tiles is the phone's.
 using System;
 using System.Collections;
@@ -34,26 +34,12 @@ namespace Xamarin.Forms.GoogleMaps
     public struct Distance
     {
         internal const double EarthRadiusMeters = 6371008.8;
-        const double MetersPerMile = 1609.344;
 
         public Distance(double meters) { Meters = meters; }
 
         public double Meters { get; }
-        public double Kilometers => Meters / 1000d;
-        public double Miles => Meters / MetersPerMile;
 
-        public static Distance FromMeters(double meters) => new Distance(meters);
         public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000d);
-        public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
-
-        /// <summary>Great-circle (haversine) distance.</summary>
-        public static Distance BetweenPositions(Position a, Position b)
-        {
-            double rad = Math.PI / 180d;
-            double dLat = (b.Latitude - a.Latitude) * rad, dLon = (b.Longitude - a.Longitude) * rad;
-            double h = Math.Pow(Math.Sin(dLat / 2), 2) + Math.Cos(a.Latitude * rad) * Math.Cos(b.Latitude * rad) * Math.Pow(Math.Sin(dLon / 2), 2);
-            return new Distance(2 * EarthRadiusMeters * Math.Asin(Math.Min(1d, Math.Sqrt(h))));
-        }
     }
 
     /// <summary>A region around a center, in degrees of latitude and longitude.</summary>
@@ -71,10 +57,6 @@ namespace Xamarin.Forms.GoogleMaps
         public Position Center { get; }
         public double LatitudeDegrees { get; }
         public double LongitudeDegrees { get; }
-
-        /// <summary>Half the smaller side of the region.</summary>
-        public Distance Radius => new Distance(Math.Min(LatitudeDegrees * MetersPerDegree,
-            LongitudeDegrees * MetersPerDegree * Math.Cos(Center.Latitude * Math.PI / 180d)) / 2d);
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {
@@ -134,13 +116,6 @@ namespace Xamarin.Forms.GoogleMaps
         public BitmapDescriptor Icon { get => (BitmapDescriptor)GetValue(IconProperty); set => SetValue(IconProperty, value); }
     }
 
-    public class Polygon
-    {
-        public IList<Position> Positions { get; } = new List<Position>();
-        public Color StrokeColor { get; set; } = Color.Default;
-        public Color FillColor { get; set; } = Color.Default;
-    }
-
     public sealed class InfoWindowClickedEventArgs : EventArgs
     {
         public InfoWindowClickedEventArgs(Pin pin) { Pin = pin; }
@@ -168,7 +143,6 @@ namespace Xamarin.Forms.GoogleMaps
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
 
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
-        public ObservableCollection<Polygon> Polygons { get; } = new ObservableCollection<Polygon>();
         public UiSettings UiSettings { get; } = new UiSettings();
 
         /// <summary>The region the map shows, as last moved to.</summary>

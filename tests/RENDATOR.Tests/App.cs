@@ -137,10 +137,10 @@ class App
         return s.ToString();
     }
 
-    /// <summary>Three segments of 1, 0.5 and 1.5 miles, three days (the annual pass leaves out
-    /// the last); on the first the middle segment runs at 20 mph from 07:00 to 08:45, all else at 60.</summary>
+    /// <summary>Three segments of 1, 0.5 and 1.5 miles, two days; on the first the middle
+    /// segment runs at 20 mph from 07:00 to 08:45, all else at 60.</summary>
     public static void Jam(Action<App> test)
     {
-        Run(Tmc(1, .5, 1.5), Readings(3, 3, (d, h, m, j) => d == 0 && j == 2 && h >= 7 && h < 9 ? 20 : 60), test);
+        Run(Tmc(1, .5, 1.5), Readings(2, 3, (d, h, m, j) => d == 0 && j == 2 && h >= 7 && h < 9 ? 20 : 60), test);
     }
 }

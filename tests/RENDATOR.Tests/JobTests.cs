@@ -23,7 +23,7 @@ public class JobTests
             a.Click("btnImport");
             Assert.Equal(new[] { "OK" }, a.Asked);
             Assert.True(a.Get<bool>("DataImported"));
-            Assert.Equal(3, a.Get<ComboBox>("cmbDate").Items.Count);
+            Assert.Equal(2, a.Get<ComboBox>("cmbDate").Items.Count);
             Assert.Equal("2015-01-05", a.Text("cmbDate"));
             Assert.Equal(Red, a.Px(700, 245).ToArgb());
             Assert.Equal(Blue, a.Px(700, 300).ToArgb());
@@ -41,6 +41,7 @@ public class JobTests
         string main = Path.Combine(dir, "May.csv"), tmc = Path.Combine(dir, "Segments.csv");
         File.WriteAllText(tmc, App.Tmc(1, 2));
         File.WriteAllText(main, App.Readings(1, 2, (d, h, m, j) => h == 8 ? 30 : 50));
+        // From an empty working folder: the picked TMC file is what must exist.
         string cwd = Directory.GetCurrentDirectory();
         Directory.SetCurrentDirectory(empty);
         try

@@ -29,7 +29,7 @@ public class RuleTests
     public void A_day_takes_only_its_own_readings_and_missing_data_counts_real_segments()
     {
         // One reading of the first day is missing; the second day starts at 20 mph.
-        App.Run(App.Tmc(1, 1), App.Readings(3, 2, (d, h, m, j) => d == 0 && h == 3 && m == 0 && j == 1 ? (double?)null : d == 1 && h == 0 && m == 0 ? 20 : 60), a =>
+        App.Run(App.Tmc(1, 1), App.Readings(2, 2, (d, h, m, j) => d == 0 && h == 3 && m == 0 && j == 1 ? (double?)null : d == 1 && h == 0 && m == 0 ? 20 : 60), a =>
         {
             a.Click("btnImport");
             Assert.Equal("0 minutes", a.Text("lblDurationResult"));
@@ -40,6 +40,7 @@ public class RuleTests
             Assert.Equal("2015-01-05", a.Text("cmbDate"));
             Assert.Equal("0 minutes", a.Text("lblDurationResult"));
             a.Set("cmbPercentile", "100th");
+            Assert.Equal("2015-01-06", a.Text("cmbDate"));
             Assert.Equal("15 minutes", a.Text("lblDurationResult"));
         });
     }
@@ -89,6 +90,23 @@ public class RuleTests
             }
             a.Set("cmbPercentile", "75th");
             Assert.Equal("120 minutes", a.Text("lblDurationResult"));
+        });
+    }
+
+    [Fact]
+    public void Ranking_orders_the_days_by_the_chosen_measure()
+    {
+        // First day: the 1.5-mile segment slow for 4 hours; second day: all 3 miles slow for 30 minutes.
+        App.Run(App.Tmc(1, .5, 1.5), App.Readings(2, 3, (d, h, m, j) => d == 0 && j == 3 && h >= 6 && h < 10 || d == 1 && h == 17 && m < 30 ? 20 : 60), a =>
+        {
+            a.Click("btnImport");
+            a.Set("cmbPercentile", "100th");
+            a.Set("cmbPeriod", "Annual");
+            foreach (string[] x in new[] { new[] { "Duration", "05", "240", "1.5" }, new[] { "Extent", "06", "30", "3.0" }, new[] { "Intensity", "05", "240", "1.5" }, new[] { "Veh Delay", "05", "240", "1.5" } })
+            {
+                a.Set("cmbMOE", x[0]);
+                Assert.Equal(new[] { "2015-01-" + x[1], x[2] + " minutes", x[3] + " miles" }, new[] { "cmbDate", "lblDurationResult", "lblExtentResult" }.Select(a.Text));
+            }
         });
     }
 
