@@ -62,9 +62,17 @@ namespace PhoneHost
             Setup();
             var app = new App();
             app.DescendantAdded += (s, e) => { if (e.Element is VisualElement v) v.IsPlatformEnabled = true; };
-            if (app.MainPage != null) app.MainPage.IsPlatformEnabled = true;
+            if (app.MainPage != null) Enable(app.MainPage);
+            app.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage) && app.MainPage != null) Enable(app.MainPage); };
             WaitFor(() => app.MainPage != null, timeoutMs);
             return app;
+        }
+
+        /// <summary>A page shown as the main page comes with the pages and views built into it before.</summary>
+        static void Enable(Element element)
+        {
+            if (element is VisualElement v) v.IsPlatformEnabled = true;
+            foreach (var child in ((IElementController)element).LogicalChildren) Enable(child);
         }
 
         /// <summary>The page the user sees: the top of the navigation stack of the main page.</summary>
@@ -73,10 +81,11 @@ namespace PhoneHost
             get
             {
                 var page = Application.Current?.MainPage;
+                // The modal stack is the app's one stack, shared by every page: followed once, from the main page.
+                if (page?.Navigation.ModalStack.Count > 0) page = page.Navigation.ModalStack.Last();
                 while (true)
                 {
-                    if (page?.Navigation.ModalStack.Count > 0) page = page.Navigation.ModalStack.Last();
-                    else if (page is MasterDetailPage md) page = md.Detail;
+                    if (page is MasterDetailPage md) page = md.Detail;
                     else if (page is NavigationPage nav && nav.CurrentPage != null) page = nav.CurrentPage;
                     else return page;
                 }
