@@ -33,6 +33,8 @@ namespace PhoneHost
         public static readonly List<string> Shown = new List<string>();
 
         static bool ready;
+        /// <summary>The phone's screen, in the units pages are laid out in.</summary>
+        static readonly Rectangle Screen = new Rectangle(0, 0, 360, 640);
 
         /// <summary>What a platform does before the app is created.</summary>
         public static void Setup()
@@ -61,7 +63,11 @@ namespace PhoneHost
         {
             Setup();
             var app = new App();
-            app.DescendantAdded += (s, e) => { if (e.Element is VisualElement v) v.IsPlatformEnabled = true; };
+            app.DescendantAdded += (s, e) =>
+            {
+                if (e.Element is VisualElement v) v.IsPlatformEnabled = true;
+                if (e.Element is Page page) page.Layout(Screen);
+            };
             if (app.MainPage != null) Enable(app.MainPage);
             app.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage) && app.MainPage != null) Enable(app.MainPage); };
             WaitFor(() => app.MainPage != null, timeoutMs);
@@ -72,6 +78,7 @@ namespace PhoneHost
         static void Enable(Element element)
         {
             if (element is VisualElement v) v.IsPlatformEnabled = true;
+            if (element is Page page) page.Layout(Screen);
             foreach (var child in ((IElementController)element).LogicalChildren) Enable(child);
         }
 

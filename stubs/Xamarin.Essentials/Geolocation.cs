@@ -1,8 +1,8 @@
 // Stand-in for Xamarin.Essentials' Location, Geolocation, Geocoding and Placemark, as the phone app calls
 // them (the search view-model bases, ShowroomsListPageViewModel). Written from the app's callers, not from
 // the library's source. The device's fix is Geolocation.Position (FENNORIX_POSITION "lat,lon", "none" for
-// no fix; default a made-up spot). Geocoding looks places up in Geocoding.Places (a JSON array of
-// placemarks in the file FENNORIX_PLACES, else two made-up towns): by name forwards, by distance backwards.
+// no fix; default central Milano). Geocoding looks places up in Geocoding.Places (a JSON array of
+// placemarks in the file FENNORIX_PLACES, else two towns of the server's seed): by name forwards, by distance backwards.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,7 +70,7 @@ namespace Xamarin.Essentials
 
         static Location ParsePosition(string text)
         {
-            if (string.IsNullOrWhiteSpace(text)) return new Location(45.0712, 7.6855);
+            if (string.IsNullOrWhiteSpace(text)) return new Location(45.4642, 9.1900);
             if (text.Trim() == "none") return null;
             var parts = text.Split(',');
             return new Location(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
@@ -138,8 +138,8 @@ namespace Xamarin.Essentials
                 return JsonConvert.DeserializeObject<List<Placemark>>(File.ReadAllText(file));
             return new List<Placemark>
             {
-                new Placemark { Locality = "Brightwater", AdminArea = "Northshire", CountryName = "Exampleland", CountryCode = "XE", PostalCode = "10100", Location = new Location(45.0703, 7.6869) },
-                new Placemark { Locality = "Stonebridge", AdminArea = "Southshire", CountryName = "Exampleland", CountryCode = "XE", PostalCode = "00100", Location = new Location(41.9028, 12.4964) },
+                new Placemark { Locality = "Milano", AdminArea = "Lombardia", CountryName = "Italia", CountryCode = "IT", PostalCode = "20121", Location = new Location(45.4642, 9.1900) },
+                new Placemark { Locality = "Bologna", AdminArea = "Emilia-Romagna", CountryName = "Italia", CountryCode = "IT", PostalCode = "40121", Location = new Location(44.4949, 11.3426) },
             };
         }
     }

@@ -25,6 +25,8 @@ namespace FENNORIX.Tests
         public readonly string Server;
         readonly Process server;
         public App App { get; }
+        /// <summary>The page the app opened at its start.</summary>
+        public Page FirstPage { get; }
 
         public AppFixture()
         {
@@ -42,6 +44,7 @@ namespace FENNORIX.Tests
             Environment.SetEnvironmentVariable("FENNORIX_DEVICE_DIR", Directory.CreateTempSubdirectory("fennorix-device").FullName);
             App = Phone.Start();
             Phone.WaitFor(() => Phone.CurrentPage?.BindingContext != null);
+            FirstPage = Phone.CurrentPage;
         }
 
         public void Dispose()

@@ -15,7 +15,7 @@ namespace FENNORIX.Tests
         [Fact]
         public void AppStartsThroughThePhoneAndOpensItsFirstPageWithItsViewModel()
         {
-            var page = f.PageIs<MainPage>();
+            var page = Assert.IsType<MainPage>(f.FirstPage);
             Assert.IsType<MainPageViewModel>(page.BindingContext);
         }
     }
