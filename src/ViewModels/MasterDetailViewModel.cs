@@ -74,7 +74,7 @@ namespace FENNORIX.ViewModels
 			NavigateToShops = new DelegateCommand(
 				async () => {
 					await CheckMapsPermissionsAsync();
-					await NonRepeatableNavigateAsync("NavigationPage/ShopsListPage");
+					await NonRepeatableNavigateAsync("NavigationPage/ChooseShopsPage");
 				}
 			);
 			NavigateToShowrooms = new DelegateCommand(
