@@ -79,14 +79,9 @@ namespace FENNORIX.Model
         }
 
         /// <summary>
-        /// Great-circle (haversine) distance in km
+        /// Great-circle distance in km
         /// </summary>
-        internal static double DistanceKm(double lat1, double lon1, double lat2, double lon2)
-        {
-            const double R = 6371;
-            double rad(double d) => d * Math.PI / 180;
-            var a = Math.Pow(Math.Sin(rad(lat2 - lat1) / 2), 2) + Math.Cos(rad(lat1)) * Math.Cos(rad(lat2)) * Math.Pow(Math.Sin(rad(lon2 - lon1) / 2), 2);
-            return 2 * R * Math.Asin(Math.Min(1, Math.Sqrt(a)));
-        }
+        internal static double DistanceKm(double lat1, double lon1, double lat2, double lon2) =>
+            Xamarin.Essentials.Location.CalculateDistance(lat1, lon1, lat2, lon2, Xamarin.Essentials.DistanceUnits.Kilometers);
     }
 }
