@@ -81,6 +81,16 @@ namespace FENNORIX.Tests
             return Assert.IsAssignableFrom<T>(Phone.CurrentPage);
         }
 
+        /// <summary>The view model a page is bound to.</summary>
+        public static T Vm<T>(Page page) => (T)page.BindingContext;
+
+        /// <summary>Waits until a view model has finished loading.</summary>
+        public static T Loaded<T>(T vm) where T : ViewModelBase
+        {
+            Assert.True(Phone.WaitFor(() => !vm.Loading, 20000), "still loading");
+            return vm;
+        }
+
         /// <summary>Runs a command as a button does: only when it can execute.</summary>
         public static void Tap(System.Windows.Input.ICommand command, object parameter = null)
         {

@@ -11,6 +11,7 @@ using PhoneHost;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
+using static FENNORIX.Tests.AppFixture;
 using GMap = Xamarin.Forms.GoogleMaps.Map;
 
 namespace FENNORIX.Tests
@@ -21,14 +22,6 @@ namespace FENNORIX.Tests
     {
         readonly AppFixture f;
         public BrowseTests(AppFixture f) { this.f = f; }
-
-        static T Vm<T>(Page page) => (T)page.BindingContext;
-
-        static T Loaded<T>(T vm) where T : ViewModelBase
-        {
-            Assert.True(Phone.WaitFor(() => !vm.Loading, 20000), "still loading");
-            return vm;
-        }
 
         static bool Has(List<string> seen, string what) { lock (seen) return seen.Contains(what); }
 

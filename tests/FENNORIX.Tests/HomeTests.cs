@@ -10,6 +10,7 @@ using PhoneHost;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
+using static FENNORIX.Tests.AppFixture;
 
 namespace FENNORIX.Tests
 {
@@ -19,14 +20,6 @@ namespace FENNORIX.Tests
     {
         readonly AppFixture f;
         public HomeTests(AppFixture f) { this.f = f; }
-
-        static T Loaded<T>(T vm) where T : ViewModelBase
-        {
-            Assert.True(Phone.WaitFor(() => !vm.Loading, 20000), "still loading");
-            return vm;
-        }
-
-        static T Vm<T>(Page page) => (T)page.BindingContext;
 
         static bool Opened(string uri) { lock (Launcher.Opened) return Launcher.Opened.Contains(uri); }
         static bool Shown(string what) { lock (Phone.Shown) return Phone.Shown.Contains(what); }
