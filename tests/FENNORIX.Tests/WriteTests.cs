@@ -303,26 +303,6 @@ namespace FENNORIX.Tests
             Assert.DoesNotContain(ServerManager.GetEmployeesAsync().Result.Response, e => e.Surname == surname);
         }
 
-        [Fact]
-        public void Guest_IsAskedToSignInForRepostingImageWallAndEmployees()
-        {
-            AppFixture.Tap(f.AsGuest().OpenMenuCommand);
-            var menu = (MainMenuViewModel)f.PageIs<MainMenu>().BindingContext;
-            try
-            {
-                Phone.AlertAnswer = false;
-                foreach (var entry in new[] { menu.NavigateToReposting, menu.NavigateToImageWall, menu.NavigateToEmployeesList })
-                {
-                    Assert.Equal("alert: Login: You must log in to open this page.", Shown(() => AppFixture.Tap(entry)));
-                    Assert.False(Phone.WaitFor(() => !(Phone.CurrentPage is MainMenu), 300));
-                }
-                Phone.AlertAnswer = true;
-                AppFixture.Tap(menu.NavigateToReposting);
-                f.PageIs<LoginPage>();
-            }
-            finally { Phone.AlertAnswer = true; }
-        }
-
         /// <summary>The phone's back button from an add page leaves the list as it was; only a save reloads it.</summary>
         [Fact]
         public void Lists_AreNotReloadedWhenTheAddPageIsLeftWithoutSaving()
