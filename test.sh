@@ -29,7 +29,7 @@ if dotnet build tests/RENDATOR.Tests/RENDATOR.Tests.csproj -nologo -v q; then
   runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
   (cd tests/RENDATOR.Tests/bin/Debug/net48 &&
     XDG_CONFIG_HOME="$work/config" MONO_IOMAP=all timeout 1200 \
-    xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" RENDATOR.Tests.dll -noshadow -parallel none -xml "$work/rendator.xml") || status=1
+    xvfb-run -a -s "-screen 0 1920x1080x24" mono "$runner" RENDATOR.Tests.dll -noshadow -parallel none -xml "$work/rendator.xml") || status=1
   count "$work/rendator.xml"
 else
   status=1

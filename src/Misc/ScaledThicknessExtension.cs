@@ -1,5 +1,7 @@
 using System;
 
+using FENNORIX.Controls;
+
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -15,8 +17,7 @@ namespace FENNORIX.Misc
 
         public Thickness ProvideValue(IServiceProvider serviceProvider)
         {
-            var f = App.ScaleFactor;
-            return new Thickness(Thickness.Left * f, Thickness.Top * f, Thickness.Right * f, Thickness.Bottom * f);
+            return Thickness.Scale();
         }
 
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);

@@ -15,11 +15,6 @@ namespace FENNORIX.Misc
     {
         public string Text { get; set; }
 
-        /// <summary>
-        /// Title of the employees list page
-        /// </summary>
-        public static string EmployeeSearcherTitle => AppResources.employeesList;
-
         public object ProvideValue(IServiceProvider serviceProvider)
         {
             if (Text == null)

@@ -295,9 +295,9 @@ namespace RENDATOR
 			{
 				iResponse = Convert.ToInt16(Interaction.MsgBox("TMC_Identification.csv cannot be imported as the Readings file. Please try again.", MsgBoxStyle.OkOnly, null));
 				ProgramAbort = true;
-				// Application.Exit returns to this method, which keeps running into the next
-				// dialog. ProgramAbort records that an abort was requested.
+				// ProgramAbort records that an abort was requested.
 				Application.Exit();
+				return;
 			}
 			if (CommonDialogOpen.FileName != "" & Information.Err().Number == 0 & eventArgs == 1)
 			{
@@ -311,12 +311,14 @@ namespace RENDATOR
 				{
 					ProgramAbort = true;
 					Application.Exit();
+					return;
 				}
 			}
 			else
 			{
 				ProgramAbort = true;
 				Application.Exit();
+				return;
 			}
 			eventArgs = 0;
 			CommonDialogOpen.Title = "Open INRIX TMC File";

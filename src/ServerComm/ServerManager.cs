@@ -967,8 +967,6 @@ namespace FENNORIX.ServerComm
         /// </summary>
         private static async Task<ServerResponse<string>> GetServiceTokenAsync(string url)
         {
-            // An unreachable options host throws; it gives Error like any other failure.
-            try {
             using (var msg = new HttpRequestMessage(HttpMethod.Get, ServerStrings.Host(url)))
             {
                 if (msg.Headers.TryAddWithoutValidation("token", "YOUR_SERVICE_TOKEN"))
@@ -980,7 +978,6 @@ namespace FENNORIX.ServerComm
                     }
                 }
             }
-            } catch (Exception) { }
             return new ServerResponse<string>(ServerStatus.Error);
         }
 

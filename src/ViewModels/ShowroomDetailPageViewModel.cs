@@ -33,13 +33,13 @@ namespace FENNORIX.ViewModels
                 if (value != null)
                     Plugin.GoogleAnalytics.GoogleAnalytics.Current.Tracker.SendEvent("Shops", "View Shop Detail", value.Name);
 
+                SetProperty(ref _element, value);
+
                 RaisePropertyChanged(nameof(CanOpenInstagram));
                 RaisePropertyChanged(nameof(CanOpenFacebook));
                 RaisePropertyChanged(nameof(CanOpenWeb));
                 RaisePropertyChanged(nameof(CanOpenPhone));
                 RaisePropertyChanged(nameof(CanOpenEmail));
-
-                SetProperty(ref _element, value);
             }
         }
 

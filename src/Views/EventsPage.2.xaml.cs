@@ -138,8 +138,7 @@ namespace FENNORIX.Views
 				// entry for the key; the "as" casts at the call sites then yield null fonts or
 				// converters instead of throwing.
 				Application.Current?.Resources?.TryGetValue(key, out value);
-				// App.xaml's font names are OnPlatform<string>, which "as string" would turn into null.
-				return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
+				return value;
 			}
 		}
 	}

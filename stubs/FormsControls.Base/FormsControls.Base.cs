@@ -5,9 +5,9 @@ using Xamarin.Forms;
 
 namespace FormsControls.Base
 {
-    public enum AnimationDuration { Short, Medium, Long }
+    public enum AnimationDuration { Short, Medium }
 
-    public enum AnimationSubtype { Default, FromLeft, FromRight, FromTop, FromBottom }
+    public enum AnimationSubtype { Default, FromRight, FromTop, FromBottom }
 
     public interface IPageAnimation
     {

@@ -23,16 +23,14 @@ namespace GMap.NET
 
 namespace GMap.NET.MapProviders
 {
-    /// <summary>A named map source; no tiles are fetched from it here.</summary>
+    /// <summary>A map source; no tiles are fetched from it here.</summary>
     public class GMapProvider
     {
-        public GMapProvider(string name) { Name = name; }
-        public string Name { get; }
     }
 
     public static class GMapProviders
     {
-        public static readonly GMapProvider GoogleMap = new GMapProvider("GoogleMap");
+        public static readonly GMapProvider GoogleMap = new GMapProvider();
     }
 }
 

@@ -26,17 +26,15 @@ namespace GMap.NET.WindowsForms
 
     public class GMapPolygon
     {
-        public GMapPolygon(List<PointLatLng> points, string name) { Points = points; Name = name; }
+        public GMapPolygon(List<PointLatLng> points, string name) { Points = points; }
         public List<PointLatLng> Points { get; }
-        public string Name { get; }
         public Pen Stroke { get; set; } = new Pen(Color.MidnightBlue, 5);
         public bool IsVisible { get; set; } = true;
     }
 
     public class GMapOverlay
     {
-        public GMapOverlay(string id) { Id = id; }
-        public string Id { get; }
+        public GMapOverlay(string id) { }
         public List<GMapMarker> Markers { get; } = new List<GMapMarker>();
         public List<GMapPolygon> Polygons { get; } = new List<GMapPolygon>();
     }

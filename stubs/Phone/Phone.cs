@@ -140,7 +140,7 @@ namespace PhoneHost
         /// <summary>The app's own file store (Xamarin.Forms keeps its image cache there), a folder of the device.</summary>
         class AppStore : IIsolatedStorageFile
         {
-            static readonly string root = Path.Combine(Environment.GetEnvironmentVariable("FENNORIX_DEVICE_DIR") ?? Path.Combine(Path.GetTempPath(), "fennorix-device"), "appstore");
+            static readonly string root = Path.Combine(Xamarin.Essentials.FileSystem.DeviceDirectory, "appstore");
             static string At(string path) => Path.Combine(root, path);
             public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(At(path)); return Task.CompletedTask; }
             public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(At(path)));

@@ -8,19 +8,15 @@ namespace XF.Material.Forms
 {
     public static class Material
     {
-        public static Application Application { get; private set; }
-
         /// <summary>Status-bar settings; the bar itself is the phone's.</summary>
         public static MaterialPlatformConfiguration PlatformConfiguration { get; } = new MaterialPlatformConfiguration();
 
-        public static void Init(Application application) => Application = application;
+        public static void Init(Application application) { }
     }
 
     public class MaterialPlatformConfiguration
     {
-        public Color StatusBarColor { get; private set; } = Color.Default;
-
-        public void ChangeStatusBarColor(Color color) => StatusBarColor = color;
+        public void ChangeStatusBarColor(Color color) { }
     }
 }
 

@@ -13,7 +13,7 @@ using Newtonsoft.Json;
 
 namespace Xamarin.Essentials
 {
-    public enum DistanceUnits { Kilometers, Miles }
+    public enum DistanceUnits { Kilometers }
 
     public class Location
     {
@@ -42,14 +42,14 @@ namespace Xamarin.Essentials
             var a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2)
                 + Math.Cos(Rad(latitudeStart)) * Math.Cos(Rad(latitudeEnd)) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
             var km = 6371 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
-            return units == DistanceUnits.Miles ? km / 1.609344 : km;
+            return km;
         }
 
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "Latitude: {0}, Longitude: {1}", Latitude, Longitude);
     }
 
-    public enum GeolocationAccuracy { Default, Lowest, Low, Medium, High, Best }
+    public enum GeolocationAccuracy { Medium }
 
     public class GeolocationRequest
     {
@@ -80,16 +80,13 @@ namespace Xamarin.Essentials
     public class Placemark
     {
         public Location Location { get; set; }
-        public string CountryCode { get; set; }
-        public string CountryName { get; set; }
         public string AdminArea { get; set; }
         public string Locality { get; set; }
-        public string PostalCode { get; set; }
 
         internal Placemark Copy() => new Placemark
         {
             Location = Location == null ? null : new Location(Location),
-            CountryCode = CountryCode, CountryName = CountryName, AdminArea = AdminArea, Locality = Locality, PostalCode = PostalCode
+            AdminArea = AdminArea, Locality = Locality
         };
     }
 
@@ -117,7 +114,7 @@ namespace Xamarin.Essentials
 
         /// <summary>
         /// The positions of the places that <paramref name="address"/> names: each comma-separated part
-        /// must equal (ignoring case) the place's locality, area, country or postal code.
+        /// must equal (ignoring case) the place's locality or area.
         /// </summary>
         public static Task<IEnumerable<Location>> GetLocationsAsync(string address)
         {
@@ -125,7 +122,7 @@ namespace Xamarin.Essentials
             var parts = address.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
             IEnumerable<Location> found = Places
                 .Where(p => p.Location != null && parts.Count > 0 && parts.All(part =>
-                    new[] { p.Locality, p.AdminArea, p.CountryName, p.CountryCode, p.PostalCode }
+                    new[] { p.Locality, p.AdminArea }
                         .Any(f => string.Equals(f, part, StringComparison.OrdinalIgnoreCase))))
                 .Select(p => new Location(p.Location))
                 .ToList();
@@ -138,8 +135,8 @@ namespace Xamarin.Essentials
                 return JsonConvert.DeserializeObject<List<Placemark>>(File.ReadAllText(file));
             return new List<Placemark>
             {
-                new Placemark { Locality = "Milano", AdminArea = "Lombardia", CountryName = "Italia", CountryCode = "IT", PostalCode = "20121", Location = new Location(45.4642, 9.1900) },
-                new Placemark { Locality = "Bologna", AdminArea = "Emilia-Romagna", CountryName = "Italia", CountryCode = "IT", PostalCode = "40121", Location = new Location(44.4949, 11.3426) },
+                new Placemark { Locality = "Milano", AdminArea = "Lombardia", Location = new Location(45.4642, 9.1900) },
+                new Placemark { Locality = "Bologna", AdminArea = "Emilia-Romagna", Location = new Location(44.4949, 11.3426) },
             };
         }
     }

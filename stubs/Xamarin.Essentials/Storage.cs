@@ -73,23 +73,19 @@ namespace Xamarin.Essentials
 
     public struct DisplayInfo
     {
-        public DisplayInfo(double width, double height, double density)
+        public DisplayInfo(double width)
         {
             Width = width;
-            Height = height;
-            Density = density;
         }
 
         /// <summary>In pixels.</summary>
         public double Width { get; }
-        public double Height { get; }
-        public double Density { get; }
     }
 
     public static class DeviceDisplay
     {
         /// <summary>The screen: a 1080 x 1920 phone unless a test sets another.</summary>
-        public static DisplayInfo MainDisplayInfo { get; set; } = new DisplayInfo(1080, 1920, 2.75);
+        public static DisplayInfo MainDisplayInfo { get; set; } = new DisplayInfo(1080);
     }
 
     public static class ExperimentalFeatures

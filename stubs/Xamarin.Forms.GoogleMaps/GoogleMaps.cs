@@ -1,6 +1,6 @@
 // Stand-in for the Xamarin.Forms.GoogleMaps map library (Map, Pin, Position, Distance, MapSpan,
 // MapStyle, UiSettings, BitmapDescriptor(Factory), InfoWindowClickedEventArgs). Written from the app's
-// callers, not from the library's source. The map keeps its pins and region, creates a pin per
+// callers, not from the library's source. The map keeps its pins, creates a pin per
 // ItemsSource item from ItemTemplate, and raises InfoWindowClicked for a pin; drawing tiles is the phone's.
 using System;
 using System.Collections;
@@ -28,13 +28,10 @@ namespace Xamarin.Forms.GoogleMaps
         public override int GetHashCode() => Latitude.GetHashCode() * 397 ^ Longitude.GetHashCode();
         public static bool operator ==(Position a, Position b) => a.Equals(b);
         public static bool operator !=(Position a, Position b) => !a.Equals(b);
-        public override string ToString() => $"{Latitude}, {Longitude}";
     }
 
     public struct Distance
     {
-        internal const double EarthRadiusMeters = 6371008.8;
-
         public Distance(double meters) { Meters = meters; }
 
         public double Meters { get; }
@@ -42,27 +39,19 @@ namespace Xamarin.Forms.GoogleMaps
         public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000d);
     }
 
-    /// <summary>A region around a center, in degrees of latitude and longitude.</summary>
+    /// <summary>A region around a center.</summary>
     public sealed class MapSpan
     {
-        const double MetersPerDegree = Distance.EarthRadiusMeters * Math.PI / 180d;
-
-        public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
+        public MapSpan(Position center)
         {
             Center = center;
-            LatitudeDegrees = Math.Min(Math.Max(latitudeDegrees, 0d), 90d);
-            LongitudeDegrees = Math.Min(Math.Max(longitudeDegrees, 0d), 180d);
         }
 
         public Position Center { get; }
-        public double LatitudeDegrees { get; }
-        public double LongitudeDegrees { get; }
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {
-            double latitudeDegrees = 2d * radius.Meters / MetersPerDegree;
-            double cos = Math.Max(Math.Cos(center.Latitude * Math.PI / 180d), 1e-9);
-            return new MapSpan(center, latitudeDegrees, latitudeDegrees / cos);
+            return new MapSpan(center);
         }
     }
 
@@ -80,16 +69,10 @@ namespace Xamarin.Forms.GoogleMaps
         public bool MyLocationButtonEnabled { get; set; }
     }
 
-    /// <summary>A pin image, kept as its bytes so it can be read again.</summary>
+    /// <summary>A pin image.</summary>
     public sealed class BitmapDescriptor
     {
-        readonly byte[] _bytes;
-
-        internal BitmapDescriptor(string id, byte[] bytes) { Id = id; _bytes = bytes; }
-
-        public string Id { get; }
-
-        public Stream Stream => new MemoryStream(_bytes, false);
+        internal BitmapDescriptor() { }
     }
 
     public static class BitmapDescriptorFactory
@@ -97,9 +80,7 @@ namespace Xamarin.Forms.GoogleMaps
         public static BitmapDescriptor FromStream(Stream stream, string id = null)
         {
             if (stream == null) throw new ArgumentNullException(nameof(stream));
-            var bytes = new MemoryStream();
-            stream.CopyTo(bytes);
-            return new BitmapDescriptor(id, bytes.ToArray());
+            return new BitmapDescriptor();
         }
     }
 
@@ -134,7 +115,6 @@ namespace Xamarin.Forms.GoogleMaps
             propertyChanged: (b, o, n) => ((Map)b).CreateItemPins());
 
         readonly List<Pin> _itemPins = new List<Pin>();
-        MapSpan _visibleRegion;
 
         public bool MyLocationEnabled { get => (bool)GetValue(MyLocationEnabledProperty); set => SetValue(MyLocationEnabledProperty, value); }
         public bool IsShowingUser { get => (bool)GetValue(IsShowingUserProperty); set => SetValue(IsShowingUserProperty, value); }
@@ -145,18 +125,11 @@ namespace Xamarin.Forms.GoogleMaps
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
         public UiSettings UiSettings { get; } = new UiSettings();
 
-        /// <summary>The region the map shows, as last moved to.</summary>
-        public MapSpan VisibleRegion
-        {
-            get => _visibleRegion;
-            private set { _visibleRegion = value; OnPropertyChanged(); }
-        }
-
         public event EventHandler<InfoWindowClickedEventArgs> InfoWindowClicked;
 
         public void MoveToRegion(MapSpan region, bool animate = true)
         {
-            VisibleRegion = region ?? throw new ArgumentNullException(nameof(region));
+            if (region == null) throw new ArgumentNullException(nameof(region));
         }
 
         /// <summary>A tap on a pin's info window; false when the pin is not on this map.</summary>

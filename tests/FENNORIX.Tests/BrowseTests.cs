@@ -123,7 +123,10 @@ namespace FENNORIX.Tests
             Assert.Equal("Showroom Navigli", room.Element.Name);
             Assert.Equal("Milano", room.Element.Positions.Single().City);
             Assert.Equal(new[] { "photo-3.png", "photo-4.png" }, room.Gallery.Select(g => g.Target.Split('/').Last()));
-            AppFixture.Tap(room.OpenPhone);
+            // The phone button of the page is enabled, and dials.
+            var phone = Tree(f.PageIs<ShowroomDetailPage>()).OfType<ImageButton>().Single(b => b.Command == room.OpenPhone);
+            Assert.True(phone.IsEnabled, "the phone button is disabled");
+            AppFixture.Tap(phone.Command);
             Assert.True(Phone.WaitFor(() => Has(PhoneDialer.Dialed, "tel:+39 02 0000301")));
         }
 

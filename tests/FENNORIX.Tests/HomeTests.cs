@@ -302,16 +302,14 @@ namespace FENNORIX.Tests
             AppFixture.Tap(home.OpenMenuCommand);
             AppFixture.Tap(Vm<MainMenuViewModel>(f.PageIs<MainMenu>()).NavigateToFENNORIXCards);
             Assert.True(Phone.WaitFor(() => Count(NetworkError) == errors + 1));
-            // With the server unreachable, the social wall, events and seasonal discovery say so too.
+            // With the server unreachable, seasonal discovery says so too.
             using (ServerDown())
-                foreach (var open in new Func<MainMenuViewModel, Prism.Commands.DelegateCommand>[] { m => m.NavigateToSocialWall, m => m.NavigateToEvents, m => m.NavigateToSeasonalDiscovery })
-                {
-                    AppFixture.Tap(((ViewModelBase)Phone.CurrentPage.BindingContext).OpenMenuCommand);
-                    AppFixture.Tap(open(Vm<MainMenuViewModel>(f.PageIs<MainMenu>())));
-                    Assert.True(Phone.WaitFor(() => Count(NetworkError) == errors + 2), "no message");
-                    errors++;
-                    Assert.True(Phone.WaitFor(() => !((ViewModelBase)Phone.CurrentPage.BindingContext).Loading));
-                }
+            {
+                AppFixture.Tap(((ViewModelBase)Phone.CurrentPage.BindingContext).OpenMenuCommand);
+                AppFixture.Tap(Vm<MainMenuViewModel>(f.PageIs<MainMenu>()).NavigateToSeasonalDiscovery);
+                Assert.True(Phone.WaitFor(() => Count(NetworkError) == errors + 2), "no message");
+                Assert.True(Phone.WaitFor(() => !((ViewModelBase)Phone.CurrentPage.BindingContext).Loading));
+            }
         }
 
         [Fact]

@@ -22,8 +22,25 @@ class App
     public Queue<string> Answers = new Queue<string>();
     /// <summary>The buttons pressed, one per message box that was shown.</summary>
     public List<string> Asked = new List<string>();
-    /// <summary>Files to pick in the coming file dialogs, in order.</summary>
+    /// <summary>Files to pick in the coming file dialogs, in order (null presses Cancel).</summary>
     public Queue<string> Files = new Queue<string>();
+
+    readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 30 };
+
+    /// <summary>Answers the coming dialogs of this thread; the file dialogs with the given files.</summary>
+    App(string[] files)
+    {
+        foreach (string f in files) Files.Enqueue(f);
+        timer.Tick += Answer;
+        timer.Start();
+    }
+
+    /// <summary>Writes the two input files beside the program; null removes one.</summary>
+    static void Beside(string tmc, string readings)
+    {
+        foreach (var f in new[] { Tuple.Create("TMC_Identification.csv", tmc), Tuple.Create("Readings.csv", readings) })
+            if (f.Item2 == null) File.Delete(Dir + f.Item1); else File.WriteAllText(Dir + f.Item1, f.Item2);
+    }
 
     /// <summary>Writes the files beside the program (null removes them), opens Form1 and runs the
     /// test; the file dialogs, if any, are answered with the given files.</summary>
@@ -32,15 +49,10 @@ class App
         Exception failure = null;
         var t = new Thread(() =>
         {
-            var a = new App();
-            foreach (string f in files) a.Files.Enqueue(f);
-            var timer = new System.Windows.Forms.Timer { Interval = 30 };
-            timer.Tick += a.Answer;
-            timer.Start();
+            var a = new App(files);
             try
             {
-                foreach (var f in new[] { Tuple.Create("TMC_Identification.csv", tmc), Tuple.Create("Readings.csv", readings) })
-                    if (f.Item2 == null) File.Delete(Dir + f.Item1); else File.WriteAllText(Dir + f.Item1, f.Item2);
+                Beside(tmc, readings);
                 a.F = new Form1();
                 a.F.Show();
                 Application.DoEvents();
@@ -49,7 +61,7 @@ class App
             catch (Exception e) { failure = e; }
             finally
             {
-                timer.Stop();
+                a.timer.Stop();
                 if (a.F != null) a.F.ProgramAbort = true;
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
             }
@@ -60,14 +72,37 @@ class App
         if (failure != null) throw new Exception(failure.Message, failure);
     }
 
+    /// <summary>Starts Form1 as Program.Main does, with no files beside the program, answers the
+    /// file dialogs with the given files; true when the program ends within 20 seconds.</summary>
+    public static bool Ends(params string[] files)
+    {
+        var t = new Thread(() =>
+        {
+            var a = new App(files);
+            Beside(null, null);
+            a.F = new Form1();
+            Application.Run(a.F);
+            a.timer.Stop();
+        }) { IsBackground = true };
+        t.SetApartmentState(ApartmentState.STA);
+        t.Start();
+        return t.Join(20000);
+    }
+
     void Answer(object sender, EventArgs e)
     {
         // Mono's file dialog: the file name box and the Open button.
         OpenFileDialog dialog = F == null ? null : F.CommonDialogOpen;
         if (dialog != null && Files.Count > 0 && Get<Form>(dialog, "form").Visible)
         {
-            Get<ComboBox>(dialog, "fileNameComboBox").Text = Files.Dequeue();
-            Get<Button>(dialog, "openSaveButton").PerformClick();
+            string file = Files.Dequeue();
+            if (file == null)
+                Get<Button>(dialog, "cancelButton").PerformClick();
+            else
+            {
+                Get<ComboBox>(dialog, "fileNameComboBox").Text = file;
+                Get<Button>(dialog, "openSaveButton").PerformClick();
+            }
         }
         foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
         {

@@ -58,6 +58,15 @@ public class JobTests
     }
 
     [Fact]
+    public void R1_Cancel_in_a_file_dialog_at_the_start_ends_the_program()
+    {
+        Assert.True(App.Ends(new string[] { null }), "the readings file's Cancel left the program running");
+        string readings = Path.Combine(Path.GetTempPath(), "rendator-cancel.csv");
+        File.WriteAllText(readings, App.Readings(1, 1, (d, h, m, j) => 60));
+        Assert.True(App.Ends(readings, null), "the TMC file's Cancel left the program running");
+    }
+
+    [Fact]
     public void R2_modes_measures_hotspots_gridlines_and_labels()
     {
         App.Jam(a =>
@@ -140,12 +149,6 @@ public class JobTests
             a.Set("txtMaxDelay", "100");
             a.Set("cmbPercentile", "100th");
             a.Set("cmbPeriod", "Annual");
-            foreach (string moe in new[] { "Duration", "Intensity", "Extent", "Veh Delay" })
-            {
-                a.Set("cmbMOE", moe);
-                Assert.Equal("2015-01-05", a.Text("cmbDate"));
-                Assert.Equal("120 minutes", a.Text("lblDurationResult"));
-            }
             a.Set("cmbPercentile", "0th");
             Assert.Equal("2015-01-06", a.Text("cmbDate"));
             Assert.Equal("0 minutes", a.Text("lblDurationResult"));

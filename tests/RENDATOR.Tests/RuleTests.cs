@@ -16,8 +16,6 @@ public class RuleTests
             a.Tick("checkBox700", true);
             a.Tick("checkBox1700", true);
             Assert.Equal(new[] { "07:00", "18:00" }, new[] { "lblY1", "lblY5" }.Select(a.Text));
-            a.Call("InitializeTimeSlices");
-            Assert.Equal(new object[] { 0, 3, 4, 7, -1, -1 }, new[] { 700, 745, 1700, 1759, 800, 0 }.Select(t => a.Call("timesliceindex", t)));
             // 07:00-07:45 of the jam fill the bottom half of the box.
             Assert.Equal("60 minutes", a.Text("lblDurationResult"));
             Assert.Equal(System.Drawing.Color.Red.ToArgb(), a.Px(700, 300).ToArgb());

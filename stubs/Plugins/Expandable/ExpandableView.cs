@@ -1,7 +1,7 @@
 // Stand-in for ExpandableView (Expandable.ExpandableView). Written from the app's callers
 // (Views/EmployeesListPage*.xaml.cs), not from the library's source. A StackLayout that shows PrimaryView
-// and, while IsExpanded, a SecondaryView made from SecondaryViewTemplate; a tap on the primary view toggles
-// it when IsTouchToExpandEnabled. There is no animation engine here, so the lengths are only kept.
+// and, while IsExpanded, a view made from SecondaryViewTemplate. There is no animation engine here, so the
+// lengths are only kept.
 using Xamarin.Forms;
 
 namespace Expandable
@@ -18,13 +18,7 @@ namespace Expandable
         public static readonly BindableProperty ExpandAnimationLengthProperty = BindableProperty.Create(nameof(ExpandAnimationLength), typeof(uint), typeof(ExpandableView), 250u);
         public static readonly BindableProperty CollapseAnimationLengthProperty = BindableProperty.Create(nameof(CollapseAnimationLength), typeof(uint), typeof(ExpandableView), 250u);
 
-        readonly TapGestureRecognizer tap = new TapGestureRecognizer();
         View secondary;
-
-        public ExpandableView()
-        {
-            tap.Tapped += (s, e) => { if (IsTouchToExpandEnabled) IsExpanded = !IsExpanded; };
-        }
 
         public View PrimaryView { get => (View)GetValue(PrimaryViewProperty); set => SetValue(PrimaryViewProperty, value); }
         public DataTemplate SecondaryViewTemplate { get => (DataTemplate)GetValue(SecondaryViewTemplateProperty); set => SetValue(SecondaryViewTemplateProperty, value); }
@@ -33,21 +27,12 @@ namespace Expandable
         public uint ExpandAnimationLength { get => (uint)GetValue(ExpandAnimationLengthProperty); set => SetValue(ExpandAnimationLengthProperty, value); }
         public uint CollapseAnimationLength { get => (uint)GetValue(CollapseAnimationLengthProperty); set => SetValue(CollapseAnimationLengthProperty, value); }
 
-        /// <summary>The view made from SecondaryViewTemplate, present while expanded.</summary>
-        public View SecondaryView => secondary;
-
         void SetPrimary(View old, View view)
         {
             if (old != null)
-            {
-                old.GestureRecognizers.Remove(tap);
                 Children.Remove(old);
-            }
             if (view != null)
-            {
-                view.GestureRecognizers.Add(tap);
                 Children.Insert(0, view);
-            }
         }
 
         /// <summary>Shows or hides the secondary view; a new template drops the view made from the old one.</summary>

@@ -37,13 +37,11 @@ namespace MixERP.Net.VCards.Models
     public class Telephone
     {
         public string Number { get; set; }
-        public TelephoneType Type { get; set; }
     }
 
     public class Email
     {
         public string EmailAddress { get; set; }
-        public EmailType Type { get; set; }
     }
 }
 
@@ -73,9 +71,9 @@ namespace MixERP.Net.VCards.Serializer
             if (!string.IsNullOrWhiteSpace(vcard.Organization)) Line("ORG", Esc(vcard.Organization));
             if (!string.IsNullOrWhiteSpace(vcard.Title)) Line("TITLE", Esc(vcard.Title));
             foreach (var t in (vcard.Telephones ?? Enumerable.Empty<Telephone>()).Where(t => !string.IsNullOrWhiteSpace(t?.Number)))
-                Line("TEL;TYPE=" + t.Type.ToString().ToUpperInvariant(), Esc(t.Number));
+                Line("TEL", Esc(t.Number));
             foreach (var e in (vcard.Emails ?? Enumerable.Empty<Email>()).Where(e => !string.IsNullOrWhiteSpace(e?.EmailAddress)))
-                Line("EMAIL;TYPE=" + e.Type.ToString().ToUpperInvariant(), Esc(e.EmailAddress));
+                Line("EMAIL", Esc(e.EmailAddress));
             if (vcard.Url != null) Line("URL", vcard.Url.OriginalString);
             Line("END", "VCARD");
             return sb.ToString();

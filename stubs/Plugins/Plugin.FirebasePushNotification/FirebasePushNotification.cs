@@ -1,7 +1,7 @@
 // Stand-in for Plugin.FirebasePushNotification (CrossFirebasePushNotification.Current). Written from the
 // app's callers (App.xaml.cs: the three events, Subscribe, UnsubscribeAll), not from the library's source.
-// There is no push service here: topics are kept in memory, and the events fire through their own
-// Raise methods, as the platform does when a notification arrives or is tapped.
+// There is no push service here: topics are kept in memory, and OnNotificationOpened fires through
+// RaiseNotificationOpened, as the platform does when a notification is tapped.
 using System;
 using System.Collections.Generic;
 
@@ -42,9 +42,6 @@ namespace Plugin.FirebasePushNotification
         public event FirebasePushNotificationDataEventHandler OnNotificationReceived;
         public event FirebasePushNotificationResponseEventHandler OnNotificationOpened;
 
-        /// <summary>The topics this device is subscribed to.</summary>
-        public string[] SubscribedTopics { get { lock (topics) return topics.ToArray(); } }
-
         public void Subscribe(string topic)
         {
             lock (topics) if (!topics.Contains(topic)) topics.Add(topic);
@@ -54,12 +51,6 @@ namespace Plugin.FirebasePushNotification
         {
             lock (topics) topics.Clear();
         }
-
-        public void RaiseTokenRefresh(string token) =>
-            OnTokenRefresh?.Invoke(this, new FirebasePushNotificationTokenEventArgs(token));
-
-        public void RaiseNotificationReceived(IDictionary<string, object> data) =>
-            OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
 
         /// <summary>What the platform does when the user taps a notification carrying <paramref name="data"/>.</summary>
         public void RaiseNotificationOpened(IDictionary<string, object> data) =>

@@ -25,14 +25,7 @@ namespace Plugin.Media
     {
         static readonly byte[] smallPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEUlEQVR4nGM44OAARAxg8gAAIw4FASMu4KkAAAAASUVORK5CYII=");
-        static string Root
-        {
-            get
-            {
-                var device = Environment.GetEnvironmentVariable("FENNORIX_DEVICE_DIR");
-                return Path.Combine(string.IsNullOrEmpty(device) ? Path.Combine(Path.GetTempPath(), "fennorix-device") : device, "media");
-            }
-        }
+        static string Root => Path.Combine(Xamarin.Essentials.FileSystem.DeviceDirectory, "media");
 
         public bool IsCameraAvailable { get; set; } = true;
         public bool IsTakePhotoSupported { get; set; } = true;
@@ -85,11 +78,11 @@ namespace Plugin.Media.Abstractions
         public void Dispose() { }
     }
 
-    public enum MediaPickerModalPresentationStyle { FullScreen, OverFullScreen }
+    public enum MediaPickerModalPresentationStyle { FullScreen }
 
-    public enum CameraDevice { Rear, Front }
+    public enum CameraDevice { Rear }
 
-    public enum PhotoSize { Small, Medium, Large, Full, Custom, MaxWidthHeight }
+    public enum PhotoSize { MaxWidthHeight }
 
     public class PickMediaOptions
     {

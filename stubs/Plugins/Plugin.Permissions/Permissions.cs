@@ -53,7 +53,7 @@ namespace Plugin.Permissions
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum Permission { Unknown, Camera, LocationWhenInUse, MediaLibrary, Photos, Storage }
+    public enum Permission { Camera, LocationWhenInUse, MediaLibrary, Photos, Storage }
 
-    public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
+    public enum PermissionStatus { Denied, Granted, Unknown }
 }

@@ -1,7 +1,7 @@
 // Stand-in for WordPressPCL 1.x (WordPressClient, SetJWToken, Media.Create). Written from the app's caller
-// (ServerManager.AuthenticatedAddMedia) and the upload the backend expects (shared/gaps/server-api.md
-// "Image upload"), not from the library's source. Media.Create POSTs the raw bytes to <base>/media with
-// the bearer token, and returns the media object parsed from the JSON answer; a non-2xx answer throws.
+// (ServerManager.AuthenticatedAddMedia) and the upload the backend expects, not from the library's source.
+// Media.Create POSTs the raw bytes to <base>/media with the bearer token, and returns the media object
+// parsed from the JSON answer; a non-2xx answer throws.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -82,8 +82,6 @@ namespace WordPressPCL.Models
     public class MediaItem
     {
         [JsonProperty("id")] public int Id { get; set; }
-        [JsonProperty("source_url")] public string SourceUrl { get; set; }
-        [JsonProperty("mime_type")] public string MimeType { get; set; }
     }
 
     public class WPException : Exception

@@ -1,7 +1,7 @@
 // Stand-in for Xam.Plugin.WebView (FormsWebView and its navigation-started event). Written from the app's
 // caller (Controls/AuthenticatedWebView.cs and AuthenticatedWebViewPage), not from the library's source.
 // There is no browser engine here: a navigation raises OnNavigationStarted (which may cancel it), then
-// fetches the page with the registered headers; the address and the answer are kept for the host to read.
+// fetches the page with the registered headers; the answer is kept for the host to read.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -14,9 +14,6 @@ namespace Xam.Plugin.WebView.Abstractions
 {
     public class FormsWebView : View
     {
-        /// <summary>Headers sent by every FormsWebView whose EnableGlobalHeaders is true.</summary>
-        public static readonly Dictionary<string, string> GlobalRegisteredHeaders = new Dictionary<string, string>();
-
         public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(string), typeof(FormsWebView), null,
             propertyChanged: (b, o, n) => ((FormsWebView)b).Navigate(n as string, true));
 
@@ -42,8 +39,6 @@ namespace Xam.Plugin.WebView.Abstractions
 
         public event EventHandler<DecisionHandlerDelegate> OnNavigationStarted;
 
-        /// <summary>The address shown, or null when nothing is.</summary>
-        public string CurrentUrl { get; private set; }
         /// <summary>The fetch of the address shown: its status code and body (status 0 when it failed).</summary>
         public Task<(int Status, string Body)> CurrentPage { get; private set; }
 
@@ -62,7 +57,6 @@ namespace Xam.Plugin.WebView.Abstractions
         /// <summary>Empties the view.</summary>
         public void Clear()
         {
-            CurrentUrl = null;
             CurrentPage = null;
         }
 
@@ -84,7 +78,6 @@ namespace Xam.Plugin.WebView.Abstractions
 
         void Show(string uri)
         {
-            CurrentUrl = uri;
             CurrentPage = Fetch(uri);
         }
 
@@ -95,10 +88,7 @@ namespace Xam.Plugin.WebView.Abstractions
                 using (var http = new HttpClient(new HttpClientHandler { CookieContainer = cookies }))
                 {
                     var request = new HttpRequestMessage(HttpMethod.Get, uri);
-                    var headers = new Dictionary<string, string>(LocalRegisteredHeaders);
-                    if (EnableGlobalHeaders)
-                        foreach (var h in GlobalRegisteredHeaders) headers[h.Key] = h.Value;
-                    foreach (var h in headers) request.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    foreach (var h in LocalRegisteredHeaders) request.Headers.TryAddWithoutValidation(h.Key, h.Value);
                     using (var response = await http.SendAsync(request).ConfigureAwait(false))
                         return ((int)response.StatusCode, await response.Content.ReadAsStringAsync().ConfigureAwait(false));
                 }
