@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using MixERP.Net.VCards.Models;
-using MixERP.Net.VCards.Types;
 
 namespace MixERP.Net.VCards
 {
@@ -25,12 +24,9 @@ namespace MixERP.Net.VCards
     }
 }
 
-namespace MixERP.Net.VCards.Types
-{
-    public enum TelephoneType { Voice, Cell, Work, Home, Fax }
-
-    public enum EmailType { Internet, Work, Home }
-}
+// The app names this namespace in a using directive but uses nothing from it; a namespace exists for
+// the compiler only when it holds a type.
+namespace MixERP.Net.VCards.Types { internal static class NamespaceHolder { } }
 
 namespace MixERP.Net.VCards.Models
 {
