@@ -166,8 +166,6 @@ namespace AiForms.Effects
     /// <summary>A touch of the touch effect, at a point in the view's own coordinates.</summary>
     public class TouchEventArgs : EventArgs
     {
-        public TouchEventArgs(Point location) { Location = location; }
-
         public Point Location { get; }
     }
 }
