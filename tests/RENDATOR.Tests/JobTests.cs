@@ -147,7 +147,6 @@ public class JobTests
         {
             a.Click("btnImport");
             a.Set("txtMaxDelay", "100");
-            a.Set("cmbPercentile", "100th");
             a.Set("cmbPeriod", "Annual");
             a.Set("cmbPercentile", "0th");
             Assert.Equal("2015-01-06", a.Text("cmbDate"));
