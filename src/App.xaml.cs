@@ -166,11 +166,12 @@ namespace FENNORIX
 
         public static async void OpenRepostingFromNotification(int postId)
         {
-            // The id is always stored. Before startup finishes, OnInitialized picks it up once the
-            // first screen is chosen. After startup it navigates at once.
+            // Before startup finishes the id is stored, and OnInitialized picks it up once the
+            // first screen is chosen. After startup it navigates at once, and nothing is kept.
             notificationPostId = postId;
             if (isStarted)
             {
+                notificationPostId = -1;
                 // Notification events may arrive off the UI thread, and navigation has to run on
                 // the main thread.
                 Device.BeginInvokeOnMainThread(async () =>

@@ -29,12 +29,15 @@ namespace FENNORIX.Controls
         }
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
-            // Subscribes to the new command; Opacity changes only when it raises
-            // CanExecuteChanged.
+            // Subscribes to the new command and sets Opacity from it; later it changes when the
+            // command raises CanExecuteChanged.
             if (propertyName == nameof(Command))
             {
                 if (Command != null)
+                {
                     Command.CanExecuteChanged += Command_CanExecuteChanged;
+                    Command_CanExecuteChanged(Command, EventArgs.Empty);
+                }
             }
             base.OnPropertyChanged(propertyName);
         }

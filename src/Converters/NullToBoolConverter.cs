@@ -30,10 +30,9 @@ namespace FENNORIX.Converters
                     ret = list.Count != 0;
                 }
 
-                if (value is IEnumerable enumerable)
+                // Strings are IEnumerable too; they are judged below, so whitespace counts as empty.
+                if (value is IEnumerable enumerable && !(value is string))
                 {
-                    // Strings are IEnumerable too, so a string is judged here by its length. A
-                    // whitespace-only string therefore counts as non-empty.
                     ret = enumerable.Cast<object>().Count() != 0;
                 }
                 else

@@ -219,9 +219,9 @@ namespace FENNORIX.ServerComm
                 credentials.JWT = token.token;
                 CurrentCredentials = credentials;
 
-                // The token is only kept if the user profile can also be fetched.
-                // UpdateCurrentUserAsync is what writes both values to secure storage.
-                if (!await UpdateCurrentUserAsync())
+                // The token is only kept if the user profile can also be fetched, without another
+                // refresh. UpdateCurrentUserAsync is what writes both values to secure storage.
+                if (!await UpdateCurrentUserAsync(false))
                 {
                     throw new Exception("Unable to get user data");
                 }
@@ -238,9 +238,9 @@ namespace FENNORIX.ServerComm
             }
         }
 
-        private static async Task<bool> UpdateCurrentUserAsync()
+        private static async Task<bool> UpdateCurrentUserAsync(bool refreshable = true)
         {
-            var res = await AuthenticatedRequest<ServerUser>(HttpMethod.Get, ServerStrings.UserData);
+            var res = await AuthenticatedRequest<ServerUser>(HttpMethod.Get, ServerStrings.UserData, null, refreshable);
 
             if (res.Status != ServerStatus.OK)
             {
@@ -1050,8 +1050,8 @@ namespace FENNORIX.ServerComm
 
                     if (!string.IsNullOrWhiteSpace(linkHeader))
                     {
-                        linkHeader = linkHeader.Split(';').FirstOrDefault();
-                        linkHeader = linkHeader.Trim('<', '>');
+                        linkHeader = linkHeader.Split(',').FirstOrDefault(l => l.Contains("rel=\"next\""))?.Split(';').FirstOrDefault();
+                        linkHeader = linkHeader?.Trim(' ', '<', '>');
                         jsonResult.NextLink = linkHeader;
                     }
                 }

@@ -113,7 +113,9 @@ namespace FENNORIX.ViewModels {
         public async void OpenEmailAction() {
             if (!CanOpenEmail) return;
             // Only the recipient is filled in. Subject and body are left empty.
-            await Email.ComposeAsync("", "", Element.Email);
+            // A phone with no e-mail account can't compose; the tap then does nothing.
+            try { await Email.ComposeAsync("", "", Element.Email); }
+            catch (FeatureNotSupportedException) { }
         }
         public async void OpenImageAction (string image) {
             var navParams = new NavigationParameters();

@@ -73,8 +73,8 @@ namespace FENNORIX.ViewModels
             }
 
             // Both sides pass through MakeComparable, so matching follows whatever normalisation
-            // it applies. ToList fixes the result at this moment.
-            FilteredBrands = AvailableBrands.Where(a => a.Target.Name.MakeComparable().Contains(FilterText.MakeComparable())).ToList();
+            // it applies. ToList fixes the result at this moment; before the list loads it is null.
+            FilteredBrands = AvailableBrands?.Where(a => a.Target.Name.MakeComparable().Contains(FilterText.MakeComparable())).ToList();
             
         }
 

@@ -122,7 +122,9 @@ namespace FENNORIX.ViewModels
             if (string.IsNullOrWhiteSpace(employee.Email))
                 return;
             // Only the recipient is set. Subject and body are empty.
-            await Email.ComposeAsync("", "", new string[] { employee.Email });
+            // A phone with no e-mail account can't compose; the tap then does nothing.
+            try { await Email.ComposeAsync("", "", new string[] { employee.Email }); }
+            catch (FeatureNotSupportedException) { }
         }
 
         private async void ShareEmployeeAction(Employee employee)

@@ -154,7 +154,7 @@ namespace FENNORIX.ViewModels
             };
             // The leading slash makes this an absolute navigation, which replaces the navigation
             // stack so Back does not return to the login page.
-            await NonRepeatableNavigateAsync("/NavigationPage/MainPage");
+            await NonRepeatableNavigateAsync("/NavigationPage/MainPage", navigationParams);
         }
     }
 }

@@ -104,8 +104,8 @@ namespace FENNORIX.ViewModels
         }
 
         /// <summary>
-        /// Deletes each gallery file from disk and disposes it. The catch is per item, so one
-        /// failing file does not stop cleanup of the rest.
+        /// Deletes each gallery file and the header file from disk and disposes them. The catch is
+        /// per item, so one failing file does not stop cleanup of the rest.
         /// </summary>
         public override void Destroy()
         {
@@ -125,6 +125,17 @@ namespace FENNORIX.ViewModels
                         //error cleanning temp folder file
                     }
                     
+                }
+            if (CurrentHeaderFile != null)
+                try
+                {
+                    if (System.IO.File.Exists(CurrentHeaderFile.Path))
+                        System.IO.File.Delete(CurrentHeaderFile.Path);
+                    CurrentHeaderFile.Dispose();
+                }
+                catch (Exception)
+                {
+                    //error cleanning temp folder file
                 }
         }
 
@@ -189,9 +200,10 @@ namespace FENNORIX.ViewModels
                 ModalPresentationStyle = MediaPickerModalPresentationStyle.FullScreen
             });
 
-            // PickPhotoAsync returns null when the picker is cancelled, and assigning null here
-            // clears any header chosen before.
-            CurrentHeaderFile = selectedPhoto;
+            // PickPhotoAsync returns null when the picker is cancelled; the header chosen before
+            // then stays.
+            if (selectedPhoto != null)
+                CurrentHeaderFile = selectedPhoto;
         }
 
         private async void TakeHeaderPhotoAction()
@@ -218,7 +230,8 @@ namespace FENNORIX.ViewModels
                 SaveToAlbum = false
             });
 
-            CurrentHeaderFile = file;
+            if (file != null)
+                CurrentHeaderFile = file;
         }
 
         private async void SelectHeaderPhotoAction()
@@ -308,6 +321,9 @@ namespace FENNORIX.ViewModels
             if (x == null)
                 return;
             Gallery.Remove(x);
+            if (System.IO.File.Exists(photo.Path))
+                System.IO.File.Delete(photo.Path);
+            photo.Dispose();
         }
 
         #endregion

@@ -183,6 +183,7 @@ namespace FENNORIX.ViewModels
                     {
                         var r = await ServerManager.GetPostsDetailAsync(parameters.GetValue<int>("id"));
                         Post = r;
+                        Gallery = Post?.Gallery?.ConvertAll<Commandable<string>>(i => new Commandable<string>(i, OpenImageAction)) ?? new List<Commandable<string>>();
                     }
                     if (Post == null)
                         throw new Exception();

@@ -58,16 +58,17 @@ namespace FENNORIX.ViewModels
         /// </summary>
         private void FilterAction()
         {
-            // Always start from the full list so each run does not narrow an earlier result.
+            // Always start from the full list so each run does not narrow an earlier result. Before
+            // the posts load there is no list, and FilteredPosts stays null.
             IEnumerable<Commandable<Post>> auxList = AvailablePosts;
             if (!string.IsNullOrWhiteSpace(FilterText))
             {
-                auxList = auxList.Where(e => e.Target.Author.MakeComparable().Contains(FilterText.MakeComparable())
+                auxList = auxList?.Where(e => e.Target.Author.MakeComparable().Contains(FilterText.MakeComparable())
                                              || e.Target.Title.MakeComparable().Contains(FilterText.MakeComparable()));
             }
             if (FilterMine)
             {
-                auxList = auxList.Where(e => e.Target.Author.MakeComparable() == ServerManager.CurrentUser.Nickname.MakeComparable());
+                auxList = auxList?.Where(e => e.Target.Author.MakeComparable() == ServerManager.CurrentUser.Nickname.MakeComparable());
             }
             // The Where clauses are deferred and run each time the list is enumerated.
             FilteredPosts = auxList;

@@ -147,7 +147,7 @@ namespace FENNORIX.ViewModels
 
 		/// <summary>
 		/// Forward-geocodes the typed text, takes the first match, then reverse-geocodes it to get
-		/// a placemark. Loading is reset by hand before each return.
+		/// a placemark. Loading is reset by hand before each return and after a geocoder error.
 		/// </summary>
 		private async void SearchPositionAction()
         {
@@ -156,27 +156,37 @@ namespace FENNORIX.ViewModels
             if (string.IsNullOrEmpty(FilterLocationText))
                 return;
             Loading = true;
-            var locations = await Geocoding.GetLocationsAsync(FilterLocationText);
-            if (locations == null || locations.Count() == 0)
+            try
             {
+                var locations = await Geocoding.GetLocationsAsync(FilterLocationText);
+                if (locations == null || locations.Count() == 0)
+                {
+                    await DialogService.DisplayAlertAsync(AppResources.error, AppResources.geocodeErrorDescription, AppResources.popupDismiss);
+                    Loading = false;
+                    return;
+                }
+                var location = locations.First();
+                var addresses = await Geocoding.GetPlacemarksAsync(location);
+                if (addresses == null || addresses.Count() == 0)
+                {
+                    await DialogService.DisplayAlertAsync(AppResources.error, AppResources.geocodeErrorDescription, AppResources.popupDismiss);
+                    Loading = false;
+                    return;
+                }
+                var address = addresses.First();
+                CurrentPosition = address;
+                // The same ordering as the user-position search applies. FilterAction has already run
+                // with the placemark's Location.
+                CurrentPosition.Location = location;
+                Loading = false;
+            }
+            catch (Exception e)
+            {
+                // The geocoder can fail, e.g. with no network: reported as finding nothing.
+                GoogleAnalytics.Current.Tracker.SendException(e, false);
                 await DialogService.DisplayAlertAsync(AppResources.error, AppResources.geocodeErrorDescription, AppResources.popupDismiss);
                 Loading = false;
-                return;
             }
-            var location = locations.First();
-            var addresses = await Geocoding.GetPlacemarksAsync(location);
-            if (addresses == null || addresses.Count() == 0)
-            {
-                await DialogService.DisplayAlertAsync(AppResources.error, AppResources.geocodeErrorDescription, AppResources.popupDismiss);
-                Loading = false;
-                return;
-            }
-            var address = addresses.First();
-            CurrentPosition = address;
-            // The same ordering as the user-position search applies. FilterAction has already run
-            // with the placemark's Location.
-            CurrentPosition.Location = location;
-            Loading = false;
         }
 
 		public override void OnNavigatingTo(INavigationParameters parameters)

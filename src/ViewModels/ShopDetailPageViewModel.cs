@@ -140,7 +140,9 @@ namespace FENNORIX.ViewModels
             if (!CanOpenEmail)
                 return;
             // Opens a message with empty subject and body, addressed to the shop.
-            await Email.ComposeAsync("", "", Element.Email);
+            // A phone with no e-mail account can't compose; the tap then does nothing.
+            try { await Email.ComposeAsync("", "", Element.Email); }
+            catch (FeatureNotSupportedException) { }
         }
 
         public async void OpenImageAction(string image)

@@ -34,7 +34,7 @@ namespace FENNORIX.ViewModels
         public IEnumerable<Commandable<Shop>> FilteredShops { get => _filteredShops; set => SetProperty(ref _filteredShops, value); }
 
         Shop _selectedShop;
-        public Shop SelectedShop { get => _selectedShop; set { RaisePropertyChanged(nameof(CanOpenInstagram)); RaisePropertyChanged(nameof(CanOpenFacebook)); RaisePropertyChanged(nameof(CanOpenWeb)); SetProperty(ref _selectedShop, value); } }
+        public Shop SelectedShop { get => _selectedShop; set { SetProperty(ref _selectedShop, value); RaisePropertyChanged(nameof(CanOpenInstagram)); RaisePropertyChanged(nameof(CanOpenFacebook)); RaisePropertyChanged(nameof(CanOpenWeb)); } }
 
         /// <summary>
         /// Rebuilds FilteredShops from AvailableShops. Both filters must match, and a blank filter

@@ -130,7 +130,9 @@ namespace FENNORIX.ViewModels
                 return;
 
             // Subject and body are left empty; only the recipient is filled in.
-            await Email.ComposeAsync("", "", new[] { Element.Email });
+            // A phone with no e-mail account can't compose; the tap then does nothing.
+            try { await Email.ComposeAsync("", "", new[] { Element.Email }); }
+            catch (FeatureNotSupportedException) { }
         }
 
         public async void OpenImageAction(string image)

@@ -219,7 +219,7 @@ namespace FENNORIX.ViewModels
                     // Cleared before returning because no navigation happens on this path.
                     alreadyNavigating = false;
 
-                    if (parameters.ContainsKey("url"))
+                    if (parameters != null && parameters.ContainsKey("url"))
                         await Xamarin.Essentials.Launcher.TryOpenAsync(parameters.GetValue<string>("url"));
                     return;
                 }

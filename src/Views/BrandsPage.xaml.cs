@@ -58,8 +58,8 @@ namespace FENNORIX.Views
                 // skipped.
                 if (collection.Height <= 0) return;
 
-                // Assumption: 1 row = 30dp (1.875 rem)
-                myViewModel.SublistRows = (int) Math.Floor(collection.Height / 30);
+                // Assumption: 1 row = 30dp (1.875 rem); a list lower than one row still shows one.
+                myViewModel.SublistRows = Math.Max(1, (int) Math.Floor(collection.Height / 30));
             }
             else if (e.PropertyName == "ItemsSource")
             {

@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Essentials' Launcher, PhoneDialer, Email, Share and Map, as the phone app calls
 // them. Written from the app's callers, not from the library's source. Nothing outside is opened here: each
 // records what the phone would open (a URI, "tel:…", "mailto:…", "geo:…", or the share request) and returns.
+// Email.Supported false plays a phone with no e-mail account: composing throws FeatureNotSupportedException.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -50,13 +51,21 @@ namespace Xamarin.Essentials
         /// <summary>The messages composed, in order, as "mailto:to1,to2?subject=…&amp;body=…".</summary>
         public static readonly List<string> Composed = new List<string>();
 
+        /// <summary>Whether the phone has an e-mail account to compose with.</summary>
+        public static bool Supported = true;
+
         public static Task ComposeAsync(string subject, string body, params string[] to)
         {
+            if (!Supported) throw new FeatureNotSupportedException();
             var mailto = "mailto:" + string.Join(",", (to ?? new string[0]).Where(a => !string.IsNullOrWhiteSpace(a)))
                 + "?subject=" + Uri.EscapeDataString(subject ?? "") + "&body=" + Uri.EscapeDataString(body ?? "");
             lock (Composed) Composed.Add(mailto);
             return Task.CompletedTask;
         }
+    }
+
+    public class FeatureNotSupportedException : NotSupportedException
+    {
     }
 
     public static class Share

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using FENNORIX;
@@ -120,6 +121,31 @@ namespace FENNORIX.Tests
         {
             Tap(AtLogin().LoginAsGuest);
             return (MainPageViewModel)PageIs<MainPage>().BindingContext;
+        }
+
+        /// <summary>Puts a client into ServerManager whose every request goes through <paramref name="answer"/>,
+        /// which may send it on to the server; disposing puts the app's own client back.</summary>
+        public static IDisposable Intercept(Func<HttpRequestMessage, Func<Task<HttpResponseMessage>>, Task<HttpResponseMessage>> answer)
+        {
+            var field = typeof(ServerManager).GetField("_client", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var own = field.GetValue(null);
+            field.SetValue(null, new HttpClient(new Through(answer)));
+            return new Restore(() => field.SetValue(null, own));
+        }
+
+        class Through : DelegatingHandler
+        {
+            readonly Func<HttpRequestMessage, Func<Task<HttpResponseMessage>>, Task<HttpResponseMessage>> answer;
+            public Through(Func<HttpRequestMessage, Func<Task<HttpResponseMessage>>, Task<HttpResponseMessage>> answer) : base(new HttpClientHandler()) { this.answer = answer; }
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken token) =>
+                answer(request, () => base.SendAsync(request, token));
+        }
+
+        class Restore : IDisposable
+        {
+            readonly Action restore;
+            public Restore(Action restore) { this.restore = restore; }
+            public void Dispose() => restore();
         }
 
         /// <summary>Opens a page by its registered name through the app's own App.NavigateRoot.</summary>

@@ -85,6 +85,10 @@ namespace FENNORIX.Tests
             Assert.Equal("Via Brera 10", shop.Element.Positions.Single().Address);
             Assert.Equal(new[] { "Alba Knit", "Borealis" }, shop.Element.Brands);
             Assert.Equal("Shop online", shop.Element.ShopLinks.Single().Name);
+            // A phone with no e-mail account composes nothing, and the app goes on.
+            Email.Supported = false;
+            try { AppFixture.Tap(shop.OpenEmail); }
+            finally { Email.Supported = true; }
             AppFixture.Tap(shop.OpenPhone);
             AppFixture.Tap(shop.OpenEmail);
             AppFixture.Tap(shop.OpenWeb);
@@ -133,13 +137,27 @@ namespace FENNORIX.Tests
         [Fact]
         public void BrandsFilteredThenABrandsShopsAndShowroomsOnTheMapOpenOne()
         {
-            AppFixture.Tap(f.AsGuest().NavigateToBrands);
-            var page = f.PageIs<BrandsPage>();
-            var vm = Loaded(Vm<BrandsPageViewModel>(page));
-            Assert.True(Phone.WaitFor(() => vm.FilteredBrands != null), "no brands shown");
-            Assert.Equal(7, vm.AvailableBrands.Count());
-            vm.FilterText = "alba";
+            // The brands come from the server once a run; a filter typed before they arrive applies when they do.
+            typeof(ServerManager).GetField("brandsCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            var arrived = new System.Threading.Tasks.TaskCompletionSource<bool>();
+            BrandsPage page;
+            BrandsPageViewModel vm;
+            using (AppFixture.Intercept(async (request, send) =>
+            {
+                if (request.RequestUri.AbsolutePath.EndsWith("/brand_taxcbi")) await arrived.Task;
+                return await send();
+            }))
+            {
+                AppFixture.Tap(f.AsGuest().NavigateToBrands);
+                page = f.PageIs<BrandsPage>();
+                vm = Vm<BrandsPageViewModel>(page);
+                Assert.True(Phone.WaitFor(() => vm.SublistRows > 0), "the list has no rows");
+                vm.FilterText = "alba";
+                arrived.SetResult(true);
+                Loaded(vm);
+            }
             var alba = Assert.Single(vm.FilteredBrands);
+            Assert.Equal(7, vm.AvailableBrands.Count());
             Open(alba);
             Assert.True(Phone.WaitFor(() => vm.SelectedBrand?.Name == "Alba Knit" && !vm.Loading));
             Assert.Equal(new[] { "Atelier Brera", "Maison Ouest", "Showroom Navigli", "Spazio Tessile" },
@@ -249,6 +267,16 @@ namespace FENNORIX.Tests
             AppFixture.Tap(rooms.SearchPositionCommand);
             Assert.True(Phone.WaitFor(() => Alerts("geocodeErrorDescription") == before + 3 && !rooms.Loading));
             Assert.Null(rooms.CurrentPosition);
+            // A geocoder that fails (here its look-ups throw, as with no network) gives the same message.
+            var places = Geocoding.Places;
+            try
+            {
+                Geocoding.Places = null;
+                rooms.FilterLocationText = "Bologna";
+                AppFixture.Tap(rooms.SearchPositionCommand);
+                Assert.True(Phone.WaitFor(() => Alerts("geocodeErrorDescription") == before + 4 && !rooms.Loading));
+            }
+            finally { Geocoding.Places = places; }
         }
 
         [Fact]

@@ -142,6 +142,25 @@ namespace FENNORIX.Tests
         }
 
         [Fact]
+        public void ARefreshWhoseProfileIsRefusedTooSignsOutAfterOneLogin()
+        {
+            f.SignIn("associate", "associate-pass-5");
+            var logins = 0;
+            using (AppFixture.Intercept(async (request, send) =>
+            {
+                if (request.RequestUri.AbsolutePath.EndsWith("/jwt-auth/v1/token")) System.Threading.Interlocked.Increment(ref logins);
+                return request.RequestUri.AbsolutePath.EndsWith("/users/me") ? new System.Net.Http.HttpResponseMessage(System.Net.HttpStatusCode.Unauthorized) : await send();
+            }))
+            {
+                Credentials.JWT = "forgotten-by-the-server";
+                f.Navigate("/NavigationPage/RepostingPage");
+                f.PageIs<LoginPage>();
+                Assert.Equal(1, logins);
+            }
+            Assert.Null(ServerManager.CurrentUser);
+        }
+
+        [Fact]
         public void ThePermissionTableOpensEachRestrictedPageToItsUserTypes()
         {
             var members = new[] { "AffiliationCategoriesPage", "AffiliationsPage", "ImageWallPage", "WallImageDetailPage" };

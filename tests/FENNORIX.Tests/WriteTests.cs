@@ -161,6 +161,28 @@ namespace FENNORIX.Tests
             finally { CrossMedia.PhotoPath = null; Pick(null); }
         }
 
+        [Fact]
+        public void Reposting_AFilterSetWhileThePostsLoadAppliesWhenTheyArrive()
+        {
+            AppFixture.Tap(f.SignIn("brand", "brand-pass-3").OpenMenuCommand);
+            var menu = (MainMenuViewModel)f.PageIs<MainMenu>().BindingContext;
+            var arrived = new System.Threading.Tasks.TaskCompletionSource<bool>();
+            using (AppFixture.Intercept(async (request, send) =>
+            {
+                if (request.RequestUri.AbsolutePath.EndsWith("/reposting")) await arrived.Task;
+                return await send();
+            }))
+            {
+                AppFixture.Tap(menu.NavigateToReposting);
+                var list = (RepostingPageViewModel)f.PageIs<RepostingPage>().BindingContext;
+                list.FilterMine = true;
+                arrived.SetResult(true);
+                var mine = Loaded(list).FilteredPosts.ToList();
+                Assert.Contains(mine, p => p.Target.Title == "Evento in showroom");
+                Assert.All(mine, p => Assert.Equal("BrunoG", p.Target.Author));
+            }
+        }
+
         /// <summary>After the start a tap opens the post at once; an id that isn't a number is ignored.
         /// (Before the start App only keeps the id, and OnInitialized opens it in place of the main page.)</summary>
         [Fact]
@@ -173,6 +195,9 @@ namespace FENNORIX.Tests
             var detail = (PostDetailPageViewModel)f.PageIs<PostDetailPage>().BindingContext;
             Until(() => detail.Comments != null && !detail.Loading, "the post did not load");
             Assert.Equal(("Evento in showroom", "BrunoG"), (detail.Post.Title, detail.Post.Author));
+            Assert.Equal(new[] { "photo-4.png" }, detail.Gallery.Select(g => g.Target.Split('/').Last()));
+            // Nothing is kept that a later start of the app in this process would open again.
+            Assert.Equal(-1, typeof(FENNORIX.App).GetField("notificationPostId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
 
             // Its author (BrunoG) has showrooms and no shop.
             AppFixture.Tap(detail.OpenUserElement, detail.Post.AuthorId);
