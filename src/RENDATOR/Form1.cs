@@ -612,7 +612,7 @@ namespace RENDATOR
                         extskipdir = j;
                     }
                 }
-                lblExtentResult.Text = maxextent.ToString("0.0") + " miles";
+                lblExtentResult.Text = chkProportional.Checked ? maxextent.ToString("0.0") + " miles" : maxextent.ToString("0") + " segments";
 
                 // code used to highlight critical segments
                 if ((NumberOfHours() > 0) & chkHotspots.Checked & (extskipdir > 0))
@@ -1034,8 +1034,8 @@ namespace RENDATOR
                     {
                         if ((288 / (RelevantTMC.Count - 1)) < 3)
                         {
-                            g1.FillRectangle(whitebrush, 580 + 288 * ((((float)Annual[dayselectionnumber].DurationY - 1f)) / (RelevantTMC.Count - 1)), 338 - 288 * ((float)Annual[dayselectionnumber].DurationZ / (float)totaltimestamps), (288 / (RelevantTMC.Count - 1)), 288 * ((float)Annual[dayselectionnumber].DurationX / (float)(60 * NumberOfHours())));
-                            g2.FillRectangle(whitebrush, 750 * ((((float)Annual[dayselectionnumber].DurationY - 1f)) / (RelevantTMC.Count - 1)), 750 - 750 * ((float)Annual[dayselectionnumber].DurationZ / (float)totaltimestamps), (750 / (RelevantTMC.Count - 1)), 750 * ((float)Annual[dayselectionnumber].DurationX / (float)(60 * NumberOfHours())));
+                            g1.FillRectangle(whitebrush, 580 + 288 * ((((float)Annual[dayselectionnumber].DurationY - 1f)) / (RelevantTMC.Count - 1)), 338 - 288 * ((float)Annual[dayselectionnumber].DurationZ / (float)totaltimestamps), 3, 288 * ((float)Annual[dayselectionnumber].DurationX / (float)(60 * NumberOfHours())));
+                            g2.FillRectangle(whitebrush, 750 * ((((float)Annual[dayselectionnumber].DurationY - 1f)) / (RelevantTMC.Count - 1)), 750 - 750 * ((float)Annual[dayselectionnumber].DurationZ / (float)totaltimestamps), 3, 750 * ((float)Annual[dayselectionnumber].DurationX / (float)(60 * NumberOfHours())));
                         }
                         else
                         {

@@ -51,18 +51,18 @@ namespace RENDATOR
         }
         private wdata[][] replace(wdata[][] wmatrix1, wdata[][] wmatrix2, int start, int end, int rowid)
         {
-            // Columns run from start up to but not including end.
-            for (int i = start; i < end; i++)
+            // Columns run from start to end, both included; the callers pass the last column.
+            for (int i = start; i <= end; i++)
             {
-                for (int j = 0; j < wmatrix2[rowid].Length; j++)
-                {
-                    wmatrix1[rowid][i].speed = wmatrix2[rowid][j].speed;
-                }
+                wmatrix1[rowid][i].speed = wmatrix2[rowid][i].speed;
             }
             return wmatrix1;
         }
         private wdata[] wavedec(wdata[] wrow, int level)
         {
+            // The shared lists are emptied first, so each call's filters hold six coefficients.
+            Lo_D.Clear();
+            Hi_D.Clear();
             Lo_D.Add(0.035226291882101);
             Lo_D.Add(-0.085441273882241);
             Lo_D.Add(-0.135011020010391);

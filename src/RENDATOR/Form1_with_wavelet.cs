@@ -236,8 +236,10 @@ namespace RENDATOR
 
 		private void Form1_Load(object sender, EventArgs e)
 		{
-			b1 = new Bitmap(Width, Height, CreateGraphics());
-			b2 = new Bitmap(750, 750, CreateGraphics());
+			Graphics formgraphics = CreateGraphics();
+			b1 = new Bitmap(Width, Height, formgraphics);
+			b2 = new Bitmap(750, 750, formgraphics);
+			formgraphics.Dispose();
 			g1 = Graphics.FromImage(b1);
 			g2 = Graphics.FromImage(b2);
 			// Scratch files go in a temp folder under the roaming application data folder, which
@@ -867,6 +869,15 @@ namespace RENDATOR
 				}
 			}
 			FileClose(1);
+			// With no record kept there is no date to select: the import has failed, and the
+			// import controls are open again, as after a format error.
+			if (cmbDate.Items.Count == 0)
+			{
+				groupBox1.Enabled = true;
+				btnImport.Enabled = true;
+				TMCReadError = true;
+				return;
+			}
 			cmbDate.SelectedIndex = 0;
 			double[,] corList;
 			if (foa == true)

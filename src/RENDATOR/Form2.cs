@@ -285,6 +285,8 @@ namespace RENDATOR
             this.clbox1.TabIndex = 40;
             this.clbox1.ScrollAlwaysVisible = true;
             this.clbox1.SelectedIndexChanged += new System.EventHandler(this.clbox1_SelectedChanged);
+            // ItemCheck comes before the box keeps the new state, so the rebuild runs after it.
+            this.clbox1.ItemCheck += (s, e) => this.BeginInvoke(new System.EventHandler(this.clbox1_SelectedChanged), s, e);
 
         }
 
@@ -522,12 +524,14 @@ namespace RENDATOR
         }
 
         /// <summary>
-        /// Each selection change rebuilds the map from the checked items. clear() first restores
+        /// A selection or tick rebuilds the map from the checked items. clear() first restores
         /// blue markers and blue links, then checked rows turn red. Rows are matched to items by
         /// id, so every row with a checked id is highlighted.
         /// </summary>
         private void clbox1_SelectedChanged(object sender, EventArgs e)
         {
+            // A zoom step stops at MaxZoom, so the zoom is set back at the end.
+            double zoom = gMapControl1.Zoom;
             clear();
             List<CSVrow> selected_rows = new List<CSVrow>();
             for (int i = 0; i < dc.rows.Count; i++)
@@ -646,6 +650,8 @@ namespace RENDATOR
                 }
                 polygonOverlay.Polygons.Add(gps[i]);
             }
+            // The overlays that clear() added still hold the replaced blue markers.
+            gMapControl1.Overlays.Clear();
             gMapControl1.Overlays.Add(markersOverlay);
             gMapControl1.Overlays.Add(polygonOverlay);
             GMapOverlay milemarkersOverlay = new GMapOverlay("milemarkers");
@@ -676,6 +682,7 @@ namespace RENDATOR
             }
             gMapControl1.Zoom++;
             gMapControl1.Zoom--;
+            gMapControl1.Zoom = zoom;
         }
 
         /// <summary>
@@ -808,12 +815,12 @@ namespace RENDATOR
             {
                 int newX = (int)getGMapX(milepoints[i]);
                 int newY = (int)getGMapY(milepoints[i]);
-                // The label x is turned into a map-local x as at load, here with an offset of 45
-                // instead of 50.
-                Point p1 = new Point(labelpoints[i].X - 45, 0);
+                // The label x is turned into a map-local x as at load.
+                Point p1 = new Point(labelpoints[i].X - 50, 0);
                 Point p2 = new Point(newX, newY);
                 g2.DrawLine(bluePen, p1, p2);
             }
+            bluePen.Dispose();
         }
 
         /// <summary>
@@ -958,6 +965,13 @@ namespace RENDATOR
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            // The chart bitmap and the two Graphics made at load are released with the form.
+            if (disposing && (g != null))
+            {
+                pictureBox1.Image.Dispose();
+                g.Dispose();
+                g2.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -182,6 +182,13 @@ public class JobTests
             var links = App.Get<GMapPolygon[]>(f2, "gps");
             Assert.Equal(new[] { Color.Blue, Color.Red, Color.Blue }, links.Select(l => l.Stroke.Color));
             Assert.Equal(2, App.Get<List<GMarkerGoogle>>(f2, "gms").Count(m => m.Type == GMarkerGoogleType.red_small));
+            // Unticking and ticking the selected row redraws as well.
+            list.SetItemChecked(1, false);
+            Application.DoEvents();
+            Assert.All(links, l => Assert.Equal(Color.Blue, l.Stroke.Color));
+            list.SetItemChecked(1, true);
+            Application.DoEvents();
+            Assert.Equal(Color.Red, links[1].Stroke.Color);
             App.Get<Button>(f2, "zoominbutton").PerformClick();
             Assert.Equal(13, map.Zoom);
             App.Get<Button>(f2, "zoomoutbutton").PerformClick();
@@ -192,6 +199,8 @@ public class JobTests
             Assert.All(links, l => Assert.False(l.IsVisible));
             App.Call(App.Get<CheckBox>(f2, "markercheck"), "OnClick", System.EventArgs.Empty);
             Assert.All(App.Get<List<GMarkerGoogle>>(f2, "gms"), m => Assert.False(m.IsVisible));
+            // Only the green mile markers stay on the map.
+            Assert.All(map.Overlays.SelectMany(o => o.Markers).Where(m => m.IsVisible), m => Assert.Equal(GMarkerGoogleType.green_small, ((GMarkerGoogle)m).Type));
             App.Get<Button>(f2, "backbutton").PerformClick();
             Assert.True(f2.IsDisposed);
         });

@@ -58,6 +58,13 @@ public class RuleTests
             Assert.False(a.Get<bool>("DataImported"));
             Assert.True(a.Get<Button>("btnImport").Enabled);
         });
+        // Readings of no segment of the file: nothing is kept, no day is drawn, and import is open again.
+        App.Run(App.Tmc(1, 1), App.Readings(1, 3, (d, h, m, j) => j == 3 ? 60 : (double?)null), a =>
+        {
+            a.Click("btnImport");
+            Assert.False(a.Get<bool>("DataImported"));
+            Assert.True(a.Get<Button>("btnImport").Enabled);
+        });
     }
 
     [Fact]
