@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using RENDATOR;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: time slices, a day's readings, the import, the ranking.</summary>
+/// <summary>The rules the features rest on: time slices, a day's readings, the import, the ranking.</summary>
 public class RuleTests
 {
     [Fact]

@@ -9,13 +9,13 @@ using GMap.NET.WindowsForms.Markers;
 using RENDATOR;
 using Xunit;
 
-/// <summary>One test per job R1-R7, from Form1 as the program starts it.</summary>
-public class JobTests
+/// <summary>One test per feature, from Form1 as the program starts it.</summary>
+public class FeatureTests
 {
     static readonly int Red = Color.Red.ToArgb(), Blue = Color.Blue.ToArgb(), Yellow = Color.Yellow.ToArgb(), Black = Color.Black.ToArgb();
 
     [Fact]
-    public void R1_R2_loads_files_beside_the_program_imports_and_draws_the_box()
+    public void Loads_files_beside_the_program_imports_and_draws_the_box()
     {
         App.Jam(a =>
         {
@@ -34,9 +34,9 @@ public class JobTests
     }
 
     [Fact]
-    public void R1_asks_for_the_files_when_none_lie_beside_the_program()
+    public void Asks_for_the_files_when_none_lie_beside_the_program()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "rendator-r1"), empty = Path.Combine(dir, "cwd");
+        string dir = Path.Combine(Path.GetTempPath(), "rendator-dialogs"), empty = Path.Combine(dir, "cwd");
         Directory.CreateDirectory(empty);
         string main = Path.Combine(dir, "May.csv"), tmc = Path.Combine(dir, "Segments.csv");
         File.WriteAllText(tmc, App.Tmc(1, 2));
@@ -58,7 +58,7 @@ public class JobTests
     }
 
     [Fact]
-    public void R1_Cancel_in_a_file_dialog_at_the_start_ends_the_program()
+    public void Cancel_in_a_file_dialog_at_the_start_ends_the_program()
     {
         Assert.True(App.Ends(new string[] { null }), "the readings file's Cancel left the program running");
         string readings = Path.Combine(Path.GetTempPath(), "rendator-cancel.csv");
@@ -67,7 +67,7 @@ public class JobTests
     }
 
     [Fact]
-    public void R2_modes_measures_hotspots_gridlines_and_labels()
+    public void Modes_measures_hotspots_gridlines_and_labels()
     {
         App.Jam(a =>
         {
@@ -98,7 +98,7 @@ public class JobTests
     }
 
     [Fact]
-    public void R3_date_hours_months_sliders_from_file_and_cutoff_model()
+    public void Date_hours_months_sliders_from_file_and_cutoff_model()
     {
         App.Jam(a =>
         {
@@ -141,7 +141,7 @@ public class JobTests
     }
 
     [Fact]
-    public void R4_annual_ranking_by_each_measure_and_the_variability_chart()
+    public void Annual_ranking_by_each_measure_and_the_variability_chart()
     {
         App.Jam(a =>
         {
@@ -163,7 +163,7 @@ public class JobTests
     }
 
     [Fact]
-    public void R5_detail_window_chart_segments_map_selection_zoom_markers_links_back()
+    public void Detail_window_chart_segments_map_selection_zoom_markers_links_back()
     {
         App.Jam(a =>
         {
@@ -207,7 +207,7 @@ public class JobTests
     }
 
     [Fact]
-    public void R6_help_opens_with_F1_and_the_help_button_exit_asks_first()
+    public void Help_opens_with_F1_and_the_help_button_exit_asks_first()
     {
         App.Jam(a =>
         {
@@ -224,7 +224,7 @@ public class JobTests
     }
 
     [Fact]
-    public void R7_W_key_writes_wavelet_csv_on_each_draw()
+    public void W_key_writes_wavelet_csv_on_each_draw()
     {
         App.Jam(a =>
         {
