@@ -680,7 +680,7 @@ namespace RENDATOR
             chkProportional.Text = "Proportional";
             chkProportional.UseVisualStyleBackColor = true;
             chkProportional.Visible = false;
-            chkProportional.CheckedChanged += new System.EventHandler(this.chkProportional_CheckedChanged_1);
+            chkProportional.CheckedChanged += new System.EventHandler(this.chkProportional_CheckedChanged);
             // label12
             label12.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             label12.Location = new System.Drawing.Point(6, 90);
@@ -819,7 +819,7 @@ namespace RENDATOR
             btnON.TabIndex = 89;
             btnON.Text = "On";
             btnON.UseVisualStyleBackColor = true;
-            btnON.Click += new System.EventHandler(this.button3_Click);
+            btnON.Click += new System.EventHandler(this.btnON_Click);
             // checkBox2300
             checkBox2300.AutoSize = true;
             checkBox2300.Checked = true;

@@ -576,7 +576,7 @@ namespace RENDATOR
         }
 
 
-        private void button3_Click(object sender, EventArgs e)
+        private void btnON_Click(object sender, EventArgs e)
         {
             this.checkBox000.Checked = true;
             this.checkBox100.Checked = true;
@@ -736,7 +736,7 @@ namespace RENDATOR
             }
         }
 
-        private void chkProportional_CheckedChanged_1(object sender, EventArgs e)
+        private void chkProportional_CheckedChanged(object sender, EventArgs e)
         {
             DataChanged = true;
             this.chkWavelet.Checked = false;
