@@ -20,20 +20,20 @@ namespace RENDATOR
         {
             int timestamp = 0;
             int endindex = 0;
-            int maxdurskip = 0;
-            int extskipdir = 0;
+            int maxdursegment = 0;
+            int maxextslice = 0;
             int maxduration = 0;
             int maxdurend = 0;
             int dayselectionnumber = 0;
-            int bblue = 0;
-            int bottleneckimported = 0;
+            int waveletfile = 0;
+            int bnvolume = 0;
             double maxextent = 0;
             double extentend = 0;
             double totaldensity = 0;
             double FFS = 0;
             double cutoff = 0;
             double totalelements = 0;
-            double totalwhatever = 0;
+            double totalreadings = 0;
             double speeddiffsum = 0;
             double totaldelay = 0;
             double totalarea = 0;
@@ -193,8 +193,8 @@ namespace RENDATOR
             {
                 // OpenMode.Output overwrites wavelet.csv on every draw. The handle stays open
                 // across the record loop and is closed after it.
-                bblue = FileSystem.FreeFile();
-                FileSystem.FileOpen(bblue, applicationpath + "\\wavelet.csv", OpenMode.Output, OpenAccess.Default, OpenShare.Default, -1);
+                waveletfile = FileSystem.FreeFile();
+                FileSystem.FileOpen(waveletfile, applicationpath + "\\wavelet.csv", OpenMode.Output, OpenAccess.Default, OpenShare.Default, -1);
             }
 
             // sets the time of day labels
@@ -239,7 +239,7 @@ namespace RENDATOR
                         // The line break comes before each timestamp's speeds, so the file starts
                         // with an empty line and each later line holds one timestamp's segment
                         // speeds separated by ", ".
-                        FileSystem.PrintLine(bblue, "");
+                        FileSystem.PrintLine(waveletfile, "");
                     }
                     // Each record belongs to one segment; the break below leaves this loop after
                     // the first segment whose id matches.
@@ -249,7 +249,7 @@ namespace RENDATOR
                         // i believe this is what sets the longer segments to be drawn ie. wider
                         if (INRIX[i].tmc_code == RelevantTMC[j].id)
                         {
-                            totalwhatever = totalwhatever + 1;
+                            totalreadings = totalreadings + 1;
                             // Left edge from the cumulative length, e.g. clength 2.5 on a 10-mile
                             // corridor gives 72 px.
                             xpos2 = (float)(RelevantTMC[j].clength / corridorlength * 288);
@@ -325,7 +325,7 @@ namespace RENDATOR
                                 {
                                     // The speed is written before the congestion test, so every
                                     // matched record adds exactly one value to the current row.
-                                    FileSystem.Print(bblue, INRIX[i].speed.ToString("0.0") + ", ");
+                                    FileSystem.Print(waveletfile, INRIX[i].speed.ToString("0.0") + ", ");
                                 }
 
                                 // this if statement defines the local boundaries for the jam; ie when a cell should be colored as congested
@@ -471,7 +471,7 @@ namespace RENDATOR
 
             if (MatrixPrint)
             {
-                FileSystem.FileClose(bblue);
+                FileSystem.FileClose(waveletfile);
             }
 
             // drawn gridlines if desired
@@ -495,7 +495,7 @@ namespace RENDATOR
                 lblVariabilityResult.Text = "";
                 if (totalelements > 0)
                 {
-                    lblMissingDataResult.Text = ((1 - (totalwhatever / totalelements)) * 100).ToString("0.0") + "%";
+                    lblMissingDataResult.Text = ((1 - (totalreadings / totalelements)) * 100).ToString("0.0") + "%";
                     lblMissingDataResult.Visible = true;
                     lblMissingData.Visible = true;
                 }
@@ -556,7 +556,7 @@ namespace RENDATOR
 
                 }
 
-                // A strict comparison keeps the first segment on ties. maxdurskip stays 0 when
+                // A strict comparison keeps the first segment on ties. maxdursegment stays 0 when
                 // nothing is congested, which turns off the hotspot below.
                 for (int i = 1; i <= RelevantTMC.Count - 1; i++)
                 {
@@ -564,7 +564,7 @@ namespace RENDATOR
                     {
                         maxduration = Duration[i].maxDuration;
                         maxdurend = Duration[i].endDuration;
-                        maxdurskip = i;
+                        maxdursegment = i;
                     }
                 }
                 // E.g. 9 slices at 5 minutes gives 45 minutes.
@@ -601,7 +601,7 @@ namespace RENDATOR
                         }
                     }
                 }
-                // extskipdir is the 1-based slice of the widest run, with the earliest slice kept
+                // maxextslice is the 1-based slice of the widest run, with the earliest slice kept
                 // on ties; 0 means none.
                 for (int j = 1; j <= totaltimestamps; j++)
                 {
@@ -609,25 +609,25 @@ namespace RENDATOR
                     {
                         maxextent = Extent[j - 1].maxExtent;
                         extentend = Extent[j - 1].endExtent;
-                        extskipdir = j;
+                        maxextslice = j;
                     }
                 }
                 lblExtentResult.Text = chkProportional.Checked ? maxextent.ToString("0.0") + " miles" : maxextent.ToString("0") + " segments";
 
                 // code used to highlight critical segments
-                if ((NumberOfHours() > 0) & chkHotspots.Checked & (extskipdir > 0))
+                if ((NumberOfHours() > 0) & chkHotspots.Checked & (maxextslice > 0))
                 {
                     if (yscale < 3)
                     {
                         if (!chkProportional.Checked)
                         {
-                            g1.FillRectangle(whitebrush, 580 + 288 * (((float)extentend - (float)maxextent) / (RelevantTMC.Count - 1)), 338 - yscale * extskipdir, 288 * ((float)maxextent / (RelevantTMC.Count - 1)), 3);
-                            g2.FillRectangle(whitebrush, 750 * (((float)extentend - (float)maxextent) / (RelevantTMC.Count - 1)), 750 - yscale / 288f * 750 * extskipdir, 750 * ((float)maxextent / (RelevantTMC.Count - 1)), 3);
+                            g1.FillRectangle(whitebrush, 580 + 288 * (((float)extentend - (float)maxextent) / (RelevantTMC.Count - 1)), 338 - yscale * maxextslice, 288 * ((float)maxextent / (RelevantTMC.Count - 1)), 3);
+                            g2.FillRectangle(whitebrush, 750 * (((float)extentend - (float)maxextent) / (RelevantTMC.Count - 1)), 750 - yscale / 288f * 750 * maxextslice, 750 * ((float)maxextent / (RelevantTMC.Count - 1)), 3);
                         }
                         if (chkProportional.Checked)
                         {
-                            g1.FillRectangle(whitebrush, 580 + 288 * (((float)extentend - (float)maxextent) / (float)corridorlength), 338 - yscale * extskipdir, 288 * ((float)maxextent / (float)corridorlength), 3);
-                            g2.FillRectangle(whitebrush, 750 * (((float)extentend - (float)maxextent) / (float)corridorlength), 750 - yscale / 288f * 750 * extskipdir, 750 * ((float)maxextent / (float)corridorlength), 3);
+                            g1.FillRectangle(whitebrush, 580 + 288 * (((float)extentend - (float)maxextent) / (float)corridorlength), 338 - yscale * maxextslice, 288 * ((float)maxextent / (float)corridorlength), 3);
+                            g2.FillRectangle(whitebrush, 750 * (((float)extentend - (float)maxextent) / (float)corridorlength), 750 - yscale / 288f * 750 * maxextslice, 750 * ((float)maxextent / (float)corridorlength), 3);
                         }
 
                     }
@@ -635,19 +635,19 @@ namespace RENDATOR
                     {
                         if (!chkProportional.Checked)
                         {
-                            g1.FillRectangle(blackbrush, 580 + 288 * (((float)extentend - (float)maxextent) / (RelevantTMC.Count - 1)), 338 - yscale * extskipdir, 288 * ((float)maxextent / (RelevantTMC.Count - 1)), yscale);
-                            g2.FillRectangle(blackbrush, 750 * (((float)extentend - (float)maxextent) / (RelevantTMC.Count - 1)), 750 - yscale / 288f * 750 * extskipdir, 750 * ((float)maxextent / (RelevantTMC.Count - 1)), yscale / 288f * 750);
+                            g1.FillRectangle(blackbrush, 580 + 288 * (((float)extentend - (float)maxextent) / (RelevantTMC.Count - 1)), 338 - yscale * maxextslice, 288 * ((float)maxextent / (RelevantTMC.Count - 1)), yscale);
+                            g2.FillRectangle(blackbrush, 750 * (((float)extentend - (float)maxextent) / (RelevantTMC.Count - 1)), 750 - yscale / 288f * 750 * maxextslice, 750 * ((float)maxextent / (RelevantTMC.Count - 1)), yscale / 288f * 750);
                         }
                         if (chkProportional.Checked)
                         {
-                            g1.FillRectangle(blackbrush, 580 + 288 * (((float)extentend - (float)maxextent) / (float)corridorlength), 338 - yscale * extskipdir, 288 * ((float)maxextent / (float)corridorlength), yscale);
-                            g2.FillRectangle(blackbrush, 750 * (((float)extentend - (float)maxextent) / (float)corridorlength), 750 - yscale / 288f * 750 * extskipdir, 750 * ((float)maxextent / (float)corridorlength), yscale / 288f * 750);
+                            g1.FillRectangle(blackbrush, 580 + 288 * (((float)extentend - (float)maxextent) / (float)corridorlength), 338 - yscale * maxextslice, 288 * ((float)maxextent / (float)corridorlength), yscale);
+                            g2.FillRectangle(blackbrush, 750 * (((float)extentend - (float)maxextent) / (float)corridorlength), 750 - yscale / 288f * 750 * maxextslice, 750 * ((float)maxextent / (float)corridorlength), yscale / 288f * 750);
                         }
                     }
                 }
 
                 // highlights the segment with the longest duration
-                if ((NumberOfHours() > 0) & chkHotspots.Checked & (maxdurskip > 0))
+                if ((NumberOfHours() > 0) & chkHotspots.Checked & (maxdursegment > 0))
                 {
                     if (!chkProportional.Checked)
                     {
@@ -658,26 +658,26 @@ namespace RENDATOR
                             // The bar's top sits at the end slice of the longest run and its
                             // height covers maxduration slices. E.g. end 120 and duration 9 of 288
                             // slices gives y 218 and height 9.
-                            g1.FillRectangle(whitebrush, (580 + 288 * (((float)maxdurskip - 1) / (RelevantTMC.Count - 1))), (338 - 288 * ((float)maxdurend / totaltimestamps)), 3, (288 * ((float)maxduration / totaltimestamps)));
-                            g2.FillRectangle(whitebrush, (750f * (((float)maxdurskip - 1) / (RelevantTMC.Count - 1))), (750 - 750 * ((float)maxdurend / totaltimestamps)), 3, (750 * ((float)maxduration / totaltimestamps)));
+                            g1.FillRectangle(whitebrush, (580 + 288 * (((float)maxdursegment - 1) / (RelevantTMC.Count - 1))), (338 - 288 * ((float)maxdurend / totaltimestamps)), 3, (288 * ((float)maxduration / totaltimestamps)));
+                            g2.FillRectangle(whitebrush, (750f * (((float)maxdursegment - 1) / (RelevantTMC.Count - 1))), (750 - 750 * ((float)maxdurend / totaltimestamps)), 3, (750 * ((float)maxduration / totaltimestamps)));
                         }
                         else
                         {
-                            g1.FillRectangle(blackbrush, (580 + 288 * (((float)maxdurskip - 1) / (RelevantTMC.Count - 1))), (338 - 288 * ((float)maxdurend / totaltimestamps)), (288 / (RelevantTMC.Count - 1)), (288 * ((float)maxduration / totaltimestamps)));
-                            g2.FillRectangle(blackbrush, (750f * (((float)maxdurskip - 1) / (RelevantTMC.Count - 1))), (750 - 750 * ((float)maxdurend / totaltimestamps)), (750 / (RelevantTMC.Count - 1)), (750 * ((float)maxduration / totaltimestamps)));
+                            g1.FillRectangle(blackbrush, (580 + 288 * (((float)maxdursegment - 1) / (RelevantTMC.Count - 1))), (338 - 288 * ((float)maxdurend / totaltimestamps)), (288 / (RelevantTMC.Count - 1)), (288 * ((float)maxduration / totaltimestamps)));
+                            g2.FillRectangle(blackbrush, (750f * (((float)maxdursegment - 1) / (RelevantTMC.Count - 1))), (750 - 750 * ((float)maxdurend / totaltimestamps)), (750 / (RelevantTMC.Count - 1)), (750 * ((float)maxduration / totaltimestamps)));
                         }
                     }
                     else
                     {
-                        if (288 * ((float)RelevantTMC[maxdurskip].length / (float)corridorlength) < 3)
+                        if (288 * ((float)RelevantTMC[maxdursegment].length / (float)corridorlength) < 3)
                         {
-                            g1.FillRectangle(whitebrush, (580 + (float)((288) * ((float)RelevantTMC[maxdurskip].clength / (float)corridorlength))), (338 - 288 * ((float)maxdurend / totaltimestamps)), 3, 288 * ((float)maxduration / totaltimestamps));
-                            g2.FillRectangle(whitebrush, (float)(750f * ((float)RelevantTMC[maxdurskip].clength / (float)corridorlength)), (750 - 750 * ((float)maxdurend / totaltimestamps)), 3, 750 * ((float)maxduration / totaltimestamps));
+                            g1.FillRectangle(whitebrush, (580 + (float)((288) * ((float)RelevantTMC[maxdursegment].clength / (float)corridorlength))), (338 - 288 * ((float)maxdurend / totaltimestamps)), 3, 288 * ((float)maxduration / totaltimestamps));
+                            g2.FillRectangle(whitebrush, (float)(750f * ((float)RelevantTMC[maxdursegment].clength / (float)corridorlength)), (750 - 750 * ((float)maxdurend / totaltimestamps)), 3, 750 * ((float)maxduration / totaltimestamps));
                         }
                         else
                         {
-                            g1.FillRectangle(blackbrush, (580 + (float)((288) * ((float)RelevantTMC[maxdurskip].clength / (float)corridorlength))), (338 - 288 * ((float)maxdurend / totaltimestamps)), 288 * ((float)RelevantTMC[maxdurskip].length / (float)corridorlength), 288 * ((float)maxduration / totaltimestamps));
-                            g2.FillRectangle(blackbrush, (float)(750f * ((float)RelevantTMC[maxdurskip].clength / (float)corridorlength)), (750 - 750 * ((float)maxdurend / totaltimestamps)), 750 * ((float)RelevantTMC[maxdurskip].length / (float)corridorlength), 750 * ((float)maxduration / totaltimestamps));
+                            g1.FillRectangle(blackbrush, (580 + (float)((288) * ((float)RelevantTMC[maxdursegment].clength / (float)corridorlength))), (338 - 288 * ((float)maxdurend / totaltimestamps)), 288 * ((float)RelevantTMC[maxdursegment].length / (float)corridorlength), 288 * ((float)maxduration / totaltimestamps));
+                            g2.FillRectangle(blackbrush, (float)(750f * ((float)RelevantTMC[maxdursegment].clength / (float)corridorlength)), (750 - 750 * ((float)maxdurend / totaltimestamps)), 750 * ((float)RelevantTMC[maxdursegment].length / (float)corridorlength), 750 * ((float)maxduration / totaltimestamps));
                         }
                     }
                 }
@@ -725,8 +725,8 @@ namespace RENDATOR
                     // Convert.ToInt32 throws FormatException on text that is not a whole number.
                     if (txtBNVolume.Text.Length > 0)
                     {
-                        bottleneckimported = Convert.ToInt32(txtBNVolume.Text);
-                        lblVehDelayResult.Text = ((float)((totaldelay * bottleneckimported))).ToString("0") + " veh-hrs";
+                        bnvolume = Convert.ToInt32(txtBNVolume.Text);
+                        lblVehDelayResult.Text = ((float)((totaldelay * bnvolume))).ToString("0") + " veh-hrs";
                     }
                     else
                     {
