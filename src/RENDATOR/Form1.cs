@@ -738,16 +738,16 @@ namespace RENDATOR
             else if (RedrawBoxOnly == false)
             {
                 // these variables store the metrics
-                int intensity = 0;
-                int durcount = 0;
-                int bottleneckhits = 0;
-                int thirdtwothirds = 0;
-                double extent = 0;
+                int dayduration = 0;
+                int daydursegment = 0;
+                int daydurend = 0;
+                int dayextslice = 0;
+                double dayintensity = 0;
                 double percentmissing = 0;
-                double sumintensity = 0;
-                double sumduration = 0;
-                double extcount = 0;
-                double sumextent = 0;
+                double dayspeeddrop = 0;
+                double dayvehdelay = 0;
+                double dayextent = 0;
+                double dayextend = 0;
                 List<double> tempIntensity = new List<double>();
                 List<double> tempPercentMissing = new List<double>();
 
@@ -796,26 +796,23 @@ namespace RENDATOR
                         {
 
                             Annual.Add(new AnnualData());
-                            // Results are stored by argument position, not by local name: the
-                            // first ref lands in DurationX, extent in IntensityX, extcount in
-                            // ExtentX, durcount in DurationY, thirdtwothirds in ExtentY,
-                            // bottleneckhits in DurationZ, sumextent in ExtentZ, sumintensity in
-                            // SpeedDropX and sumduration in VehDelayX. Keep this mapping in step
-                            // with the reading code below and with the hotspot drawing.
-                            ComputeAnnualPerformanceMeasures(ref intensity, ref extent, ref extcount, ref durcount, ref thirdtwothirds, ref bottleneckhits, ref sumextent, i, ref sumintensity, ref sumduration, ref percentmissing);
-                            Annual[Annual.Count - 1].DurationX = intensity;
-                            Annual[Annual.Count - 1].IntensityX = extent;
-                            Annual[Annual.Count - 1].ExtentX = extcount;
-                            Annual[Annual.Count - 1].DurationY = durcount;
-                            Annual[Annual.Count - 1].ExtentY = thirdtwothirds;
-                            Annual[Annual.Count - 1].DurationZ = bottleneckhits;
-                            Annual[Annual.Count - 1].ExtentZ = sumextent;
+                            // These are filled by argument position, each with the measure its name
+                            // says. Keep this mapping in step with the reading code below and with
+                            // the hotspot drawing.
+                            ComputeAnnualPerformanceMeasures(ref dayduration, ref dayintensity, ref dayextent, ref daydursegment, ref dayextslice, ref daydurend, ref dayextend, i, ref dayspeeddrop, ref dayvehdelay, ref percentmissing);
+                            Annual[Annual.Count - 1].DurationX = dayduration;
+                            Annual[Annual.Count - 1].IntensityX = dayintensity;
+                            Annual[Annual.Count - 1].ExtentX = dayextent;
+                            Annual[Annual.Count - 1].DurationY = daydursegment;
+                            Annual[Annual.Count - 1].ExtentY = dayextslice;
+                            Annual[Annual.Count - 1].DurationZ = daydurend;
+                            Annual[Annual.Count - 1].ExtentZ = dayextend;
                             Annual[Annual.Count - 1].Date = cmbDate.Items[i - 1].ToString();
-                            Annual[Annual.Count - 1].SpeedDropX = sumintensity;
-                            Annual[Annual.Count - 1].VehDelayX = sumduration;
+                            Annual[Annual.Count - 1].SpeedDropX = dayspeeddrop;
+                            Annual[Annual.Count - 1].VehDelayX = dayvehdelay;
                             progressBar1.Value = i;
 
-                            tempIntensity.Add(extent);
+                            tempIntensity.Add(dayintensity);
                             tempPercentMissing.Add(percentmissing);
                         }
 
