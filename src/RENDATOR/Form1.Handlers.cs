@@ -19,14 +19,14 @@ namespace RENDATOR
     {
         private void DrawTypicalBox()
         {
-            int num1 = 0;
-            int num2 = 0;
-            double num3 = 0.0;
-            double num4 = 0.0;
+            int timestamp = 0;
+            int endindex = 0;
+            double FFS = 0.0;
+            double cutoff = 0.0;
             // This is the number of slices in the selected hours: 24 hours at 15 minutes gives 96.
-            int num5 = ((60 * this.NumberOfHours()) / this.timeresolution);
+            int totaltimestamps = ((60 * this.NumberOfHours()) / this.timeresolution);
             this.InitializeTimeSlices();
-            num2 = INRIX.Count - 1;
+            endindex = INRIX.Count - 1;
             this.TypicalT.Clear();
             this.TypicalT.Add(new TypicalTMC());
             // Index 0 of TypicalT and of each TypicalDI is a placeholder, so TMCs and slices are
@@ -35,62 +35,62 @@ namespace RENDATOR
             {
                 this.TypicalT.Add(new TypicalTMC());
                 this.TypicalT[i].TypicalDI.Add(new TypicalData());
-                for (int j = 1; j <= num5; j++)
+                for (int j = 1; j <= totaltimestamps; j++)
                 {
                     this.TypicalT[i].TypicalDI.Add(new TypicalData());
                 }
             }
-            this.progressBar1.Maximum = num2;
-            for (int k = 1; k <= num2; k++)
+            this.progressBar1.Maximum = endindex;
+            for (int k = 1; k <= endindex; k++)
             {
                 this.progressBar1.Value = k;
                 // Characters 11–12 hold the hour and 14–15 the minute, so "…07:35…" becomes 735
                 // for timesliceindex.
-                num1 = Convert.ToInt32((INRIX[k].measurement_tstamp.Substring(11, 2) + INRIX[k].measurement_tstamp.Substring(14, 2)));
+                timestamp = Convert.ToInt32((INRIX[k].measurement_tstamp.Substring(11, 2) + INRIX[k].measurement_tstamp.Substring(14, 2)));
                 for (int m = 1; m <= (RelevantTMC.Count - 1); m++)
                 {
                     if (INRIX[k].tmc_code == RelevantTMC[m].id)
                     {
                         if (this.chkFromFile.Checked)
                         {
-                            num3 = INRIX[k].reference_speed;
+                            FFS = INRIX[k].reference_speed;
                             if (this.chkVELNONIX.Checked)
                             {
-                                num4 = this.VTTISpeed(INRIX[k].reference_speed);
+                                cutoff = this.VTTISpeed(INRIX[k].reference_speed);
                             }
                             else
                             {
                                 // The track bar value plus 10 is a percentage of the reference
                                 // speed. Example: 60 gives 0.70 × 65 = 45.5. Without chkFromFile,
                                 // the same value is used directly as an absolute speed.
-                                num4 = (((double)(this.trackBarCutOff.Value + 10)) / 100.0) * INRIX[k].reference_speed;
+                                cutoff = (((double)(this.trackBarCutOff.Value + 10)) / 100.0) * INRIX[k].reference_speed;
                             }
                         }
                         else
                         {
-                            num3 = this.trackBarFFS.Value;
-                            num4 = this.trackBarCutOff.Value;
+                            FFS = this.trackBarFFS.Value;
+                            cutoff = this.trackBarCutOff.Value;
                         }
                         if (this.chkWavelet.Checked && this.chkWavelet.Enabled)
                         {
                             if (Wavelet[m].maxspeed > 0)
                             {
-                                num4 = 0.75 * Wavelet[m].maxspeed;
+                                cutoff = 0.75 * Wavelet[m].maxspeed;
                             }
                             else
                             {
-                                num4 = -1.0;
+                                cutoff = -1.0;
                             }
                         }
                         if (this.cmbMode.Text == "Bottleneck")
                         {
-                            if (INRIX[k].speed < num4)
+                            if (INRIX[k].speed < cutoff)
                             {
-                                TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].redscore = TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].redscore + 1;
+                                TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].redscore = TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].redscore + 1;
                             }
                             else
                             {
-                                TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].bluescore = TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].bluescore + 1;
+                                TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].bluescore = TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].bluescore + 1;
                             }
                             // A record counts for the first RelevantTMC entry with its code only,
                             // so a duplicate id later in the list never receives data.
@@ -99,19 +99,19 @@ namespace RENDATOR
                         // Below 30% of free-flow speed counts as red, 30–50% as yellow, and the
                         // rest as blue. Example: with a reference of 60, red is below 18 and
                         // yellow is 18 to under 30.
-                        if (INRIX[k].speed < (0.3 * num3))
+                        if (INRIX[k].speed < (0.3 * FFS))
                         {
-                            this.TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].redscore = this.TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].redscore + 1;
+                            this.TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].redscore = this.TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].redscore + 1;
                         }
                         else
                         {
-                            if (INRIX[k].speed < (0.5 * num3))
+                            if (INRIX[k].speed < (0.5 * FFS))
                             {
-                                this.TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].yellowscore = this.TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].yellowscore + 1;
+                                this.TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].yellowscore = this.TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].yellowscore + 1;
                             }
                             else
                             {
-                                this.TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].bluescore = this.TypicalT[m].TypicalDI[this.timesliceindex(num1) + 1].bluescore + 1;
+                                this.TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].bluescore = this.TypicalT[m].TypicalDI[this.timesliceindex(timestamp) + 1].bluescore + 1;
                             }
                         }
                         break;
