@@ -123,43 +123,43 @@ namespace RENDATOR
         
         private void ComputeAnnualPerformanceMeasures(ref int DurationX, ref double IntensityX, ref double ExtentX, ref int DurationY, ref int ExtentY, ref int DurationZ, ref double ExtentZ, int thisday, ref double SpeedDropX, ref double VehDelayX, ref double MissingDataX)
         {
-            int num1 = 0;
-            int num2 = 0;
-            int num3 = 0;
-            int num4 = 0;
-            double num5 = 0.0;
-            double num6 = 0.0;
-            double num7 = 0.0;
-            double num8 = 0.0;
-            double num9 = 0.0;
-            double num10 = 0.0;
-            double num11 = 0.0;
-            double num12 = 0.0;
-            double num14 = 0.0;
+            int timestamp = 0;
+            int endindex = 0;
+            int maxduration = 0;
+            int maxdurend = 0;
+            double FFS = 0.0;
+            double cutoff = 0.0;
+            double totaldensity = 0.0;
+            double totaldelay = 0.0;
+            double extentend = 0.0;
+            double totalarea = 0.0;
+            double speeddiffsum = 0.0;
+            double maxextent = 0.0;
+            double totalreadings = 0.0;
             this.InitializeTimeSlices();
             // thisday is 1-based. timeindices[thisday - 1] is the first record of the day. For
             // every day but the last, the range ends just before timeindices[thisday], the next
             // day's first record; for the last day it ends at the final record.
-            num2 = (thisday - 1) < (this.cmbDate.Items.Count - 1) ? timeindices[thisday] - 1 : INRIX.Count - 1;
+            endindex = (thisday - 1) < (this.cmbDate.Items.Count - 1) ? timeindices[thisday] - 1 : INRIX.Count - 1;
             this.Duration.Clear();
             this.Extent.Clear();
             this.Duration.Add(new DurationData());
-            int num16 = (60 * this.NumberOfHours()) / this.timeresolution;
-            double num17 = num16 * (this.RelevantTMC.Count - 1);
+            int totaltimestamps = (60 * this.NumberOfHours()) / this.timeresolution;
+            double totalelements = totaltimestamps * (this.RelevantTMC.Count - 1);
             for (int i = 1; i <= (RelevantTMC.Count - 1); i++)
             {
                 this.Duration.Add(new DurationData());
                 this.Duration[i].timeintervals.Add(false);
                 this.Duration[i].speeddrop.Add(0);
                 this.Duration[i].vehdelay.Add(0);
-                for (int j = 1; j <= num16; j++)
+                for (int j = 1; j <= totaltimestamps; j++)
                 {
                     this.Duration[i].timeintervals.Add(false);
                     this.Duration[i].speeddrop.Add(0);
                     this.Duration[i].vehdelay.Add(0);
                 }
             }
-            for (int k = 1; k <= num16; k++)
+            for (int k = 1; k <= totaltimestamps; k++)
             {
                 this.Extent.Add(new ExtentData());
                 this.Extent[k - 1].timeintervals.Add(false);
@@ -168,74 +168,74 @@ namespace RENDATOR
                     this.Extent[k - 1].timeintervals.Add(false);
                 }
             }
-            for (int n = timeindices[thisday - 1]; n <= num2; n++)
+            for (int n = timeindices[thisday - 1]; n <= endindex; n++)
             {
                 if (this.CheckTime(n))
                 {
-                    num1 = Convert.ToInt32((INRIX[n].measurement_tstamp.Substring(11, 2) + INRIX[n].measurement_tstamp.Substring(14, 2)));
+                    timestamp = Convert.ToInt32((INRIX[n].measurement_tstamp.Substring(11, 2) + INRIX[n].measurement_tstamp.Substring(14, 2)));
                     if (this.chkFromFile.Checked)
                     {
-                        num5 = INRIX[n].reference_speed;
+                        FFS = INRIX[n].reference_speed;
                         if (this.chkVELNONIX.Checked)
                         {
-                            num6 = this.VTTISpeed(INRIX[n].reference_speed);
+                            cutoff = this.VTTISpeed(INRIX[n].reference_speed);
                         }
                         else
                         {
-                            num6 = (((double)(this.trackBarCutOff.Value + 10)) / 100.0) * INRIX[n].reference_speed;
+                            cutoff = (((double)(this.trackBarCutOff.Value + 10)) / 100.0) * INRIX[n].reference_speed;
                         }
                     }
                     else
                     {
-                        num5 = this.trackBarFFS.Value;
-                        num6 = this.trackBarCutOff.Value;
+                        FFS = this.trackBarFFS.Value;
+                        cutoff = this.trackBarCutOff.Value;
                     }
-                    for (int num19 = 1; num19 <= (RelevantTMC.Count - 1); num19++)
+                    for (int j = 1; j <= (RelevantTMC.Count - 1); j++)
                     {
-                        if (INRIX[n].tmc_code == RelevantTMC[num19].id)
+                        if (INRIX[n].tmc_code == RelevantTMC[j].id)
                         {
-                            num14++;
+                            totalreadings++;
                             if (this.cmbMode.Text == "Bottleneck")
                             {
                                 // While wavelet data is being imported, the plain cutoff is used
                                 // instead of the wavelet threshold.
                                 if (!this.ImportingWaveletData && (this.chkWavelet.Checked && this.chkWavelet.Enabled))
                                 {
-                                    if (Wavelet[num19].maxspeed > 0)
+                                    if (Wavelet[j].maxspeed > 0)
                                     {
-                                        num6 = 0.75 * Wavelet[num19].maxspeed;
+                                        cutoff = 0.75 * Wavelet[j].maxspeed;
                                     }
                                     else
                                     {
                                         // A threshold of -1 means no record with a speed of -1 or
                                         // more is marked, so segments whose wavelet maxspeed is
                                         // still 0 never count as congested.
-                                        num6 = -1.0;
+                                        cutoff = -1.0;
                                     }
                                 }
-                                if (INRIX[n].speed < num6)
+                                if (INRIX[n].speed < cutoff)
                                 {
-                                    this.Duration[num19].timeintervals[this.timesliceindex(num1) + 1] = true;
+                                    this.Duration[j].timeintervals[this.timesliceindex(timestamp) + 1] = true;
                                     // Duration is indexed [TMC][slice + 1] because slot 0 is a
                                     // placeholder. Extent is indexed the other way round,
                                     // [slice][TMC], with slices counted from 0.
-                                    this.Extent[this.timesliceindex(num1)].timeintervals[num19] = true;
+                                    this.Extent[this.timesliceindex(timestamp)].timeintervals[j] = true;
                                     // Example: a threshold of 45 and a speed of 30 give a drop of
                                     // 15/45 = 0.333. With a length of 0.5 the delay is 0.5/30 -
                                     // 0.5/45 ≈ 0.0056. A later record in the same slice overwrites
                                     // these values but never clears the flag.
-                                    this.Duration[num19].speeddrop[this.timesliceindex(num1) + 1] = (num6 - INRIX[n].speed) / num6;
-                                    this.Duration[num19].vehdelay[this.timesliceindex(num1) + 1] = (RelevantTMC[num19].length / INRIX[n].speed) - (RelevantTMC[num19].length / num6);
+                                    this.Duration[j].speeddrop[this.timesliceindex(timestamp) + 1] = (cutoff - INRIX[n].speed) / cutoff;
+                                    this.Duration[j].vehdelay[this.timesliceindex(timestamp) + 1] = (RelevantTMC[j].length / INRIX[n].speed) - (RelevantTMC[j].length / cutoff);
                                 }
 
                                 break;
                             }
-                            if (INRIX[n].speed < (0.3 * num5))
+                            if (INRIX[n].speed < (0.3 * FFS))
                             {
-                                this.Duration[num19].timeintervals[this.timesliceindex(num1) + 1] = true;
-                                this.Extent[this.timesliceindex(num1)].timeintervals[num19] = true;
-                                this.Duration[num19].speeddrop[this.timesliceindex(num1) + 1] = ((0.3 * num5) - INRIX[n].speed) / (0.3 * num5);
-                                this.Duration[num19].vehdelay[this.timesliceindex(num1) + 1] = (RelevantTMC[num19].length / INRIX[n].speed) - (RelevantTMC[num19].length / (0.3 * num5));
+                                this.Duration[j].timeintervals[this.timesliceindex(timestamp) + 1] = true;
+                                this.Extent[this.timesliceindex(timestamp)].timeintervals[j] = true;
+                                this.Duration[j].speeddrop[this.timesliceindex(timestamp) + 1] = ((0.3 * FFS) - INRIX[n].speed) / (0.3 * FFS);
+                                this.Duration[j].vehdelay[this.timesliceindex(timestamp) + 1] = (RelevantTMC[j].length / INRIX[n].speed) - (RelevantTMC[j].length / (0.3 * FFS));
                             }
 
                             break;
@@ -243,113 +243,113 @@ namespace RENDATOR
                     }
                 }
             }
-            num10 = 0.0;
-            for (int num20 = 1; num20 <= (RelevantTMC.Count - 1); num20++)
+            totalarea = 0.0;
+            for (int i = 1; i <= (RelevantTMC.Count - 1); i++)
             {
-                for (int num21 = 1; num21 <= num16; num21++)
+                for (int j = 1; j <= totaltimestamps; j++)
                 {
-                    if (this.Duration[num20].timeintervals[num21])
+                    if (this.Duration[i].timeintervals[j])
                     {
                         // curDuration counts consecutive congested slices for one TMC. The strict
                         // < keeps the first slice at which the longest run ended.
-                        this.Duration[num20].curDuration++;
+                        this.Duration[i].curDuration++;
                         if (!this.chkProportional.Checked)
                         {
-                            num7 += 1;
+                            totaldensity += 1;
                         }
                         if (this.chkProportional.Checked)
                         {
-                            num7 += this.RelevantTMC[num20].length;
+                            totaldensity += this.RelevantTMC[i].length;
                         }
                         if (!this.chkProportional.Checked)
                         {
-                            num11 = num11 + (this.Duration[num20].speeddrop[num21] * 1);
+                            speeddiffsum = speeddiffsum + (this.Duration[i].speeddrop[j] * 1);
                         }
                         if (this.chkProportional.Checked)
                         {
-                            num11 += this.Duration[num20].speeddrop[num21] * this.RelevantTMC[num20].length;
+                            speeddiffsum += this.Duration[i].speeddrop[j] * this.RelevantTMC[i].length;
                         }
-                        num10 += this.RelevantTMC[num20].length;
+                        totalarea += this.RelevantTMC[i].length;
                         // Delay per slice is scaled by the slice length in hours, so 15-minute
                         // slices contribute 0.25 of their delay. Later the total is multiplied by
                         // the volume typed in txtBNVolume.
-                        num8 += this.Duration[num20].vehdelay[num21] * (((float)this.timeresolution) / 60f);
-                        if (this.Duration[num20].maxDuration < this.Duration[num20].curDuration)
+                        totaldelay += this.Duration[i].vehdelay[j] * (((float)this.timeresolution) / 60f);
+                        if (this.Duration[i].maxDuration < this.Duration[i].curDuration)
                         {
-                            this.Duration[num20].maxDuration = this.Duration[num20].curDuration;
-                            this.Duration[num20].endDuration = num21;
+                            this.Duration[i].maxDuration = this.Duration[i].curDuration;
+                            this.Duration[i].endDuration = j;
                         }
                     }
                     else
                     {
-                        this.Duration[num20].curDuration = 0;
+                        this.Duration[i].curDuration = 0;
                     }
                 }
             }
-            for (int num22 = 1; num22 <= (RelevantTMC.Count - 1); num22++)
+            for (int i = 1; i <= (RelevantTMC.Count - 1); i++)
             {
                 // DurationY and ExtentY are assigned only when some congestion exists; otherwise
                 // the caller's values stay. Ties keep the lower index.
-                if (num3 < this.Duration[num22].maxDuration)
+                if (maxduration < this.Duration[i].maxDuration)
                 {
-                    num3 = this.Duration[num22].maxDuration;
-                    num4 = this.Duration[num22].endDuration;
-                    DurationY = num22;
+                    maxduration = this.Duration[i].maxDuration;
+                    maxdurend = this.Duration[i].endDuration;
+                    DurationY = i;
                 }
             }
             // This converts the slice count to minutes: 6 slices × 15 gives 90.
-            DurationX = num3 * this.timeresolution;
-            DurationZ = num4;
-            for (int num23 = 1; num23 <= num16; num23++)
+            DurationX = maxduration * this.timeresolution;
+            DurationZ = maxdurend;
+            for (int j = 1; j <= totaltimestamps; j++)
             {
-                for (int num24 = 1; num24 <= (RelevantTMC.Count - 1); num24++)
+                for (int i = 1; i <= (RelevantTMC.Count - 1); i++)
                 {
-                    if (this.Extent[num23 - 1].timeintervals[num24])
+                    if (this.Extent[j - 1].timeintervals[i])
                     {
                         // A run is a chain of adjacent congested TMCs in RelevantTMC order within
                         // one slice. It is measured as a count, or as a summed length in
                         // proportional mode.
                         if (!this.chkProportional.Checked)
                         {
-                            this.Extent[num23 - 1].curExtent++;
+                            this.Extent[j - 1].curExtent++;
                         }
                         if (this.chkProportional.Checked)
                         {
-                            this.Extent[num23 - 1].curExtent += this.RelevantTMC[num24].length;
+                            this.Extent[j - 1].curExtent += this.RelevantTMC[i].length;
                         }
 
-                        if (this.Extent[num23 - 1].maxExtent < this.Extent[num23 - 1].curExtent)
+                        if (this.Extent[j - 1].maxExtent < this.Extent[j - 1].curExtent)
                         {
-                            this.Extent[num23 - 1].maxExtent = this.Extent[num23 - 1].curExtent;
+                            this.Extent[j - 1].maxExtent = this.Extent[j - 1].curExtent;
                             if (!this.chkProportional.Checked)
                             {
-                                this.Extent[num23 - 1].endExtent = num24;
+                                this.Extent[j - 1].endExtent = i;
                             }
                             if (this.chkProportional.Checked)
                             {
                                 // In proportional mode the end of the run is clength plus the
                                 // length of its last TMC, rather than that TMC's index.
-                                this.Extent[num23 - 1].endExtent = this.RelevantTMC[num24].clength + this.RelevantTMC[num24].length;
+                                this.Extent[j - 1].endExtent = this.RelevantTMC[i].clength + this.RelevantTMC[i].length;
                             }
                         }
                     }
                     else
                     {
-                        this.Extent[num23 - 1].curExtent = 0.0;
+                        this.Extent[j - 1].curExtent = 0.0;
                     }
                 }
             }
-            for (int num25 = 1; num25 <= num16; num25++)
+            for (int j = 1; j <= totaltimestamps; j++)
             {
-                if (num12 < this.Extent[num25 - 1].maxExtent)
+                if (maxextent < this.Extent[j - 1].maxExtent)
                 {
-                    num12 = this.Extent[num25 - 1].maxExtent;
-                    num9 = this.Extent[num25 - 1].endExtent;
-                    ExtentY = num25;
+                    maxextent = this.Extent[j - 1].maxExtent;
+                    extentend = this.Extent[j - 1].endExtent;
+                    ExtentY = j;
                 }
             }
-            ExtentX = num12;
-            ExtentZ = num9;
+            ExtentX = maxextent;
+            ExtentZ = extentend;
             // When NumberOfHours is 0, the intensity, speed drop, delay and missing-data outputs
             // keep the caller's values.
             if (this.NumberOfHours() > 0)
@@ -359,24 +359,24 @@ namespace RENDATOR
                     // Example: 60 congested cells out of 48 slices × 10 TMCs gives 12.5%. In
                     // proportional mode the congested length is divided by slices × corridorlength
                     // instead.
-                    IntensityX = ((float)(100.0 * num7)) / (num16 * (RelevantTMC.Count - 1));
+                    IntensityX = ((float)(100.0 * totaldensity)) / (totaltimestamps * (RelevantTMC.Count - 1));
                 }
                 if (this.chkProportional.Checked)
                 {
-                    IntensityX = ((float)(100.0 * num7)) / (num16 * corridorlength);
+                    IntensityX = ((float)(100.0 * totaldensity)) / (totaltimestamps * corridorlength);
                 }
                 if (!this.chkProportional.Checked)
                 {
                     // In count mode the average runs over all cells, with uncongested cells adding
                     // zero. In proportional mode it runs over congested length only, and it is 0
                     // when none is congested.
-                    SpeedDropX = ((float)(100.0 * num11)) / (num16 * (RelevantTMC.Count - 1));
+                    SpeedDropX = ((float)(100.0 * speeddiffsum)) / (totaltimestamps * (RelevantTMC.Count - 1));
                 }
-                if (num10 > 0)
+                if (totalarea > 0)
                 {
                     if (this.chkProportional.Checked)
                     {
-                        SpeedDropX = ((float)(100.0 * num11)) / num10;
+                        SpeedDropX = ((float)(100.0 * speeddiffsum)) / totalarea;
                     }
                 }
                 else
@@ -388,8 +388,8 @@ namespace RENDATOR
                 }
                 if (this.txtBNVolume.Text.Length > 0)
                 {
-                    int num26 = Convert.ToInt32(this.txtBNVolume.Text);
-                    VehDelayX = ((float)(num8 * num26));
+                    int bnvolume = Convert.ToInt32(this.txtBNVolume.Text);
+                    VehDelayX = ((float)(totaldelay * bnvolume));
                 }
                 else
                 {
@@ -397,7 +397,7 @@ namespace RENDATOR
                 }
                 // The expected count leaves out the unused index-0 TMC. Example: 48 slices × 10
                 // TMCs = 480 expected, and 456 matched gives (1 - 456/480) × 100 = 5%.
-                MissingDataX = (1.0 - (num14 / num17)) * 100.0;
+                MissingDataX = (1.0 - (totalreadings / totalelements)) * 100.0;
             }
         }
 
