@@ -403,7 +403,7 @@ namespace RENDATOR
 
         private double CheckNumber(int i, ref int pos0, ref string tempstr)
         {
-            double num2;
+            double value;
             if (pos0 > tempstr.Length)
             {
                 return 0;
@@ -423,15 +423,15 @@ namespace RENDATOR
                 {
                     // The field runs up to the next comma, and pos0 is left on the first character
                     // after that comma, ready for the next call.
-                    num2 = Convert.ToDouble(Strings.Mid(tempstr, pos0, j - pos0));
+                    value = Convert.ToDouble(Strings.Mid(tempstr, pos0, j - pos0));
                     pos0 = j + 1;
-                    return num2;
+                    return value;
                 }
                 if (j == tempstr.Length)
                 {
-                    num2 = Convert.ToDouble(Strings.Mid(tempstr, pos0, (j + 1) - pos0));
+                    value = Convert.ToDouble(Strings.Mid(tempstr, pos0, (j + 1) - pos0));
                     pos0 = j + 1;
-                    return num2;
+                    return value;
                 }
             }
             return 0;
@@ -445,8 +445,7 @@ namespace RENDATOR
                 return 0;
             }
             // The last field runs to the end of the string, and pos0 is not advanced.
-            double num2 = Convert.ToDouble(Strings.Mid(tempstr, pos0, (tempstr.Length - pos0) + 1));
-            return num2;
+            return Convert.ToDouble(Strings.Mid(tempstr, pos0, (tempstr.Length - pos0) + 1));
         }
 
         private void btnImport_Click(object sender, EventArgs e)
@@ -664,42 +663,42 @@ namespace RENDATOR
 
         private double VTTISpeed(double FFS)
         {
-            double num2 = FFS;
+            double cutoff = FFS;
             // exp(NormInv(0.001, 0.0343, 0.1123)) ≈ exp(-0.313) ≈ 0.731, so the cutoff is about
             // 73% of the free-flow speed. Example: 65 becomes 47.5, and the result is then held
             // between 15 and 75.
-            double num1 = Math.Exp(NormInv(0.001, 0.0343, 0.1123));
-            num2 *= num1;
-            if (num2 < 15f)
+            double factor = Math.Exp(NormInv(0.001, 0.0343, 0.1123));
+            cutoff *= factor;
+            if (cutoff < 15f)
             {
-                num2 = 15f;
+                cutoff = 15f;
             }
-            if (num2 > 75f)
+            if (cutoff > 75f)
             {
-                num2 = 75f;
+                cutoff = 75f;
             }
-            return num2;
+            return cutoff;
         }
 
         private void ExecuteVTTIModel()
         {
-            double num2 = this.trackBarFFS.Value;
+            double cutoff = this.trackBarFFS.Value;
             // This is the same factor as VTTISpeed, but it is clamped to the cutoff track bar's
             // range and truncated by the int cast (65 gives 47.5, which becomes 47).
-            double num3 = Math.Exp(this.NormInv(0.001, 0.0343, 0.1123));
-            num2 *= num3;
-            if (num2 < this.trackBarCutOff.Minimum)
+            double factor = Math.Exp(this.NormInv(0.001, 0.0343, 0.1123));
+            cutoff *= factor;
+            if (cutoff < this.trackBarCutOff.Minimum)
             {
-                num2 = this.trackBarCutOff.Minimum;
+                cutoff = this.trackBarCutOff.Minimum;
             }
-            if (num2 > this.trackBarCutOff.Maximum)
+            if (cutoff > this.trackBarCutOff.Maximum)
             {
-                num2 = this.trackBarCutOff.Maximum;
+                cutoff = this.trackBarCutOff.Maximum;
             }
             // Setting the track bar fires trackBarCutOff_ValueChanged, and that handler does the
             // redraw when the value actually changes. The cutoff controls are then locked while
             // the model drives them.
-            this.trackBarCutOff.Value = (int)num2;
+            this.trackBarCutOff.Value = (int)cutoff;
             this.trackBarCutOff.Enabled = false;
             this.updownCutOff.Enabled = false;
         }
@@ -755,47 +754,47 @@ namespace RENDATOR
         /// </summary>
         private double NormInv(double Probability, double Mu, double Sigma)
         {
-            double num5;
-            double num4;
-            double num6 = Probability;
-            double num1 = 2.515517;
-            double num2 = 0.802853;
-            double num3 = 0.010328;
-            double num7 = 1.432788;
-            double num8 = 0.189269;
-            double num9 = 0.001308;
-            if (num6 == 0.5)
+            double z;
+            double q;
+            double p = Probability;
+            double c0 = 2.515517;
+            double c1 = 0.802853;
+            double c2 = 0.010328;
+            double d1 = 1.432788;
+            double d2 = 0.189269;
+            double d3 = 0.001308;
+            if (p == 0.5)
             {
                 return Mu;
             }
-            num6 = 1.0 - num6;
-            if ((num6 > 0.0) & (num6 < 0.5))
+            p = 1.0 - p;
+            if ((p > 0.0) & (p < 0.5))
             {
-                num4 = num6;
+                q = p;
             }
             else
             {
-                if (num6 == 1.0)
+                if (p == 1.0)
                 {
-                    // A tail of exactly zero is floored to about 1e-7, so that 1/(num4*num4) stays
+                    // A tail of exactly zero is floored to about 1e-7, so that 1/(q*q) stays
                     // finite before the log is taken.
-                    num4 = 9.999999994736442E-08;
+                    q = 9.999999994736442E-08;
                 }
                 else
                 {
-                    num4 = 1.0 - num6;
+                    q = 1.0 - p;
                 }
             }
             // Worked example for Probability 0.001: the tail is 0.001, t = sqrt(ln 1e6) ≈ 3.717,
             // and z ≈ 3.717 - 0.626 = 3.090. That is negated to -3.090, so the result is -3.090 *
             // 0.1123 + 0.0343 ≈ -0.313.
-            double num10 = Math.Sqrt(Math.Log((double)(1.0 / (num4*num4))));
-            num5 = num10 - (((num1 + (num2 * num10)) + (num3 * (num10 * num10))) / (((1.0 + (num7 * num10)) + (num8 * (num10 * num10))) + (num9 * ((num10 * num10) * num10))));
-            if (num6 > 0.5)
+            double t = Math.Sqrt(Math.Log(1.0 / (q*q)));
+            z = t - (((c0 + (c1 * t)) + (c2 * (t * t))) / (((1.0 + (d1 * t)) + (d2 * (t * t))) + (d3 * ((t * t) * t))));
+            if (p > 0.5)
             {
-                num5 *= -1.0;
+                z *= -1.0;
             }
-            return ((num5 * Sigma) + Mu);
+            return ((z * Sigma) + Mu);
         }
 
         private void chkVTTI_CheckedChanged(object sender, EventArgs e)
