@@ -449,7 +449,7 @@ namespace RENDATOR
                 gmm.Add(gm3);
             }
             // With 7 rows the map starts centred on the start of the row at index 3. dc.rows must
-            // not be empty here or at object1.
+            // not be empty here or at totallength.
             int depart = dc.rows.Count / 2;
             gMapControl1.MapProvider = GMapProviders.GoogleMap;
             // The access mode is set on the shared GMaps instance, so it applies to every map in
@@ -475,30 +475,30 @@ namespace RENDATOR
 
             // Rows are taken to be ordered by cumulative mile, so the last row's clength is the
             // total length.
-            double object1 = dc.rows[dc.rows.Count - 1].clength;
+            double totallength = dc.rows[dc.rows.Count - 1].clength;
             // This pen draws white, the same colour used for unselected frames after a selection
             // change.
-            Pen redPen = new Pen(Color.White, 3);
-            Pen bluePen = new Pen(Color.Green, 2);
+            Pen whitePen = new Pen(Color.White, 3);
+            Pen greenPen = new Pen(Color.Green, 2);
 
             for (int i = 0; i < segments.Count; i++)
             {
-                // Miles map linearly onto the chart width, and object1, the last row's end mile,
+                // Miles map linearly onto the chart width, and totallength, the last row's end mile,
                 // is the full length. With 20 miles and a chart 1110 px wide, a segment from mile
                 // 4 to mile 6 gets x 222 and width 111. Convert.ToInt16 rounds to the nearest
                 // pixel.
-                int x = Convert.ToInt16((segments[i].clength - segments[i].length) / object1 * (swidth * 3 / 4 - 90));
-                int z = Convert.ToInt16((segments[i].length) / object1 * (swidth * 3 / 4 - 90));
-                int z1 = sheight * 3 / 5 + 14;
+                int x = Convert.ToInt16((segments[i].clength - segments[i].length) / totallength * (swidth * 3 / 4 - 90));
+                int width = Convert.ToInt16((segments[i].length) / totallength * (swidth * 3 / 4 - 90));
+                int height = sheight * 3 / 5 + 14;
                 // Adding 90 aligns the frame with the picture box's left edge. Top 43 and the
                 // extra 14 px of height make the frame reach 7 px past the image above and below.
-                Rectangle rect = new Rectangle(x + 90, 43, z, z1);
+                Rectangle rect = new Rectangle(x + 90, 43, width, height);
                 rects.Add(rect);
             }
 
             for (int i = 0; i < rects.Count; i++)
             {
-                g.DrawRectangle(redPen, rects[i]);
+                g.DrawRectangle(whitePen, rects[i]);
             }
             for (int i = 0; i < milepoints.Count; i++)
             {
@@ -510,7 +510,7 @@ namespace RENDATOR
                 // because the map's left edge is at form x 50. y 0 is the map's top edge.
                 Point p1 = new Point(labelpoints[i].X - 50, 0);
                 Point p2 = new Point(newX,newY);
-                g2.DrawLine(bluePen, p1, p2);
+                g2.DrawLine(greenPen, p1, p2);
             }
             // Stepping the zoom up and back down makes the map redraw with the overlays just
             // added.
@@ -660,9 +660,8 @@ namespace RENDATOR
                 milemarkersOverlay.Markers.Add(gmm[i]);
             }
             gMapControl1.Overlays.Add(milemarkersOverlay);
-            Pen redPen = new Pen(Color.Black, 3);
+            Pen blackPen = new Pen(Color.Black, 3);
             Pen whitePen = new Pen(Color.White, 3);
-            double object1 = dc.rows[dc.rows.Count - 1].clength;
             // Unselected frames are drawn first and selected ones last. Where neighbouring frames
             // share an edge, the black selected edge ends up on top. The white pen also paints
             // over black frames left from an earlier selection.
@@ -677,7 +676,7 @@ namespace RENDATOR
             {
                 if (segments[i].selected)
                 {
-                    g.DrawRectangle(redPen, rects[i]);
+                    g.DrawRectangle(blackPen, rects[i]);
                 }
             }
             gMapControl1.Zoom++;
@@ -809,8 +808,8 @@ namespace RENDATOR
         /// </summary>
         private void gMapControl1_drawlinks(object sender, EventArgs e)
         {
-            Pen bluePen = new Pen(Color.Green, 2);
-            bluePen.DashPattern = new float[] { 5.0f, 2.0f, 15.0f, 4.0f };
+            Pen greenPen = new Pen(Color.Green, 2);
+            greenPen.DashPattern = new float[] { 5.0f, 2.0f, 15.0f, 4.0f };
             for (int i = 0; i < milepoints.Count; i++)
             {
                 int newX = (int)getGMapX(milepoints[i]);
@@ -818,9 +817,9 @@ namespace RENDATOR
                 // The label x is turned into a map-local x as at load.
                 Point p1 = new Point(labelpoints[i].X - 50, 0);
                 Point p2 = new Point(newX, newY);
-                g2.DrawLine(bluePen, p1, p2);
+                g2.DrawLine(greenPen, p1, p2);
             }
-            bluePen.Dispose();
+            greenPen.Dispose();
         }
 
         /// <summary>
