@@ -875,15 +875,15 @@ namespace RENDATOR
         
         private void txtBNVolume_KeyPress(object sender, KeyPressEventArgs e)
         {
-            short num1 = Convert.ToInt16(Convert.ToInt32(e.KeyChar));
+            short key = Convert.ToInt16(Convert.ToInt32(e.KeyChar));
             // Only digits and backspace (8) get through. Any other key becomes char 0 and is
             // marked handled.
-            if ((((num1 < Convert.ToInt32((char)Char.Parse("0"))) | (num1 > Convert.ToInt32((char)Char.Parse("9"))))) & (num1 != 8))
+            if ((((key < Convert.ToInt32(Char.Parse("0"))) | (key > Convert.ToInt32(Char.Parse("9"))))) & (key != 8))
             {
-                num1 = 0;
+                key = 0;
             }
-            e.KeyChar = Convert.ToChar(num1);
-            if (num1 == 0)
+            e.KeyChar = Convert.ToChar(key);
+            if (key == 0)
             {
                 e.Handled = true;
             }
@@ -1107,10 +1107,10 @@ namespace RENDATOR
             {
                 for (int j = 0; j < wdmatrix[i].Count(); j++)//cols
                 {
-                    int num = wdmatrix[i][j].index;
+                    int index = wdmatrix[i][j].index;
                     // The filtered speeds replace the INRIX speeds themselves, so later measures
                     // use the smoothed data.
-                    INRIX[num].speed = wm[i, j]; 
+                    INRIX[index].speed = wm[i, j]; 
                 }
             }
     

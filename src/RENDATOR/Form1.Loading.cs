@@ -50,7 +50,7 @@ namespace RENDATOR
 			}
 		}
 		public string tempPath;
-		public bool foa;
+		public bool arterial;
 		public bool outputcheck;
 		public int lowestlabelvalue;
 		public int highestlabelvalue;
@@ -285,14 +285,14 @@ namespace RENDATOR
 				txtTMC.Text = TMCFilename;
 				return;
 			}
-			short eventArgs = 0;
+			short dialogresult = 0;
 			CommonDialogOpen.Title = "Open INRIX Readings File";
 			CommonDialogOpen.InitialDirectory = applicationpath;
 			CommonDialogOpen.FileName = "Readings.csv";
 			CommonDialogOpen.RestoreDirectory = true;
 			// A result of 1 is DialogResult.OK; Cancel or closing the dialog leads to an abort
 			// below.
-			eventArgs = Convert.ToInt16(CommonDialogOpen.ShowDialog());
+			dialogresult = Convert.ToInt16(CommonDialogOpen.ShowDialog());
 			if (CommonDialogOpen.FileName.Contains("TMC_Identification.csv"))
 			{
 				iResponse = Convert.ToInt16(Interaction.MsgBox("TMC_Identification.csv cannot be imported as the Readings file. Please try again.", MsgBoxStyle.OkOnly, null));
@@ -301,7 +301,7 @@ namespace RENDATOR
 				Application.Exit();
 				return;
 			}
-			if (CommonDialogOpen.FileName != "" & Information.Err().Number == 0 & eventArgs == 1)
+			if (CommonDialogOpen.FileName != "" & Information.Err().Number == 0 & dialogresult == 1)
 			{
 				if (Dir(CommonDialogOpen.FileName, FileAttribute.Normal) != "")
 				{
@@ -322,11 +322,11 @@ namespace RENDATOR
 				Application.Exit();
 				return;
 			}
-			eventArgs = 0;
+			dialogresult = 0;
 			CommonDialogOpen.Title = "Open INRIX TMC File";
 			CommonDialogOpen.FileName = "TMC_Identification.csv";
-			eventArgs = Convert.ToInt16(CommonDialogOpen.ShowDialog());
-			if (CommonDialogOpen.FileName != "" & Information.Err().Number == 0 & eventArgs == 1)
+			dialogresult = Convert.ToInt16(CommonDialogOpen.ShowDialog());
+			if (CommonDialogOpen.FileName != "" & Information.Err().Number == 0 & dialogresult == 1)
 			{
 				if (Dir(MainFilename, FileAttribute.Normal) != "" & Dir(CommonDialogOpen.FileName, FileAttribute.Normal) != "")
 				{
@@ -672,7 +672,7 @@ namespace RENDATOR
 		{
 			if (chkArterial.Checked)
 			{
-				foa = true;
+				arterial = true;
 			}
 			string InputStr = "";
 			int yy = 0;
@@ -880,7 +880,7 @@ namespace RENDATOR
 			}
 			cmbDate.SelectedIndex = 0;
 			double[,] corList;
-			if (foa == true)
+			if (arterial == true)
 			{
 				corList = processToWmatrix();
 				processToOriginal(corList);
