@@ -474,15 +474,12 @@ namespace RENDATOR
 
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
-            bool cancel = e.Cancel;
-            cancel = false;
             if (this.ProgramAbort == false)
             {
                 iResponse = ((short)Interaction.MsgBox("Exit program?", MsgBoxStyle.OkCancel, null));
                 if (iResponse == ((double)MsgBoxResult.Cancel))
                 {
-                    cancel = true;
-                    e.Cancel = cancel;
+                    e.Cancel = true;
                     return;
                 }
             }

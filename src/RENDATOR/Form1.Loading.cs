@@ -215,9 +215,7 @@ namespace RENDATOR
 
 		private void Form1_KeyDown(object sender, KeyEventArgs e)
 		{
-			short KeyCode = Convert.ToInt16(e.KeyCode);
-			Convert.ToInt16(Convert.ToInt32(e.KeyData) / 65536);
-			if (KeyCode == Convert.ToDouble(Keys.Escape))
+			if (e.KeyCode == Keys.Escape)
 			{
 				Close();
 			}
@@ -227,7 +225,7 @@ namespace RENDATOR
 			{
 				MatrixPrint = true;
 			}
-			if (KeyCode == Convert.ToDouble(Keys.F1))
+			if (e.KeyCode == Keys.F1)
 			{
 				Form3 childForm = new Form3();
 				childForm.Show();
@@ -678,7 +676,6 @@ namespace RENDATOR
 			int yy = 0;
 			int nn = 100000000;
 			long MileStone = 100000;
-			double va;
 			bool MillionDone = false;
 
 			bool skip = false;
@@ -853,8 +850,7 @@ namespace RENDATOR
 					// million.
 					if (i == MileStone && !MillionDone)
 					{
-						va = MileStone;
-						lblImport.Text = "Imported " + (va / 1000000d).ToString("0.0") + " million records";
+						lblImport.Text = "Imported " + (MileStone / 1000000d).ToString("0.0") + " million records";
 						lblImport.Refresh();
 						Application.DoEvents();
 						MileStone += 100000;

@@ -949,11 +949,7 @@ namespace RENDATOR
         /// </summary>
         private void Form2_KeyDown(object sender, KeyEventArgs e)
         {
-            int keyCode = Convert.ToInt16(e.KeyCode); // virtual key-code
-            // Modifier flags sit above the low 16 bits of KeyData (Shift 0x10000, Control 0x20000,
-            // Alt 0x40000), so Control+Shift gives 3.
-            int modifiers = Convert.ToInt16(Convert.ToInt32(e.KeyData) / 0x10000); // modifiers
-            if (keyCode == Convert.ToInt16(Keys.Escape))
+            if (e.KeyCode == Keys.Escape)
             {
                 this.Close();
             }
