@@ -417,7 +417,7 @@ namespace RENDATOR
                 pos0++;
                 return 0;
             }
-            for (int j = pos0; j <= 0x3d; j++)
+            for (int j = pos0; j <= 61; j++)
             {
                 if (Strings.Mid(tempstr, j, 1) == ",")
                 {
@@ -490,7 +490,7 @@ namespace RENDATOR
         private void Form1_Paint(object sender, PaintEventArgs e)
         {
             // Drawing code renders into b1, and Refresh makes Paint copy it to the form.
-            e.Graphics.DrawImage(this.b1, 0x0, 0x0);
+            e.Graphics.DrawImage(this.b1, 0, 0);
         }
 
         private void cmbDate_SelectedIndexChanged(object sender, EventArgs e)
@@ -897,7 +897,7 @@ namespace RENDATOR
             {
                 this.txtBNVolume.Text = "3600";
             }
-            if (Convert.ToInt32(this.txtBNVolume.Text) > 0x4e20)
+            if (Convert.ToInt32(this.txtBNVolume.Text) > 20000)
             {
                 this.txtBNVolume.Text = "3600";
             }
@@ -923,7 +923,7 @@ namespace RENDATOR
             {
                 this.txtMaxDelay.Text = "10000";
             }
-            if (Convert.ToInt32(this.txtMaxDelay.Text) > 0x7a120)
+            if (Convert.ToInt32(this.txtMaxDelay.Text) > 500000)
             {
                 this.txtMaxDelay.Text = "10000";
             }
@@ -1003,15 +1003,15 @@ namespace RENDATOR
                         System.Drawing.Point location = Cursor.Position;
                         // The detail view opens only for a left click within x 587–875 and y
                         // 80–368 relative to the form's corner.
-                        if ((location.X - this.Left) <= 0x36b)
+                        if ((location.X - this.Left) <= 875)
                         {
                             location = Cursor.Position;
-                            if ((location.X - this.Left) >= 0x24b)
+                            if ((location.X - this.Left) >= 587)
                             {
                                 location = Cursor.Position;
-                                if ((location.Y - this.Top) >= 0x50)
+                                if ((location.Y - this.Top) >= 80)
                                 {
-                                    if ((Cursor.Position.Y - this.Top) <= 0x170)
+                                    if ((Cursor.Position.Y - this.Top) <= 368)
                                     {
                                         // The file name includes dc.count, which goes up after
                                         // each view, so every open view keeps its own bitmap.
