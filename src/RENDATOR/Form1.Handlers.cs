@@ -991,7 +991,7 @@ namespace RENDATOR
         }
 
         // handle click on map
-        private void mouse_Click(object sender, MouseEventArgs e)
+        private void Form1_MouseClick(object sender, MouseEventArgs e)
         {
             if ((this.cmbPeriod.Text != "Annual") || (this.cmbMOE.Text != "Variability"))
             {
@@ -1056,7 +1056,7 @@ namespace RENDATOR
         }
 
 
-        private void mouse_Enter(object sender, EventArgs e)
+        private void Form1_MouseEnter(object sender, EventArgs e)
         {
         }
 

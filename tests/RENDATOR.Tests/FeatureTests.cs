@@ -169,7 +169,7 @@ public class FeatureTests
         {
             a.Click("btnImport");
             Cursor.Position = new Point(a.F.Left + 700, a.F.Top + 200);
-            a.Call("mouse_Click", a.F, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            a.Call("Form1_MouseClick", a.F, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
             var f2 = Application.OpenForms.OfType<Form2>().Single();
             Assert.NotNull(App.Get<PictureBox>(f2, "pictureBox1").Image);
             var list = App.Get<CheckedListBox>(f2, "clbox1");

@@ -126,7 +126,7 @@ public class RuleTests
             a.Set("cmbMOE", "Variability");
             a.Set("cmbMOE", "Duration");
             Cursor.Position = new System.Drawing.Point(a.F.Left + 700, a.F.Top + 200);
-            a.Call("mouse_Click", a.F, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            a.Call("Form1_MouseClick", a.F, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
             Assert.Single(Application.OpenForms.OfType<Form2>());
         });
     }
