@@ -350,8 +350,8 @@ namespace RENDATOR
 		private void LoadTMCOutputDataOld()
 		{
 			string InputStr = ""; 
-			int yy = 0; 
-			int nn = 100000; 
+			int fieldend = 0; 
+			int maxlines = 100000; 
 			TMC.Clear();
 			TMC.Add(new TMCData());
 			RelevantTMC.Clear();
@@ -370,7 +370,7 @@ namespace RENDATOR
 			int a = 0;
 			int i;
 			// At most 100000 segment lines are read.
-			for (i = 1; i <= nn; i++)
+			for (i = 1; i <= maxlines; i++)
 			{
 				try
 				{
@@ -416,11 +416,11 @@ namespace RENDATOR
 					{
 						if (Mid(InputStr, a, 1) == ",")
 						{
-							yy = a - 1;
+							fieldend = a - 1;
 							break;
 						}
 					}
-					a = yy;
+					a = fieldend;
 					// locate the 3rd comma from the right and test to see if it is the third decimal
 					for (; a >= 11; a--)
 					{
@@ -429,7 +429,7 @@ namespace RENDATOR
 							// Substring is zero-based, so starting at a begins just after the
 							// comma at one-based position a. The read ends just before the last
 							// comma, which gives the second-to-last field.
-							TMC[i].length = Convert.ToDouble(InputStr.Substring(a, yy - a));
+							TMC[i].length = Convert.ToDouble(InputStr.Substring(a, fieldend - a));
 							break;
 						}
 					}
@@ -618,8 +618,8 @@ namespace RENDATOR
 		private void LoadZenteRexData()
 		{
 			string InputStr = "";
-			int yy = 0;
-			int nn = 0;
+			int fieldstart = 0;
+			int linecount = 0;
 			ZenteRex.Clear();
 			ZenteRex.Add(new ZenteRexData());
 			FileOpen(1, ZenteRexFilename, OpenMode.Input, OpenAccess.Default, OpenShare.Default, -1);
@@ -627,40 +627,40 @@ namespace RENDATOR
 			// known file must hold at least that many lines.
 			if (ZenteRexFilename == applicationpath + "5min_trans.csv")
 			{
-				nn = 8628;
+				linecount = 8628;
 			}
 			if (ZenteRexFilename == applicationpath + "15min_trans.csv")
 			{
-				nn = 2876;
+				linecount = 2876;
 			}
 			if (ZenteRexFilename == applicationpath + "VA-7_output_15min.csv")
 			{
-				nn = 2867;
+				linecount = 2867;
 			}
 			if (ZenteRexFilename == applicationpath + "VA-7_output_5min.csv")
 			{
-				nn = 8594;
+				linecount = 8594;
 			}
-			for (int i = 1; i <= nn; i++)
+			for (int i = 1; i <= linecount; i++)
 			{
 				InputStr = LineInput(1);
 				ZenteRex.Add(new ZenteRexData());
-				yy = 0;
+				fieldstart = 0;
 				for (int x = 1; x <= InputStr.Length; x++)
 				{
 						if (InputStr.Substring(x - 1, 1) == ",") // If the buffer reads a comma
 						{
-							// yy is the zero-based start of the current field and x the one-based
-							// position of its closing comma, so the field is x - yy - 1 characters
-							// long.
-							ZenteRex[i].newspeeds.Add(Convert.ToDouble(InputStr.Substring(yy, x - yy - 1)));
-							yy = x;
+							// fieldstart is the zero-based start of the current field and x the
+							// one-based position of its closing comma, so the field is
+							// x - fieldstart - 1 characters long.
+							ZenteRex[i].newspeeds.Add(Convert.ToDouble(InputStr.Substring(fieldstart, x - fieldstart - 1)));
+							fieldstart = x;
 						}
 						else if (x == InputStr.Length) // If it is the last line
 						{
 							// The final field has no comma after it, so it runs to the end of the
 							// line. A line ending in a comma adds no empty field.
-							ZenteRex[i].newspeeds.Add(Convert.ToDouble(InputStr.Substring(yy, x - yy)));
+							ZenteRex[i].newspeeds.Add(Convert.ToDouble(InputStr.Substring(fieldstart, x - fieldstart)));
 						}
 				}
 			}
@@ -673,8 +673,8 @@ namespace RENDATOR
 				arterial = true;
 			}
 			string InputStr = "";
-			int yy = 0;
-			int nn = 100000000;
+			int pos = 0;
+			int maxrecords = 100000000;
 			long MileStone = 100000;
 			bool MillionDone = false;
 
@@ -734,7 +734,7 @@ namespace RENDATOR
 			groupBox1.Enabled = false;
 			btnImport.Enabled = false;
 			int i;
-			for (i = 1; i <= nn; i++)
+			for (i = 1; i <= maxrecords; i++)
 			{
 				try
 				{
@@ -781,8 +781,8 @@ namespace RENDATOR
 						INRIX[i].tmc_code = Mid(InputStr, 1, 9);
 						INRIX[i].measurement_tstamp = Mid(InputStr, 11, 19);
 						// Because fields can shift, we need a method to tell if the length has shifted
-						yy = 31;
-						INRIX[i].speed = CheckNumber(i, ref yy, ref InputStr);
+						pos = 31;
+						INRIX[i].speed = CheckNumber(i, ref pos, ref InputStr);
 						// A zero speed is stored as 1, so no kept record has speed zero.
 						if (INRIX[i].speed == 0d)
 						{
@@ -806,19 +806,19 @@ namespace RENDATOR
 							cmbDate.Items.Add(Mid(InputStr, 11, 10));
 							timeindices.Add(i);
 						}
-						// read average speed while updating yy
+						// read average speed while updating pos
 						if (!SkipAvgSpeeds)
 						{
-							CheckNumber(i, ref yy, ref InputStr);
+							CheckNumber(i, ref pos, ref InputStr);
 						}
 						// in the proper file, these last two are no longer needed, as average is no longer in, and ref speeds are always first
 						if ((RefSpeedsLast))
 						{
-							INRIX[i].reference_speed = CheckLastNumber(i, ref yy, ref InputStr);
+							INRIX[i].reference_speed = CheckLastNumber(i, ref pos, ref InputStr);
 						}
 						else
 						{
-							INRIX[i].reference_speed = CheckNumber(i, ref yy, ref InputStr);
+							INRIX[i].reference_speed = CheckNumber(i, ref pos, ref InputStr);
 						}
 						// Reference speeds count as present only once one lies strictly between 10
 						// and 90. This decides whether chkFromFile is enabled.
