@@ -450,14 +450,14 @@ namespace RENDATOR
             }
             // With 7 rows the map starts centred on the start of the row at index 3. dc.rows must
             // not be empty here or at totallength.
-            int depart = dc.rows.Count / 2;
+            int middle = dc.rows.Count / 2;
             gMapControl1.MapProvider = GMapProviders.GoogleMap;
             // The access mode is set on the shared GMaps instance, so it applies to every map in
             // the process. Tiles come from the server and are cached.
             GMaps.Instance.Mode = GMap.NET.AccessMode.ServerAndCache;
             gMapControl1.SetPositionByKeywords("United States");
             // This position replaces the one found by the keyword search.
-            gMapControl1.Position = new PointLatLng(dc.rows[depart].slat, dc.rows[depart].slon);
+            gMapControl1.Position = new PointLatLng(dc.rows[middle].slat, dc.rows[middle].slon);
             GMapOverlay markeroverlay = new GMapOverlay("markers");
             GMapOverlay linksoverlay = new GMapOverlay("links");
             GMapOverlay milemarkeroverlay = new GMapOverlay("milemarkers");
