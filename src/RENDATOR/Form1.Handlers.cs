@@ -63,7 +63,7 @@ namespace RENDATOR
                                 // The track bar value plus 10 is a percentage of the reference
                                 // speed. Example: 60 gives 0.70 × 65 = 45.5. Without chkFromFile,
                                 // the same value is used directly as an absolute speed.
-                                cutoff = (((double)(this.trackBarCutOff.Value + 10)) / 100.0) * INRIX[k].reference_speed;
+                                cutoff = ((this.trackBarCutOff.Value + 10) / 100.0) * INRIX[k].reference_speed;
                             }
                         }
                         else
@@ -182,7 +182,7 @@ namespace RENDATOR
                         }
                         else
                         {
-                            cutoff = (((double)(this.trackBarCutOff.Value + 10)) / 100.0) * INRIX[n].reference_speed;
+                            cutoff = ((this.trackBarCutOff.Value + 10) / 100.0) * INRIX[n].reference_speed;
                         }
                     }
                     else
@@ -273,7 +273,7 @@ namespace RENDATOR
                         // Delay per slice is scaled by the slice length in hours, so 15-minute
                         // slices contribute 0.25 of their delay. Later the total is multiplied by
                         // the volume typed in txtBNVolume.
-                        totaldelay += this.Duration[i].vehdelay[j] * (((float)this.timeresolution) / 60f);
+                        totaldelay += this.Duration[i].vehdelay[j] * (this.timeresolution / 60f);
                         if (this.Duration[i].maxDuration < this.Duration[i].curDuration)
                         {
                             this.Duration[i].maxDuration = this.Duration[i].curDuration;

@@ -502,7 +502,7 @@ namespace RENDATOR
 					CSVrow newCSVrow = new CSVrow();
 					newCSVrow.id = Convert.ToDouble(parsedData[m][12]);
 					newCSVrow.length = Convert.ToDouble(parsedData[m][11]);
-					cummeLength = cummeLength + (double)Convert.ToDouble(parsedData[m][11]);
+					cummeLength = cummeLength + Convert.ToDouble(parsedData[m][11]);
 					newCSVrow.clength = cummeLength;
 					newCSVrow.desc = parsedData[m][3];
 					newCSVrow.slat = Convert.ToDouble(parsedData[m][7]);
@@ -576,7 +576,7 @@ namespace RENDATOR
 					// rows.clength is the distance at the end of each segment, while
 					// RelevantTMC.clength below is the distance at its start. Lengths 0.5 and 1.2
 					// give rows 0.5 and 1.7, RelevantTMC 0 and 0.5, and corridorlength 1.7.
-					cummeLength = cummeLength + (double)Convert.ToDouble(parsedData[m][11]);
+					cummeLength = cummeLength + Convert.ToDouble(parsedData[m][11]);
 					newCSVrow.clength = cummeLength;
 					newCSVrow.desc = parsedData[m][3];
 					newCSVrow.slat = Convert.ToDouble(parsedData[m][7]);

@@ -1161,7 +1161,7 @@ namespace RENDATOR
                         }
                         else
                         {
-                            speedsum2 += ((double)i / (double)maxdelay);
+                            speedsum2 += ((double)i / maxdelay);
                         }
 
                     }
