@@ -255,14 +255,14 @@ namespace RENDATOR
 			cmbDate.Items.Clear();
 			DrawInitialBox();
 			Microsoft.VisualBasic.ApplicationServices.ConsoleApplicationBase currentSub = new Microsoft.VisualBasic.ApplicationServices.ConsoleApplicationBase();
-			string lenpath;
-			lenpath = currentSub.Info.DirectoryPath;
+			string dirpath;
+			dirpath = currentSub.Info.DirectoryPath;
 			// A trailing backslash is added so file names can be appended directly.
-			if (lenpath.Substring(lenpath.Length - 1) != "\\")
+			if (dirpath.Substring(dirpath.Length - 1) != "\\")
 			{
-				lenpath = lenpath + "\\";
+				dirpath = dirpath + "\\";
 			}
-			applicationpath = lenpath;
+			applicationpath = dirpath;
 			TMCFilename = "";
 			MainFilename = "";
 			// Dir returns an empty string when no file matches.

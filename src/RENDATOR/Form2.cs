@@ -615,9 +615,9 @@ namespace RENDATOR
                                 gms[k] = marker2;
                             }
                         }
-                        Pen pen1 = new Pen(Color.Red, 3);
+                        Pen redPen = new Pen(Color.Red, 3);
                         // gps shares its index with dc.rows, so j picks this row's link.
-                        gps[j].Stroke = pen1;
+                        gps[j].Stroke = redPen;
                     }
                 }
             }
