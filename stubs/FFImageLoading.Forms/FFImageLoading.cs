@@ -47,9 +47,9 @@ namespace FFImageLoading.Work
             stream.CopyTo(ms);
             byte[] b = ms.ToArray();
             int Be16(int i) => (b[i] << 8) | b[i + 1];
-            if (b.Length >= 24 && b[0] == 0x89 && b[1] == (byte)'P' && b[2] == (byte)'N' && b[3] == (byte)'G')
+            if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
                 return new ImageInformation { OriginalWidth = (Be16(16) << 16) | Be16(18), OriginalHeight = (Be16(20) << 16) | Be16(22) };
-            if (b.Length >= 10 && b[0] == (byte)'G' && b[1] == (byte)'I' && b[2] == (byte)'F')
+            if (b.Length >= 10 && b[0] == 'G' && b[1] == 'I' && b[2] == 'F')
                 return new ImageInformation { OriginalWidth = b[6] | (b[7] << 8), OriginalHeight = b[8] | (b[9] << 8) };
             if (b.Length >= 4 && b[0] == 0xFF && b[1] == 0xD8)
             {

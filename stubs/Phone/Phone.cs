@@ -157,7 +157,7 @@ namespace PhoneHost
         class PhoneDeviceInfo : DeviceInfo
         {
             public override Size PixelScreenSize => new Size(1080, 1920);
-            public override Size ScaledScreenSize => new Size(360, 640);
+            public override Size ScaledScreenSize => Screen.Size;
             public override double ScalingFactor => 3;
         }
 
