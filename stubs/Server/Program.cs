@@ -28,7 +28,7 @@ var files = new Dictionary<string, (string type, byte[] data)>();
 var placeholder = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
 var reserved = new[] { "_embed", "_fields", "_view", "page", "per_page", "lang", "context", "" };
 var nextId = 10000;
-const string R = "/wp-json/wp/v2";
+const string Rest = "/wp-json/wp/v2";
 
 // An Italian post with an "en" object gets its English translation beside it, as id + 1.
 foreach (var list in db.Select(p => p.Value).OfType<JsonArray>())
@@ -46,7 +46,7 @@ JsonObject Find(string name, int id) => All(name).FirstOrDefault(r => (int)r["id
 JsonObject Me(HttpContext c) => c.Items["user"] as JsonObject;
 int Id(HttpContext c) => int.Parse((string)c.Request.RouteValues["id"]);
 string Now() => DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
-string P(string text) => string.IsNullOrWhiteSpace(text) ? "" : $"<p>{text.Trim()}</p>\n";
+string Paragraph(string text) => string.IsNullOrWhiteSpace(text) ? "" : $"<p>{text.Trim()}</p>\n";
 IResult Json(HttpContext c, JsonNode n, int status = 200) => Results.Text(
     (n?.ToJsonString(options) ?? "null").Replace("{host}", $"{c.Request.Scheme}://{c.Request.Host}"), "application/json; charset=UTF-8", null, status);
 IResult Err(HttpContext c, int status, string code, string message) =>
@@ -177,33 +177,33 @@ Send("POST", "/wp-json/jwt-auth/v1/token", (c, b) =>
 });
 
 // Users, their shops and showrooms, and their member cards.
-Get($"{R}/users/me", c => Me(c) is { } u ? Json(c, Author(u, true)) : NoUser(c));
-Get($"{R}/users/fennorix-id", c =>
+Get($"{Rest}/users/me", c => Me(c) is { } u ? Json(c, Author(u, true)) : NoUser(c));
+Get($"{Rest}/users/fennorix-id", c =>
 {
     if (Me(c) == null) return NoUser(c);
     if (!int.TryParse(c.Request.Query["user_id"], out var id) || Find("users", id) is not { } u) return Err(c, 404, "rest_user_invalid_id", "Invalid user ID.");
     return Json(c, new JsonObject { ["id_associato"] = (int?)u["id_associato"] ?? 0, ["shops_fennorix"] = u["shops_fennorix"]?.DeepClone() ?? new JsonArray(), ["showroom_fennorix"] = u["showroom_fennorix"]?.DeepClone() ?? new JsonArray() });
 });
-Get($"{R}/tessere-qrcode-app/{{id:int}}", c => Me(c) == null ? NoUser(c) : Json(c, Arr(All("users").Where(u => (int?)u["id_associato"] == Id(c))
+Get($"{Rest}/tessere-qrcode-app/{{id:int}}", c => Me(c) == null ? NoUser(c) : Json(c, Arr(All("users").Where(u => (int?)u["id_associato"] == Id(c))
     .SelectMany(u => u["cards"]?.AsArray() ?? new JsonArray()).Select(f => new JsonObject { ["fileurl_card"] = "{host}/wp-content/uploads/" + f }))));
 
 // Shops, showrooms, partners, affiliations, image wall and posts: list (paged, filtered) and detail.
 foreach (var route in new[] { "shops_fennorix", "showroom_fennorix", "partner_fennorix", "convenzioni_fennorix", "wall_of_image", "reposting" })
 {
-    Get($"{R}/{route}", c => Page(c, Filter(c, All(route)), r => Full(c, r)));
-    Get($"{R}/{route}/{{id:int}}", c => Find(route, Id(c)) is { } r ? Json(c, Fields(c, Full(c, r))) : Err(c, 404, "rest_post_invalid_id", "Invalid post ID."));
+    Get($"{Rest}/{route}", c => Page(c, Filter(c, All(route)), r => Full(c, r)));
+    Get($"{Rest}/{route}/{{id:int}}", c => Find(route, Id(c)) is { } r ? Json(c, Fields(c, Full(c, r))) : Err(c, 404, "rest_post_invalid_id", "Invalid post ID."));
 }
 foreach (var route in new[] { "shops_fennorix", "showroom_fennorix" })
 {
-    Get($"{R}/{route}/fast-list", c => Json(c, Arr(Filter(c, All(route))
+    Get($"{Rest}/{route}/fast-list", c => Json(c, Arr(Filter(c, All(route))
         .Select(r => new JsonObject { ["id"] = (int)r["id"], ["title"] = (string)r["title"], ["infostore_fields"] = r["infostore_fields"]?.DeepClone() }))));
-    Get($"{R}/{route}/fast-list/mine", c => Me(c) is not { } u ? NoUser(c) : Json(c, Arr(Filter(c, All(route))
+    Get($"{Rest}/{route}/fast-list/mine", c => Me(c) is not { } u ? NoUser(c) : Json(c, Arr(Filter(c, All(route))
         .Where(r => u[route]?.AsArray().Any(i => (int)i == (int)r["id"]) == true).Select(r => new JsonObject { ["id"] = (int)r["id"], ["title"] = (string)r["title"] }))));
 }
 
 // Taxonomies.
-Get($"{R}/brand_taxcbi", c => Page(c, Filter(c, All("brand_taxcbi")), r => r.DeepClone()));
-Get($"{R}/tax-convenzioni_fennorix", c => Page(c, Filter(c, All("tax-convenzioni_fennorix")), r =>
+Get($"{Rest}/brand_taxcbi", c => Page(c, Filter(c, All("brand_taxcbi")), r => r.DeepClone()));
+Get($"{Rest}/tax-convenzioni_fennorix", c => Page(c, Filter(c, All("tax-convenzioni_fennorix")), r =>
 {
     var o = r.DeepClone().AsObject();
     o["count"] = All("convenzioni_fennorix").Count(a => a["tax-convenzioni_fennorix"].AsArray().Any(i => (int)i == (int)r["id"]));
@@ -213,7 +213,7 @@ Get($"{R}/tax-convenzioni_fennorix", c => Page(c, Filter(c, All("tax-convenzioni
 
 // New wall images and posts: the author is the token's user; media ids must exist.
 foreach (var route in new[] { "wall_of_image", "reposting" })
-    Send("POST", $"{R}/{route}", (c, b) =>
+    Send("POST", $"{Rest}/{route}", (c, b) =>
     {
         if (Me(c) is not { } u) return NoUser(c);
         var featured = (int?)b["featured_media"] ?? 0;
@@ -223,7 +223,7 @@ foreach (var route in new[] { "wall_of_image", "reposting" })
         var o = new JsonObject
         {
             ["id"] = nextId++, ["date"] = Now(), ["status"] = b["status"]?.ToString() ?? "draft", ["title"] = b["title"]?.ToString() ?? "",
-            ["content"] = P(b["content"]?.ToString()), ["author"] = (int)u["id"], ["featured_media"] = featured
+            ["content"] = Paragraph(b["content"]?.ToString()), ["author"] = (int)u["id"], ["featured_media"] = featured
         };
         if (route == "reposting") o["store_gallery"] = gallery?.DeepClone();
         db[route].AsArray().Add(o);
@@ -231,14 +231,14 @@ foreach (var route in new[] { "wall_of_image", "reposting" })
     });
 
 // Comments.
-Get($"{R}/comments", c => Page(c, Filter(c, All("comments")), Comment));
-Send("POST", $"{R}/comments", (c, b) =>
+Get($"{Rest}/comments", c => Page(c, Filter(c, All("comments")), Comment));
+Send("POST", $"{Rest}/comments", (c, b) =>
 {
     if (Me(c) is not { } u) return NoUser(c);
     var post = int.TryParse(b["post"]?.ToString(), out var p) ? p : 0;
     if (Find("reposting", post) == null) return Err(c, 400, "rest_comment_invalid_post_id", "Invalid post ID.");
     if (string.IsNullOrWhiteSpace(b["content"]?.ToString())) return Err(c, 400, "rest_comment_content_invalid", "Invalid comment content.");
-    var o = new JsonObject { ["id"] = nextId++, ["post"] = post, ["date"] = Now(), ["author"] = (int)u["id"], ["content"] = P(b["content"].ToString()) };
+    var o = new JsonObject { ["id"] = nextId++, ["post"] = post, ["date"] = Now(), ["author"] = (int)u["id"], ["content"] = Paragraph(b["content"].ToString()) };
     db["comments"].AsArray().Add(o);
     return Json(c, Comment(o), 201);
 });
@@ -249,7 +249,7 @@ JsonObject Employee(JsonObject r)
     var o = r.DeepClone().AsObject();
     o.Remove("owner");
     o["title"] = new JsonObject { ["rendered"] = (string)r["title"] };
-    o["content"] = new JsonObject { ["rendered"] = P((string)r["content"]) };
+    o["content"] = new JsonObject { ["rendered"] = Paragraph((string)r["content"]) };
     var shop = int.TryParse((string)r["shop_fennorix_id"], out var id) ? Find("shops_fennorix", id) ?? Find("showroom_fennorix", id) : null;
     o["shop_fennorix_extended"] = shop == null ? null : new JsonObject { ["ID"] = id, ["post_title"] = (string)shop["title"] };
     return o;
@@ -264,9 +264,9 @@ IResult SaveEmployee(HttpContext c, JsonObject b, JsonObject u, JsonObject e, in
     e["shop_fennorix_id"] = shop;
     return Json(c, Employee(e), status);
 }
-Get($"{R}/rubrica_fennorix", c => Me(c) is not { } u ? NoUser(c) : Json(c, Arr(All("rubrica_fennorix").Where(e => (int)e["owner"] == (int)u["id"]).Select(Employee))));
-Get($"{R}/rubrica_fennorix/{{id:int}}", c => Me(c) is not { } u ? NoUser(c) : OwnEmployee(c, u) is { } e ? Json(c, Employee(e)) : Err(c, 404, "rest_post_invalid_id", "Invalid post ID."));
-Send("POST", $"{R}/rubrica_fennorix", (c, b) =>
+Get($"{Rest}/rubrica_fennorix", c => Me(c) is not { } u ? NoUser(c) : Json(c, Arr(All("rubrica_fennorix").Where(e => (int)e["owner"] == (int)u["id"]).Select(Employee))));
+Get($"{Rest}/rubrica_fennorix/{{id:int}}", c => Me(c) is not { } u ? NoUser(c) : OwnEmployee(c, u) is { } e ? Json(c, Employee(e)) : Err(c, 404, "rest_post_invalid_id", "Invalid post ID."));
+Send("POST", $"{Rest}/rubrica_fennorix", (c, b) =>
 {
     if (Me(c) is not { } u) return NoUser(c);
     var e = new JsonObject { ["id"] = nextId, ["owner"] = (int)u["id"] };
@@ -275,9 +275,9 @@ Send("POST", $"{R}/rubrica_fennorix", (c, b) =>
     return res;
 });
 foreach (var method in new[] { "POST", "PUT", "PATCH" })
-    Send(method, $"{R}/rubrica_fennorix/{{id:int}}", (c, b) => Me(c) is not { } u ? NoUser(c)
+    Send(method, $"{Rest}/rubrica_fennorix/{{id:int}}", (c, b) => Me(c) is not { } u ? NoUser(c)
         : OwnEmployee(c, u) is { } e ? SaveEmployee(c, b, u, e, 200) : Err(c, 404, "rest_post_invalid_id", "Invalid post ID."));
-Send("DELETE", $"{R}/rubrica_fennorix/{{id:int}}", (c, b) =>
+Send("DELETE", $"{Rest}/rubrica_fennorix/{{id:int}}", (c, b) =>
 {
     if (Me(c) is not { } u) return NoUser(c);
     if (OwnEmployee(c, u) is not { } e) return Err(c, 404, "rest_post_invalid_id", "Invalid post ID.");
@@ -288,7 +288,7 @@ Send("DELETE", $"{R}/rubrica_fennorix/{{id:int}}", (c, b) =>
 });
 
 // Media: the raw body with Content-Disposition (as WordPressPCL sends it) or a multipart file, served back at source_url.
-app.MapPost($"{R}/media", async (HttpContext c) =>
+app.MapPost($"{Rest}/media", async (HttpContext c) =>
 {
     if (Me(c) is not { } u) return NoUser(c);
     string name, type;
@@ -324,14 +324,14 @@ app.MapGet("/wp-content/uploads/{**file}", (string file) =>
 });
 
 // Home page: gallery page, magazine news and advertisements (objects keyed by strings, {} when empty).
-Get($"{R}/pages/{{id:int}}", c =>
+Get($"{Rest}/pages/{{id:int}}", c =>
 {
     if (db["pages"][Id(c).ToString()]?.DeepClone() is not JsonObject p) return Err(c, 404, "rest_post_invalid_id", "Invalid post ID.");
     p["ids_slider_home"] = Gallery(p["ids_slider_home"].AsArray());
     return Json(c, p);
 });
-Get($"{R}/magazine-app/{{lang}}", c => Json(c, db["magazine-app"][(string)c.Request.RouteValues["lang"]]?.DeepClone() ?? new JsonObject()));
-Get($"{R}/spot-adv-home/{{lang}}/{{pos}}", c => Json(c, db["spot-adv-home"][(string)c.Request.RouteValues["lang"]]?[(string)c.Request.RouteValues["pos"]]?.DeepClone() ?? new JsonObject()));
+Get($"{Rest}/magazine-app/{{lang}}", c => Json(c, db["magazine-app"][(string)c.Request.RouteValues["lang"]]?.DeepClone() ?? new JsonObject()));
+Get($"{Rest}/spot-adv-home/{{lang}}/{{pos}}", c => Json(c, db["spot-adv-home"][(string)c.Request.RouteValues["lang"]]?[(string)c.Request.RouteValues["pos"]]?.DeepClone() ?? new JsonObject()));
 
 // Seasonal discovery: categories, and posts keyed by their id.
 JsonObject Keyed(IEnumerable<JsonObject> rs)
@@ -340,12 +340,12 @@ JsonObject Keyed(IEnumerable<JsonObject> rs)
     foreach (var r in rs) { var x = r.DeepClone().AsObject(); x.Remove("cat"); o[r["postID"].ToString()] = x; }
     return o;
 }
-Get($"{R}/tax-seasonal-discovery", c => Json(c, db["tax-seasonal-discovery"].DeepClone()));
-Get($"{R}/posts-seasonal-discovery/{{id:int}}", c => Json(c, Keyed(All("seasonal").Where(s => (int)s["cat"] == Id(c)))));
-Get($"{R}/detail-seasonal-discovery/{{id:int}}", c => Json(c, Keyed(All("seasonal").Where(s => (int)s["postID"] == Id(c)))));
+Get($"{Rest}/tax-seasonal-discovery", c => Json(c, db["tax-seasonal-discovery"].DeepClone()));
+Get($"{Rest}/posts-seasonal-discovery/{{id:int}}", c => Json(c, Keyed(All("seasonal").Where(s => (int)s["cat"] == Id(c)))));
+Get($"{Rest}/detail-seasonal-discovery/{{id:int}}", c => Json(c, Keyed(All("seasonal").Where(s => (int)s["postID"] == Id(c)))));
 
 // Options service: the feeds' access keys, for the app's service token header.
-Get($"{R}/options/{{key}}", c => c.Request.Headers["token"] != (string)db["service_token"] ? Err(c, 401, "rest_forbidden", "Invalid service token.")
+Get($"{Rest}/options/{{key}}", c => c.Request.Headers["token"] != (string)db["service_token"] ? Err(c, 401, "rest_forbidden", "Invalid service token.")
     : db["options"][(string)c.Request.RouteValues["key"]] is { } v ? Json(c, v.DeepClone()) : Err(c, 404, "rest_option_invalid", "Unknown option."));
 
 // Facebook Graph events and Instagram media of the feeds, checked against the options' keys.
