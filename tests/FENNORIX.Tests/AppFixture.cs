@@ -129,14 +129,14 @@ namespace FENNORIX.Tests
         {
             var field = typeof(ServerManager).GetField("_client", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             var own = field.GetValue(null);
-            field.SetValue(null, new HttpClient(new Through(answer)));
+            field.SetValue(null, new HttpClient(new InterceptingHandler(answer)));
             return new Restore(() => field.SetValue(null, own));
         }
 
-        class Through : DelegatingHandler
+        class InterceptingHandler : DelegatingHandler
         {
             readonly Func<HttpRequestMessage, Func<Task<HttpResponseMessage>>, Task<HttpResponseMessage>> answer;
-            public Through(Func<HttpRequestMessage, Func<Task<HttpResponseMessage>>, Task<HttpResponseMessage>> answer) : base(new HttpClientHandler()) { this.answer = answer; }
+            public InterceptingHandler(Func<HttpRequestMessage, Func<Task<HttpResponseMessage>>, Task<HttpResponseMessage>> answer) : base(new HttpClientHandler()) { this.answer = answer; }
             protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken token) =>
                 answer(request, () => base.SendAsync(request, token));
         }

@@ -12,7 +12,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 using static FENNORIX.Tests.AppFixture;
-using GMap = Xamarin.Forms.GoogleMaps.Map;
+using GoogleMap = Xamarin.Forms.GoogleMaps.Map;
 
 namespace FENNORIX.Tests
 {
@@ -162,7 +162,7 @@ namespace FENNORIX.Tests
             Assert.True(Phone.WaitFor(() => vm.SelectedBrand?.Name == "Alba Knit" && !vm.Loading));
             Assert.Equal(new[] { "Atelier Brera", "Maison Ouest", "Showroom Navigli", "Spazio Tessile" },
                 vm.SelectedBrandElements.Select(e => (e.Target as Shop)?.Name ?? ((Showroom)e.Target).Name).OrderBy(n => n));
-            var map = page.FindByName<GMap>("map");
+            var map = page.FindByName<GoogleMap>("map");
             Assert.Equal(4, map.Pins.Count);
             var pin = map.Pins.Single(p => p.Label == "Spazio Tessile");
             Device.BeginInvokeOnMainThread(() => map.SendInfoWindowClicked(pin));

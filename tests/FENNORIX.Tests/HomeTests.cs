@@ -268,13 +268,13 @@ namespace FENNORIX.Tests
         /// <summary>Points the app at a loopback port where nothing listens, until disposed.</summary>
         IDisposable ServerDown()
         {
-            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            Environment.SetEnvironmentVariable("FENNORIX_SERVER", "http://127.0.0.1:" + ((System.Net.IPEndPoint)l.LocalEndpoint).Port);
-            l.Stop();
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            Environment.SetEnvironmentVariable("FENNORIX_SERVER", "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port);
+            listener.Stop();
             return new Restore(() => Environment.SetEnvironmentVariable("FENNORIX_SERVER", f.Server));
         }
-        sealed class Restore : IDisposable { readonly Action a; public Restore(Action a) { this.a = a; } public void Dispose() => a(); }
+        sealed class Restore : IDisposable { readonly Action restore; public Restore(Action restore) { this.restore = restore; } public void Dispose() => restore(); }
 
         [Fact]
         public void HomeRetriesAfterANetworkErrorUntilItLoads()

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace FENNORIX.Tests
 {
-    /// <summary>Reposting, the image wall and employees: the jobs that write to the backend.</summary>
+    /// <summary>Reposting, the image wall and employees: the pages that write to the backend.</summary>
     [Collection("App")]
     public class WriteTests
     {
