@@ -14,7 +14,7 @@ namespace FENNORIX.Controls
         private ScrollView scroll;
         private Grid galleryCarousel;
         private CachedImage logo;
-        private StackLayout map;
+        private StackLayout positions;
         private Label brandsLabel;
         private FlexLayout brands;
         private Label linksLabel;
@@ -102,11 +102,11 @@ namespace FENNORIX.Controls
             locationLabel.SetBinding(IsVisibleProperty, new Binding("Element.Positions", converter: Converter("cnvNullToBool")));
             content.Children.Add(locationLabel);
 
-            map = new StackLayout { Padding = 0, Spacing = 16 };
-            map.SetBinding(BindableLayout.ItemsSourceProperty, "Element.Positions");
-            map.SetBinding(IsVisibleProperty, new Binding("Element.Positions", converter: Converter("cnvNullToBool")));
-            BindableLayout.SetItemTemplate(map, LoadDataTemplate());
-            content.Children.Add(map);
+            positions = new StackLayout { Padding = 0, Spacing = 16 };
+            positions.SetBinding(BindableLayout.ItemsSourceProperty, "Element.Positions");
+            positions.SetBinding(IsVisibleProperty, new Binding("Element.Positions", converter: Converter("cnvNullToBool")));
+            BindableLayout.SetItemTemplate(positions, CreatePositionTemplate());
+            content.Children.Add(positions);
 
             brandsLabel = SectionLabel(new Thickness(0, 40, 0, 10), "brands");
             brandsLabel.TextTransform = TextTransform.Uppercase;
@@ -215,7 +215,7 @@ namespace FENNORIX.Controls
         {
             // Calls the markup extension directly with a null service provider, so the text is
             // resolved once at construction and does not follow a later language change.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

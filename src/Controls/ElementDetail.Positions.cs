@@ -9,7 +9,7 @@ namespace FENNORIX.Controls
     public partial class ElementDetail : ContentView
     {
         static DataTemplate
-        LoadDataTemplate() {
+        CreatePositionTemplate() {
             // Each call builds a new template whose factory creates fresh views for every row.
             return new DataTemplate(() =>
             {
@@ -64,7 +64,7 @@ namespace FENNORIX.Controls
                 {
                     TextColor = Color.Black,
                     VerticalTextAlignment = TextAlignment.Center,
-                    Text = (string)((IMarkupExtension)new TranslateExtension { Text = "getDirections" }).ProvideValue(null),
+                    Text = (string)new TranslateExtension { Text = "getDirections" }.ProvideValue(null),
                     FontFamily = "RobotoBold",
                     FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
                     MaxLines = 1,

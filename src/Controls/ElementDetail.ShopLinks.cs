@@ -22,7 +22,7 @@ namespace FENNORIX.Controls
                 {
                     TextColor = Color.Black,
                     FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
-                    Text = (string)((IMarkupExtension)new TranslateExtension { Text = "shopon" }).ProvideValue(null),
+                    Text = (string)new TranslateExtension { Text = "shopon" }.ProvideValue(null),
                     FontFamily = "RobotoRegular"
                 };
 

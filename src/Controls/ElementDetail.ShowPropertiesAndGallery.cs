@@ -72,20 +72,20 @@ namespace FENNORIX.Controls
                 AbsoluteLayout.SetLayoutBounds(marker, new Rectangle(0.95, 0.98, 0.09, 0.2));
                 AbsoluteLayout.SetLayoutFlags(marker, AbsoluteLayoutFlags.All);
 
-                var horizontalBar = new BoxView { Color = Color.White };
+                var verticalBar = new BoxView { Color = Color.White };
                 // X and Y of 1 with proportional flags align this strip to the marker's right and
                 // bottom edges. Width is a fixed 2 units and height is the full marker height,
                 // giving a thin upright line.
-                AbsoluteLayout.SetLayoutBounds(horizontalBar, new Rectangle(1, 1, 2, 1));
-                AbsoluteLayout.SetLayoutFlags(horizontalBar, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional | AbsoluteLayoutFlags.HeightProportional);
-                marker.Children.Add(horizontalBar);
+                AbsoluteLayout.SetLayoutBounds(verticalBar, new Rectangle(1, 1, 2, 1));
+                AbsoluteLayout.SetLayoutFlags(verticalBar, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional | AbsoluteLayoutFlags.HeightProportional);
+                marker.Children.Add(verticalBar);
 
-                var verticalBar = new BoxView { Color = Color.White };
+                var horizontalBar = new BoxView { Color = Color.White };
                 // Full marker width but a fixed 2 units tall, at the bottom edge. With the strip
                 // above, this draws an L-shaped corner mark.
-                AbsoluteLayout.SetLayoutBounds(verticalBar, new Rectangle(1, 1, 1, 2));
-                AbsoluteLayout.SetLayoutFlags(verticalBar, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional | AbsoluteLayoutFlags.WidthProportional);
-                marker.Children.Add(verticalBar);
+                AbsoluteLayout.SetLayoutBounds(horizontalBar, new Rectangle(1, 1, 1, 2));
+                AbsoluteLayout.SetLayoutFlags(horizontalBar, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional | AbsoluteLayoutFlags.WidthProportional);
+                marker.Children.Add(horizontalBar);
 
                 layout.Children.Add(marker);
 
