@@ -44,8 +44,7 @@ namespace FENNORIX.Controls
 
         private void Command_CanExecuteChanged(object sender, EventArgs e)
         {
-            var command = Command;
-            if (command.CanExecute(CommandParameter))
+            if (Command.CanExecute(CommandParameter))
             {
                 Opacity = 1;
             }

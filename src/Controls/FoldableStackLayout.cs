@@ -64,7 +64,7 @@ namespace FENNORIX.Controls
             }
         }
 
-        void AnimationFinished(double arg1, bool arg2)
+        void AnimationFinished(double value, bool cancelled)
         {
             // Reads the current Unfolded, not the value that started the animation, so an
             // interrupted animation still settles to the latest state.

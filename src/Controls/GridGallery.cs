@@ -17,8 +17,8 @@ namespace FENNORIX.Controls
 
         static void GalleryChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var listView = bindable as GridGallery;
-            listView?.UpdateGalleryImages();
+            var gallery = bindable as GridGallery;
+            gallery?.UpdateGalleryImages();
         }
 
         public IEnumerable<Commandable<string>> Gallery
@@ -62,18 +62,18 @@ namespace FENNORIX.Controls
                 return;
 
             // Row count rounds up, e.g. 7 images give 3 rows with one image in the last.
-            var imagesCount = (int)System.Math.Ceiling((Gallery.Count() / (double)3));
+            var rowCount = (int)System.Math.Ceiling((Gallery.Count() / (double)3));
 
             RowDefinitions = new RowDefinitionCollection();
-            for (var i = 0; i < imagesCount; i++)
+            for (var i = 0; i < rowCount; i++)
                 RowDefinitions.Add(new RowDefinition { Height = new GridLength(CellSize) });
 
             int row = 0;
             int col = 0;
 
-            foreach (var CommandableImage in Gallery)
+            foreach (var commandableImage in Gallery)
             {
-                Children.Add(GetImage(CommandableImage), col, row);
+                Children.Add(GetImage(commandableImage), col, row);
 
                 col++;
                 if (col >= 3)
@@ -90,7 +90,7 @@ namespace FENNORIX.Controls
                 return;
 
             foreach (var rowDefinition in RowDefinitions)
-                rowDefinition.Height = (GridLength)CellSize;
+                rowDefinition.Height = CellSize;
         }
 
         protected override void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
@@ -103,19 +103,19 @@ namespace FENNORIX.Controls
 
         }
 
-        private FFImageLoading.Forms.CachedImage GetImage(Misc.Commandable<string> CommandableImage)
+        private FFImageLoading.Forms.CachedImage GetImage(Misc.Commandable<string> commandableImage)
         {
             var image = new FFImageLoading.Forms.CachedImage
             {
-                Source = CommandableImage.Target,
+                Source = commandableImage.Target,
                 Aspect = Aspect.AspectFill,
                 DownsampleHeight = 256
             };
 
             AddCommand.SetEffectColor(image, Color.Gray);
             // Each image passes its own source string as the command parameter.
-            AddCommand.SetCommandParameter(image, CommandableImage.Target);
-            AddCommand.SetCommand(image, CommandableImage.Command);
+            AddCommand.SetCommandParameter(image, commandableImage.Target);
+            AddCommand.SetCommand(image, commandableImage.Command);
 
             return image;
         }

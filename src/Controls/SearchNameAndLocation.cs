@@ -483,30 +483,30 @@ namespace FENNORIX.Controls
             // strip.
             viewBlock.TranslationX = TotalWidth;
 
-            var locationTranslation = 0d;
             var searchTranslation = 0d;
+            var locationTranslation = 0d;
             var fadeTranslation = 0d;
 
-            Animation fadeInAnimation = null;
-            Animation fadeOutAnimation = null;
+            Animation searchFadeAnimation = null;
+            Animation locationFadeAnimation = null;
 
             // With a width of 400: Search moves the search strip to 120 and the location fade to
             // 60 (120 minus 60), so the fade ends at the search strip's left edge. Location moves
-            // the search strip to 280 and the location fade to 220. searchTranslation stays 0, so
+            // the search strip to 280 and the location fade to 220. locationTranslation stays 0, so
             // locationStack and locationSelector never move.
             switch (ActiveTab)
             {
                 case Tabs.Search:
-                    locationTranslation = TotalWidth * (1 - activePercentage);
+                    searchTranslation = TotalWidth * (1 - activePercentage);
                     fadeTranslation = (TotalWidth * (1 - activePercentage)) - (TotalWidth * fadePercentage);
-                    fadeInAnimation = new Animation((o) => searchFade.Opacity = o, 1, 0, Easing.SinInOut);
-                    fadeOutAnimation = new Animation((o) => locationFade.Opacity = o, 0, 1, Easing.SinInOut);
+                    searchFadeAnimation = new Animation((o) => searchFade.Opacity = o, 1, 0, Easing.SinInOut);
+                    locationFadeAnimation = new Animation((o) => locationFade.Opacity = o, 0, 1, Easing.SinInOut);
                     break;
                 case Tabs.Location:
-                    locationTranslation = TotalWidth * activePercentage;
+                    searchTranslation = TotalWidth * activePercentage;
                     fadeTranslation = (TotalWidth * activePercentage) - (TotalWidth * fadePercentage);
-                    fadeInAnimation = new Animation((o) => searchFade.Opacity = o, 0, 1, Easing.SinInOut);
-                    fadeOutAnimation = new Animation((o) => locationFade.Opacity = o, 1, 0, Easing.SinInOut);
+                    searchFadeAnimation = new Animation((o) => searchFade.Opacity = o, 0, 1, Easing.SinInOut);
+                    locationFadeAnimation = new Animation((o) => locationFade.Opacity = o, 1, 0, Easing.SinInOut);
                     break;
             }
 
@@ -521,31 +521,31 @@ namespace FENNORIX.Controls
             // Sets the same end values the animations below would reach.
             if (immediate)
             {
-                searchStack.TranslationX = locationTranslation;
-                locationStack.TranslationX = searchTranslation;
+                searchStack.TranslationX = searchTranslation;
+                locationStack.TranslationX = locationTranslation;
 
                 searchFade.Opacity = ActiveTab == Tabs.Search ? 0 : 1;
                 locationFade.Opacity = ActiveTab == Tabs.Location ? 0 : 1;
 
                 locationFade.TranslationX = fadeTranslation;
 
-                searchSelector.TranslationX = locationTranslation;
-                locationSelector.TranslationX = searchTranslation;
+                searchSelector.TranslationX = searchTranslation;
+                locationSelector.TranslationX = locationTranslation;
                 return;
             }
-            searchStack.TranslateTo(locationTranslation, 0, length: 250, easing: Easing.SinInOut);
-            locationStack.TranslateTo(searchTranslation, 0, length: 250, easing: Easing.SinInOut);
+            searchStack.TranslateTo(searchTranslation, 0, length: 250, easing: Easing.SinInOut);
+            locationStack.TranslateTo(locationTranslation, 0, length: 250, easing: Easing.SinInOut);
 
             locationFade.TranslateTo(fadeTranslation, 0, length: 250, easing: Easing.SinInOut);
 
             // The two fades need distinct names, because committing an animation under a name
             // already running on the same owner aborts the earlier one. Both run 250 ms at 16 ms
             // per frame, matching the 250 ms translations.
-            fadeInAnimation.Commit(this, "searchFadeAnimation", 16, 250);
-            fadeOutAnimation.Commit(this, "locationFadeAnimtaion", 16, 250);
+            searchFadeAnimation.Commit(this, "searchFadeAnimation", 16, 250);
+            locationFadeAnimation.Commit(this, "locationFadeAnimtaion", 16, 250);
 
-            searchSelector.TranslateTo(locationTranslation, 0, length: 250, easing: Easing.SinInOut);
-            locationSelector.TranslateTo(searchTranslation, 0, length: 250, easing: Easing.SinInOut);
+            searchSelector.TranslateTo(searchTranslation, 0, length: 250, easing: Easing.SinInOut);
+            locationSelector.TranslateTo(locationTranslation, 0, length: 250, easing: Easing.SinInOut);
         }
     }
 }

@@ -8,15 +8,15 @@ namespace FENNORIX.Converters
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            MediaFile mf = value as MediaFile;
+            MediaFile mediaFile = value as MediaFile;
 
-            if (mf != null)
+            if (mediaFile != null)
             {
                 // The stream is opened lazily each time the image source is loaded, not during
                 // conversion.
                 return ImageSource.FromStream(() =>
                 {
-                    return mf.GetStream();
+                    return mediaFile.GetStream();
                 });
             }
             else

@@ -19,8 +19,8 @@ namespace FENNORIX.Converters
             // passes through unchanged.
             float mult = 0;
 
-            if (parameter is string projString)
-                float.TryParse(projString, NumberStyles.Any, CultureInfo.InvariantCulture, out mult);
+            if (parameter is string multiplierText)
+                float.TryParse(multiplierText, NumberStyles.Any, CultureInfo.InvariantCulture, out mult);
 
             if (mult == 0)
                 return value;
@@ -40,12 +40,12 @@ namespace FENNORIX.Converters
 
             if (value is float floatValue)
             {
-                return (float)(floatValue * mult);
+                return floatValue * mult;
             }
 
             if (value is double doubleValue)
             {
-                return (double)(doubleValue * mult);
+                return doubleValue * mult;
             }
 
             // Other numeric types (long, short) are returned unmultiplied.
