@@ -42,8 +42,8 @@ namespace FENNORIX.Views
             if (collection.SelectedItem is Commandable<Model.Brand>)
             {
                 // Getting the Target
-                var newSource = (Commandable<Model.Brand>) collection.SelectedItem;
-                myViewModel.SelectBrandAction(newSource.Target);
+                var selectedBrand = (Commandable<Model.Brand>) collection.SelectedItem;
+                myViewModel.SelectBrandAction(selectedBrand.Target);
 
                 // Clear the selection
                 Device.BeginInvokeOnMainThread(() => { collection.SelectedItem = null; });

@@ -74,7 +74,7 @@ namespace FENNORIX.Views
             // The caption is translated once, when the view is built, and handed to the key/value
             // converter as its parameter. A change of language after that does not update labels
             // already created.
-            var caption = ((IMarkupExtension)new TranslateExtension { Text = captionKey }).ProvideValue(null);
+            var caption = new TranslateExtension { Text = captionKey }.ProvideValue(null);
             label.SetBinding(Label.TextProperty, new Binding(path,
                 converter: (IValueConverter)FindResource("cnvKeyValue"),
                 converterParameter: caption));

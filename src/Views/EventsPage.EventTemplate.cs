@@ -15,7 +15,7 @@ namespace FENNORIX.Views
 			/// Builds one event card per item; bindings resolve against the item, whose Target
 			/// holds the event.
 			/// </summary>
-			internal object LoadDataTemplate()
+			internal object CreateCard()
 			{
 				var card = new ContentView();
 				// Command and parameter are bound on the outer card so a tap anywhere on it runs
@@ -127,8 +127,8 @@ namespace FENNORIX.Views
 			{
 				var extension = new ScaledThicknessExtension { Thickness = new Thickness(value) };
 				// The extension is evaluated in code with no service provider, so it must not need
-				// one; the cast assumes it yields a Thickness.
-				return (Thickness)((IMarkupExtension)extension).ProvideValue(null);
+				// one.
+				return extension.ProvideValue(null);
 			}
 
 			private static object FindResource(string key)

@@ -20,7 +20,7 @@ namespace FENNORIX.Views
             headerImage.PropertyChanged += HeaderImage_PropertyChanged;
 
             // upcomingEvents is the layout whose BindableLayout.ItemsSource is UpcomingEvents.
-            BindableLayout.SetItemTemplate(upcomingEvents, new DataTemplate(() => new EventTemplate().LoadDataTemplate()));
+            BindableLayout.SetItemTemplate(upcomingEvents, new DataTemplate(() => new EventTemplate().CreateCard()));
         }
 
         void HeaderImage_PropertyChanged(object sender, PropertyChangedEventArgs e)

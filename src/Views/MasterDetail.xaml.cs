@@ -12,7 +12,7 @@ namespace FENNORIX.Views
         /// <summary>
         /// Null when the detail is not a NavigationPage.
         /// </summary>
-        public static NavigationPage CurrentNaviagationPage => lastInstance?.Detail as NavigationPage;
+        public static NavigationPage CurrentNavigationPage => lastInstance?.Detail as NavigationPage;
 
         public static void SetIsPresented(bool value)
         {
@@ -32,7 +32,7 @@ namespace FENNORIX.Views
 
             // Recorded last so the static members act on the most recently built screen; until a
             // constructor runs, SetIsPresented and TogglePresented throw on the null instance,
-            // while CurrentNaviagationPage returns null.
+            // while CurrentNavigationPage returns null.
             lastInstance = this;
         }
     }

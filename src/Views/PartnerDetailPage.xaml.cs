@@ -36,8 +36,8 @@ namespace FENNORIX.Views
 				__InitComponentRuntime();
 				return;
 			}
-			global::FormsControls.Base.RollPageAnimation __TypedBinding5;
-			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(__TypedBinding5 = new global::FormsControls.Base.RollPageAnimation(), new global::System.Uri("Views/PartnerDetailPage.xaml;assembly=FENNORIX", global::System.UriKind.RelativeOrAbsolute), 22, 10);
+			global::FormsControls.Base.RollPageAnimation __RollPageAnimation0;
+			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(__RollPageAnimation0 = new global::FormsControls.Base.RollPageAnimation(), new global::System.Uri("Views/PartnerDetailPage.xaml;assembly=FENNORIX", global::System.UriKind.RelativeOrAbsolute), 22, 10);
 			global::Xamarin.Forms.Xaml.BindingExtension __BindingExtension9;
 			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(__BindingExtension9 = new global::Xamarin.Forms.Xaml.BindingExtension(), new global::System.Uri("Views/PartnerDetailPage.xaml;assembly=FENNORIX", global::System.UriKind.RelativeOrAbsolute), 43, 25);
 			global::Xamarin.Forms.Xaml.BindingExtension __BindingExtension10;
@@ -68,9 +68,9 @@ namespace FENNORIX.Views
 			__resourcesProvider.SetValue (global::Xamarin.Forms.NavigationPage.IconColorProperty, global::Xamarin.Forms.Color.Black);
 			__resourcesProvider.SetValue (global::Xamarin.Forms.NavigationPage.HasNavigationBarProperty, false);
 			__resourcesProvider.SetValue (global::Xamarin.Forms.VisualElement.BackgroundColorProperty, global::Xamarin.Forms.Color.Black);
-			__TypedBinding5.Duration = global::FormsControls.Base.AnimationDuration.Medium;
-			__TypedBinding5.Subtype = global::FormsControls.Base.AnimationSubtype.FromBottom;
-			__resourcesProvider.SetValue (global::FormsControls.Base.AnimationPage.PageAnimationProperty, __TypedBinding5);
+			__RollPageAnimation0.Duration = global::FormsControls.Base.AnimationDuration.Medium;
+			__RollPageAnimation0.Subtype = global::FormsControls.Base.AnimationSubtype.FromBottom;
+			__resourcesProvider.SetValue (global::FormsControls.Base.AnimationPage.PageAnimationProperty, __RollPageAnimation0);
 			__FloatingView1.SetValue (global::AiForms.Effects.FloatingView.VerticalLayoutAlignmentProperty, global::Xamarin.Forms.LayoutAlignment.Center);
 			__FloatingView1.SetValue (global::AiForms.Effects.FloatingView.HorizontalLayoutAlignmentProperty, global::Xamarin.Forms.LayoutAlignment.Center);
 			__FloatingView1.SetValue (global::Xamarin.Forms.VisualElement.InputTransparentProperty, true);

@@ -60,9 +60,9 @@ namespace FENNORIX.Views {
 			var target = flex.Children.Where((v) => {
 
 				// Every flex child must be bound to a Commandable<Showroom>, or this throws.
-				var showroomComandable = v.BindingContext as Commandable<Showroom>;
+				var showroomCommandable = v.BindingContext as Commandable<Showroom>;
 
-				return showroomComandable.Target.Id == myViewModel.SelectedShowroom.Id;
+				return showroomCommandable.Target.Id == myViewModel.SelectedShowroom.Id;
 
 			}).FirstOrDefault();
 

@@ -7,7 +7,7 @@ namespace FENNORIX.Views
 {
     public partial class WallImageDetailPage : FormsControls.Base.AnimationPage
     {
-        bool overlayVisbile = true;
+        bool overlayVisible = true;
         public WallImageDetailPage()
         {
             InitializeComponent();
@@ -17,14 +17,14 @@ namespace FENNORIX.Views
 
         void Image_OnTapped()
         {
-            overlayVisbile = !overlayVisbile;
+            overlayVisible = !overlayVisible;
             
             // Starts from the current opacity, so a tap during a fade reverses it smoothly instead
             // of jumping.
-            var fadeOut = new Animation(d => overlay.Opacity = d, overlay.Opacity, overlayVisbile ? 1 : 0, Easing.SinInOut);
+            var fade = new Animation(d => overlay.Opacity = d, overlay.Opacity, overlayVisible ? 1 : 0, Easing.SinInOut);
 
             // Reusing the name replaces any running fade; 16 ms frames over 250 ms.
-            fadeOut.Commit (this, "fadeAnimation", 16, 250);
+            fade.Commit (this, "fadeAnimation", 16, 250);
         }
 
 
