@@ -30,9 +30,9 @@ namespace FENNORIX.Views
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            if (ww.CanGoBack)
+            if (webView.CanGoBack)
             {
-                ww.GoBack();
+                webView.GoBack();
                 return true;
             }
             

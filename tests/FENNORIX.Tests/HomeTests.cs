@@ -139,7 +139,7 @@ namespace FENNORIX.Tests
             var md = Vm<MasterDetailViewModel>(Application.Current.MainPage);
             AppFixture.Tap(md.NavigateToDataEditing);
             var page = f.PageIs<AuthenticatedWebViewPage>();
-            var web = page.FindByName<AuthenticatedWebView>("ww");
+            var web = page.FindByName<AuthenticatedWebView>("webView");
             Assert.True(Phone.WaitFor(() => web.CurrentPage != null));
             var (status, body) = web.CurrentPage.Result;
             Assert.Equal(200, status);
