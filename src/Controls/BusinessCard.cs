@@ -135,7 +135,7 @@ namespace FENNORIX.Controls
             logo.Error += Logo_Error;
             logo.Success += Logo_Success;
 
-            var stack_buttons = new StackLayout()
+            var buttons = new StackLayout()
             {
                 Margin = 0,
                 Padding = 0,
@@ -153,8 +153,8 @@ namespace FENNORIX.Controls
             container.Children.Add(logo, 1, 0);
             // This shares row 0 and column 0 with the text and spans both columns. Being added
             // last, the end-aligned share button sits over the card's bottom-right corner.
-            container.Children.Add(stack_buttons, 0, 0);
-            Grid.SetColumnSpan(stack_buttons, 2);
+            container.Children.Add(buttons, 0, 0);
+            Grid.SetColumnSpan(buttons, 2);
 
             Content = container;
         }

@@ -8,15 +8,15 @@ namespace FENNORIX.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string resp = "";
+            string text = "";
             if(value != null)
             {
                 // A non-string value becomes null here, and upper-casing it then throws.
-                resp = value as string;
+                text = value as string;
             }
             // Invariant upper-casing, so the result does not depend on the device's language
             // rules.
-            return resp.ToUpperInvariant();
+            return text.ToUpperInvariant();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -8,13 +8,13 @@ namespace FENNORIX.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string resp = "";
+            string text = "";
             if (value != null)
             {
-                resp = value as string;
+                text = value as string;
             }
             // Always appends "/", so a null value shows just "/".
-            return resp.ToUpperInvariant()+"/";
+            return text.ToUpperInvariant()+"/";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -42,9 +42,8 @@ namespace FENNORIX.Views
         {
             base.OnAppearing();
 
-            var tracker = GoogleAnalytics.Current.Tracker;
             // Logged under the runtime type name, so subclasses report their own name.
-            tracker.SendView(this.GetType().Name);
+            GoogleAnalytics.Current.Tracker.SendView(this.GetType().Name);
         }
     }
 }
