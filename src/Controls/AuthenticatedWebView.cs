@@ -21,17 +21,17 @@ namespace FENNORIX.Controls
 
         private static void JWTChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            AuthenticatedWebView item = bindable as AuthenticatedWebView;
-            if (item == null)
+            AuthenticatedWebView webView = bindable as AuthenticatedWebView;
+            if (webView == null)
                 return;
 
             // Cleared first, so a blank or removed token also drops any earlier bearer header.
-            item.LocalRegisteredHeaders.Clear();
+            webView.LocalRegisteredHeaders.Clear();
 
             var jwt = (newValue as string);
             if (jwt != null && !string.IsNullOrWhiteSpace(jwt))
             {
-                item.LocalRegisteredHeaders.Add("Authorization", $"Bearer {jwt}");
+                webView.LocalRegisteredHeaders.Add("Authorization", $"Bearer {jwt}");
             }
         }
 
