@@ -42,19 +42,19 @@ namespace FENNORIX.ViewModels
         /// </summary>
         protected override void FilterAction()
         {
-            var popups = AvailableShops;
+            var shops = AvailableShops;
 
-            if (popups != null)
+            if (shops != null)
             {
                 if (!string.IsNullOrWhiteSpace(FilterText))
-                    popups = popups.Where(e => e.Target.Name.MakeComparable().StartsWith(FilterText.MakeComparable()));
+                    shops = shops.Where(e => e.Target.Name.MakeComparable().StartsWith(FilterText.MakeComparable()));
                 if (!string.IsNullOrWhiteSpace(FilterLocationText))
-                    popups = popups.Where(e => e.Target.Positions.Any(p => p.Region?.MakeComparable() == FilterLocationText.MakeComparable()));
+                    shops = shops.Where(e => e.Target.Positions.Any(p => p.Region?.MakeComparable() == FilterLocationText.MakeComparable()));
             }
                 
             // The result is a deferred LINQ query, so it is evaluated each time the view
             // enumerates it.
-            FilteredShops = popups;
+            FilteredShops = shops;
         }
 
         #region Button handlers
