@@ -173,8 +173,8 @@ namespace FENNORIX.ViewModels
             TitlePath = AppResources.shops.ToUpper() + " / ";
             Title = ServerStrings.TitleFromCategory(filterCategory);
             Loading = true;
-            // The region filter is hidden only for this one category filter value.
-            ShowRegionSearch = filterCategory != "id_categoria=3800";
+            // The region filter is hidden only for the worldwide category.
+            ShowRegionSearch = filterCategory != ServerStrings.CATEGORY_WW;
             var request = await ServerManager.GetShopsListAsync(filterCategory);
 
             if (request.Status == ServerStatus.OK)
