@@ -69,10 +69,10 @@ namespace FENNORIX.ViewModels
                     };
                     string loc = CurrentPosition.Locality.MakeComparable();
                     // With a known position, only showrooms with a position in the user's locality
-                    // or at DistanceFrom at most 50 are kept, nearest first. Where runs before
-                    // OrderBy, so Min never sees an empty Positions list.
+                    // or at DistanceFrom at most DISTANCE_FILTER_THRESHOLD are kept, nearest first.
+                    // Where runs before OrderBy, so Min never sees an empty Positions list.
                     filtered = filtered
-                        .Where(e => e.Target.Positions.Any(p => p.City?.MakeComparable() == loc || p.DistanceFrom(cur) <= 50))
+                        .Where(e => e.Target.Positions.Any(p => p.City?.MakeComparable() == loc || p.DistanceFrom(cur) <= DISTANCE_FILTER_THRESHOLD))
                         .OrderBy(e => e.Target.Positions.Min(p => p.DistanceFrom(cur)));
                 }
             }
