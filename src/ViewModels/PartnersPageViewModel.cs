@@ -129,7 +129,7 @@ namespace FENNORIX.ViewModels
 			foreach (var n in AvailablePartners) {
 				// Compares references, not Equals, so only the very same partner instance is
 				// marked.
-				n.Selected = (object)n.Target == (object)SelectedPartner;
+				n.Selected = n.Target == SelectedPartner;
 			}
 		}
 
