@@ -181,8 +181,7 @@ namespace FENNORIX.ViewModels
                 {
                     if (parameters.ContainsKey("id"))
                     {
-                        var r = await ServerManager.GetPostsDetailAsync(parameters.GetValue<int>("id"));
-                        Post = r;
+                        Post = await ServerManager.GetPostsDetailAsync(parameters.GetValue<int>("id"));
                         Gallery = Post?.Gallery?.ConvertAll<Commandable<string>>(i => new Commandable<string>(i, OpenImageAction)) ?? new List<Commandable<string>>();
                     }
                     if (Post == null)
