@@ -317,10 +317,10 @@ namespace FENNORIX.ViewModels
         /// </summary>
         private void DeletePhotoFromGallery(MediaFile photo)
         {
-            var x = Gallery.Where(cm => cm.Target == photo).FirstOrDefault();
-            if (x == null)
+            var entry = Gallery.Where(cm => cm.Target == photo).FirstOrDefault();
+            if (entry == null)
                 return;
-            Gallery.Remove(x);
+            Gallery.Remove(entry);
             if (System.IO.File.Exists(photo.Path))
                 System.IO.File.Delete(photo.Path);
             photo.Dispose();
