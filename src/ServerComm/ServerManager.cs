@@ -809,13 +809,13 @@ namespace FENNORIX.ServerComm
             int? headerId = null;
             if (HeaderImage != null)
             {
-                var json1 = await AuthenticatedAddMedia(HeaderImage);
+                var headerUpload = await AuthenticatedAddMedia(HeaderImage);
 
-                if (json1.Status != ServerStatus.OK)
+                if (headerUpload.Status != ServerStatus.OK)
                 {
-                    return new ServerResponse<bool>(json1.Status);
+                    return new ServerResponse<bool>(headerUpload.Status);
                 }
-                headerId = json1;
+                headerId = headerUpload;
             }
 
             List<int> galleryIds = null;
