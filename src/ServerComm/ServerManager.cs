@@ -1164,18 +1164,18 @@ namespace FENNORIX.ServerComm
 
             for (var i = 0; i < pagesCount; i++)
             {
-                var serverShops = await AuthenticatedRequest<List<T>>(HttpMethod.Get, HeadUri + (i+1).ToString());
+                var page = await AuthenticatedRequest<List<T>>(HttpMethod.Get, HeadUri + (i+1).ToString());
 
-                if (serverShops.Status != ServerStatus.OK)
+                if (page.Status != ServerStatus.OK)
                 {
-                    return new ServerResponse<List<T>>(serverShops.Status);
+                    return new ServerResponse<List<T>>(page.Status);
                 }
 
                 // The bound is updated after every page, so the loop follows the server's latest
                 // count. It stops after page 1 when PagesCount does not exceed 1.
-                pagesCount = serverShops.PagesCount;
+                pagesCount = page.PagesCount;
 
-                result.AddRange(serverShops.Response);
+                result.AddRange(page.Response);
             }
 
             return new ServerResponse<List<T>>(result, ServerStatus.OK);
