@@ -461,14 +461,14 @@ namespace FENNORIX.ServerComm
 
         #region Brands
         /// <summary>
-        /// Concurrent callers share one PopuplateBrandsCacheAsync task. The field is reset after
+        /// Concurrent callers share one PopulateBrandsCacheAsync task. The field is reset after
         /// each await, so a failed fetch is retried on the next call rather than cached.
         /// </summary>
         public static async Task<ServerResponse<List<Brand>>> GetBrandsListAsync()
         {
             if (brandsTask == null)
             {
-                brandsTask = PopuplateBrandsCacheAsync();
+                brandsTask = PopulateBrandsCacheAsync();
             }
 
             var res = await brandsTask;
@@ -476,15 +476,15 @@ namespace FENNORIX.ServerComm
             return res;
         }
 
-        private static async Task<ServerResponse<List<Brand>>> PopuplateBrandsCacheAsync()
+        private static async Task<ServerResponse<List<Brand>>> PopulateBrandsCacheAsync()
         {
             if (brandsCache != null && brandsCache.Count > 0)
             {
                 return new ServerResponse<List<Brand>>(brandsCache, ServerStatus.OK);
             }
-            // per_page is large, but AuthenticatedMulipageList still follows X-WP-TotalPages if
+            // per_page is large, but AuthenticatedMultipageList still follows X-WP-TotalPages if
             // the server caps the page size.
-            var serverBrands = await AuthenticatedMulipageList<ServerBrand>(ServerStrings.BrandsList + "?_fields=id,name&per_page=9999");
+            var serverBrands = await AuthenticatedMultipageList<ServerBrand>(ServerStrings.BrandsList + "?_fields=id,name&per_page=9999");
 
             if (serverBrands.Status != ServerStatus.OK)
             {
@@ -500,7 +500,7 @@ namespace FENNORIX.ServerComm
 
         public static async Task<ServerResponse<List<Shop>>> GetShopsForBrandAsync(string brandId)
         {
-            var serverShops = await AuthenticatedMulipageList<ServerShop>(ServerStrings.ExtendedShopsList + $"?_embed&brand_taxcbi={brandId}&per_page=100");
+            var serverShops = await AuthenticatedMultipageList<ServerShop>(ServerStrings.ExtendedShopsList + $"?_embed&brand_taxcbi={brandId}&per_page=100");
 
             if (serverShops.Status != ServerStatus.OK)
             {
@@ -516,7 +516,7 @@ namespace FENNORIX.ServerComm
 
         public static async Task<ServerResponse<List<Showroom>>> GetShowroomsForBrandAsync(string brandId)
         {
-            var serverShowrooms = await AuthenticatedMulipageList<ServerShowroom>(ServerStrings.ExtendedShowroomsList + $"?_embed&brand_taxcbi={brandId}&per_page=100");
+            var serverShowrooms = await AuthenticatedMultipageList<ServerShowroom>(ServerStrings.ExtendedShowroomsList + $"?_embed&brand_taxcbi={brandId}&per_page=100");
 
             if (serverShowrooms.Status != ServerStatus.OK)
             {
@@ -534,7 +534,7 @@ namespace FENNORIX.ServerComm
 
         public static async Task<ServerResponse<List<Affiliation>>> GetAffiliationsListAsync()
         {
-            var serverAffiliations = await AuthenticatedMulipageList<ServerAffiliation>(ServerStrings.AffiliationsList + "?_embed&per_page=100");
+            var serverAffiliations = await AuthenticatedMultipageList<ServerAffiliation>(ServerStrings.AffiliationsList + "?_embed&per_page=100");
 
             if (serverAffiliations.Status != ServerStatus.OK)
             {
@@ -548,7 +548,7 @@ namespace FENNORIX.ServerComm
 
         public static async Task<ServerResponse<List<AffiliationCategory>>> GetAffiliationCategoriesListAsync()
         {
-            var serverAffiliations = await AuthenticatedMulipageList<ServerAffiliationCategory>(ServerStrings.AffiliationCategoriesList + "?per_page=100");
+            var serverAffiliations = await AuthenticatedMultipageList<ServerAffiliationCategory>(ServerStrings.AffiliationCategoriesList + "?per_page=100");
 
             if (serverAffiliations.Status != ServerStatus.OK)
             {
@@ -575,7 +575,7 @@ namespace FENNORIX.ServerComm
 
             foreach (var cat in res.Response)
             {
-                var affRes = await GetAffiliationsForCategoryAync(cat.Id);
+                var affRes = await GetAffiliationsForCategoryAsync(cat.Id);
 
                 if (affRes.Status != ServerStatus.OK)
                 {
@@ -590,9 +590,9 @@ namespace FENNORIX.ServerComm
             return res;
         }
 
-        public static async Task<ServerResponse<List<Affiliation>>> GetAffiliationsForCategoryAync(string categoryId)
+        public static async Task<ServerResponse<List<Affiliation>>> GetAffiliationsForCategoryAsync(string categoryId)
         {
-            var serverAffiliations = await AuthenticatedMulipageList<ServerAffiliation>(ServerStrings.AffiliationsList + $"?_embed&tax-convenzioni_fennorix={categoryId}&per_page=100");
+            var serverAffiliations = await AuthenticatedMultipageList<ServerAffiliation>(ServerStrings.AffiliationsList + $"?_embed&tax-convenzioni_fennorix={categoryId}&per_page=100");
 
             if (serverAffiliations.Status != ServerStatus.OK)
             {
@@ -609,7 +609,7 @@ namespace FENNORIX.ServerComm
 
         public static async Task<ServerResponse<List<Partner>>> GetPartnersListAsync()
         {
-            var serverPartners = await AuthenticatedMulipageList<ServerPartner>(ServerStrings.PartnersList + "?_embed&per_page=100");
+            var serverPartners = await AuthenticatedMultipageList<ServerPartner>(ServerStrings.PartnersList + "?_embed&per_page=100");
 
             if (serverPartners.Status != ServerStatus.OK)
             {
@@ -656,7 +656,7 @@ namespace FENNORIX.ServerComm
 
         public static async Task<ServerResponse<List<WallImage>>> GetImageWallAsync()
         {
-            var response = await AuthenticatedMulipageList<ServerWallImage>(ServerStrings.ImageWall + "?_embed&per_page=100");
+            var response = await AuthenticatedMultipageList<ServerWallImage>(ServerStrings.ImageWall + "?_embed&per_page=100");
 
             if (response.Status != ServerStatus.OK)
             {
@@ -707,7 +707,7 @@ namespace FENNORIX.ServerComm
 
         public static async Task<ServerResponse<List<Post>>> GetPostsListAsync()
         {
-            var res = await AuthenticatedMulipageList<ServerPost>(ServerStrings.Reposting + "?_embed&per_page=100");
+            var res = await AuthenticatedMultipageList<ServerPost>(ServerStrings.Reposting + "?_embed&per_page=100");
 
             if (res.Status != ServerStatus.OK)
             {
@@ -782,7 +782,7 @@ namespace FENNORIX.ServerComm
         public static async Task<ServerResponse<List<Comment>>> GetCommentsForPostAsync(int PostId)
         {
             // The specific-comments URL already carries a query string, hence "&" rather than "?".
-            var serverComments = await AuthenticatedMulipageList<ServerComment>(ServerStrings.GetSpecificComments(PostId) + "&per_page=100");
+            var serverComments = await AuthenticatedMultipageList<ServerComment>(ServerStrings.GetSpecificComments(PostId) + "&per_page=100");
 
             if (serverComments.Status != ServerStatus.OK)
             {
@@ -1145,7 +1145,7 @@ namespace FENNORIX.ServerComm
         /// pages it requests page=1, page=2 and page=3. Any failed page discards everything
         /// collected so far.
         /// </summary>
-        private static async Task<ServerResponse<List<T>>> AuthenticatedMulipageList<T>(string HeadUri)
+        private static async Task<ServerResponse<List<T>>> AuthenticatedMultipageList<T>(string HeadUri)
         {
             var result = new List<T>();
 
