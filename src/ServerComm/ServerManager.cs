@@ -31,7 +31,7 @@ namespace FENNORIX.ServerComm
         private static bool inited = false;
         private const string CREDENTIALS_STORAGE_KEY = "credentials";
         private const string USER_STORAGE_KEY = "user";
-        private const string UNINITALIZED_ERROR_MESSAGE = "ServerManager Not Initialized";
+        private const string UNINITIALIZED_ERROR_MESSAGE = "ServerManager Not Initialized";
         private static HttpClient _client = null;
         private static User _currentUser = null;
         public static event Action OnUnauthorized;
@@ -83,7 +83,7 @@ namespace FENNORIX.ServerComm
                 // request could go out with no token, or be treated as a guest by mistake.
                 if (!inited)
                 {
-                    throw new Exception(UNINITALIZED_ERROR_MESSAGE);
+                    throw new Exception(UNINITIALIZED_ERROR_MESSAGE);
                 }
 
                 if(_client == null)
@@ -101,7 +101,7 @@ namespace FENNORIX.ServerComm
             {
                 if (!inited)
                 {
-                    throw new Exception(UNINITALIZED_ERROR_MESSAGE);
+                    throw new Exception(UNINITIALIZED_ERROR_MESSAGE);
                 }
 
                 return _currentUser;
@@ -172,7 +172,7 @@ namespace FENNORIX.ServerComm
             {
                 if (!inited)
                 {
-                    throw new Exception(UNINITALIZED_ERROR_MESSAGE);
+                    throw new Exception(UNINITIALIZED_ERROR_MESSAGE);
                 }
 
                 // Only a null credentials object counts. A guest session has credentials and so
