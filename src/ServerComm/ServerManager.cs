@@ -1248,7 +1248,7 @@ namespace FENNORIX.ServerComm
 
             var hg = res.Response.Values.Select((a) => new MainPageElement()
             {
-                ExternalUrl = a.Urle,
+                ExternalUrl = a.Url,
                 ImageUrl = a.Image,
                 Title = a.Title.StripHtml(),
                 Subtitle = "DISCOVER"

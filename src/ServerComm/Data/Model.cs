@@ -551,7 +551,7 @@ namespace FENNORIX.ServerComm.Data
         public string Image { get; set; }
 
         [JsonProperty("url")]
-        public string Urle { get; set; }
+        public string Url { get; set; }
     }
 
     // SEASONAL DISCOVERY FENNORIX
