@@ -455,7 +455,7 @@ namespace FENNORIX.ServerComm.Data
         public string Phone { get; set; }
 
         [JsonProperty("shop_fennorix_id")]
-        public string Shop_fennorix_id { get; set; }
+        public string ShopFennorixId { get; set; }
 
         [JsonProperty("name")]
         public string Name { get; set; }
@@ -482,7 +482,7 @@ namespace FENNORIX.ServerComm.Data
                 Email = employee.Email,
                 Name = employee.Name,
                 Phone = employee.PhoneNumber,
-                Shop_fennorix_id = employee.EntityId,
+                ShopFennorixId = employee.EntityId,
                 Status = "publish",
                 Surname = employee.Surname,
                 Title = employee.Name + " " + employee.Surname
