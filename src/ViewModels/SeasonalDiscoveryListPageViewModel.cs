@@ -71,10 +71,10 @@ namespace FENNORIX.ViewModels
 			Loading = false;
 		}
 
-		private async void OpenDetailAction(SeasonalDiscovery category)
+		private async void OpenDetailAction(SeasonalDiscovery discovery)
 		{
 			var parameters = new NavigationParameters();
-			parameters.Add(ID_PARAM_KEY, category.Id);
+			parameters.Add(ID_PARAM_KEY, discovery.Id);
 			// The detail page uses this as its title, so it shows the category title received here
 			// rather than the entry's own name.
 			parameters.Add(TITLE_PARAM_KEY, Title);
