@@ -25,14 +25,14 @@ namespace FENNORIX.ViewModels
             Title = AppResources.socialWall.ToUpper();
         }
 
-        private void ItemSelectedAction(SocialWallPost image)
+        private void ItemSelectedAction(SocialWallPost post)
         {
             // Links that are not valid URIs are ignored, because the Uri constructor would throw
             // on them.
-            if (!image.Link.IsValidUri())
+            if (!post.Link.IsValidUri())
                 return;
 
-            Device.OpenUri(new Uri(image.Link));
+            Device.OpenUri(new Uri(post.Link));
         }
 
         public override void OnNavigatingTo(INavigationParameters parameters)
