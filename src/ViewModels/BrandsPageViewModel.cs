@@ -114,13 +114,13 @@ namespace FENNORIX.ViewModels
         /// Tapping a pin's info window runs the same command as tapping the matching list entry.
         /// Pins bound to anything other than an ElementGPSPosition are ignored.
         /// </summary>
-        private void OnPinClickedAction(InfoWindowClickedEventArgs obj)
+        private void OnPinClickedAction(InfoWindowClickedEventArgs e)
         {
-            var commandable = obj.Pin.BindingContext as ElementGPSPosition;
-            if (commandable is null)
+            var element = e.Pin.BindingContext as ElementGPSPosition;
+            if (element is null)
                 return;
 
-            commandable.Commandable.Command?.Execute(commandable.Commandable.Target);
+            element.Commandable.Command?.Execute(element.Commandable.Target);
         }
 
         private Map _map;
