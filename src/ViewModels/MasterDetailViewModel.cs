@@ -205,16 +205,16 @@ namespace FENNORIX.ViewModels
 		/// dialog leaves the session untouched.
 		/// </summary>
 		private async void LogoutAction() {
-			bool success = User.IsGuest;
-			if (!success) {
-				success = await DialogService.DisplayAlertAsync(
+			bool logout = User.IsGuest;
+			if (!logout) {
+				logout = await DialogService.DisplayAlertAsync(
 					AppResources.logout,
 					AppResources.logoutConfirmMessage,
 					AppResources.popupConfirm,
 					AppResources.popupDismiss);
 			}
 
-			if (success) {
+			if (logout) {
 				ServerManager.Logout();
 			}
 		}
