@@ -6,7 +6,7 @@ namespace FENNORIX.Controls
         public MenuCarouselElement()
         {
             // Builds the XAML tree; a tap sends this BindingContext to the hosting AnimationPage's
-            // OpeneElement.
+            // OpenElement.
             InitializeComponent();
         }
     }

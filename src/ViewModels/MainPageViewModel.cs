@@ -19,7 +19,7 @@ namespace FENNORIX.ViewModels
         public DelegateCommand NavigateToMagazine { get; set; }
         public DelegateCommand SubscribeNewsletter { get; set; }
 
-        public DelegateCommand<Object> OpeneElement { get; set; }
+        public DelegateCommand<Object> OpenElement { get; set; }
 
         private IEnumerable<object> _presentedElements;
         public IEnumerable<object> PresentedElements
@@ -92,7 +92,7 @@ namespace FENNORIX.ViewModels
 
             // The tapped item can be an advert or a gallery element. Only those two types are
             // handled, and an empty or blank ExternalUrl means nothing is opened.
-            OpeneElement = new DelegateCommand<Object>( async (Object obj) =>
+            OpenElement = new DelegateCommand<Object>( async (Object obj) =>
             {
                 MainPageAdvertisement ad = obj as MainPageAdvertisement;
                 if (ad != null)

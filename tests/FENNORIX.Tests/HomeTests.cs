@@ -45,7 +45,7 @@ namespace FENNORIX.Tests
             Assert.Same(vm.FirstAdvertisement, items[1]);
             Assert.Equal("subscription", items[4]);
 
-            AppFixture.Tap(vm.OpeneElement, vm.FirstAdvertisement.First());
+            AppFixture.Tap(vm.OpenElement, vm.FirstAdvertisement.First());
             Assert.True(Phone.WaitFor(() => Opened(f.Server + "/en/promo")));
         }
 
