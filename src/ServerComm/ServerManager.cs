@@ -330,14 +330,14 @@ namespace FENNORIX.ServerComm
         /// </summary>
         public static async Task<ServerResponse<object>> GetElementOfUser(string UserId)
         {
-            var shopResponse = await AuthenticatedRequest<UserElements>(HttpMethod.Get, ServerStrings.GetUserElements(UserId));
-            if (shopResponse.Status != ServerStatus.OK)
+            var elementsResponse = await AuthenticatedRequest<UserElements>(HttpMethod.Get, ServerStrings.GetUserElements(UserId));
+            if (elementsResponse.Status != ServerStatus.OK)
             {
-                return new ServerResponse<object>(shopResponse.Status);
+                return new ServerResponse<object>(elementsResponse.Status);
             }
             // Each id needs its own detail request, so a user with N shops may cost up to N calls
             // before a match is found.
-            foreach (var id in shopResponse.Response.ShopIds)
+            foreach (var id in elementsResponse.Response.ShopIds)
             {
                 var shop = await AuthenticatedRequest<ServerShop>(HttpMethod.Get, $"{ServerStrings.GetShopDetail($"{id}")}?_embed");
                 if (shop.Status != ServerStatus.OK)
@@ -349,7 +349,7 @@ namespace FENNORIX.ServerComm
                     return new ServerResponse<object>(shop.Response.ToShop(), ServerStatus.OK);
                 }
             }
-            foreach (var id in shopResponse.Response.ShowroomIds)
+            foreach (var id in elementsResponse.Response.ShowroomIds)
             {
                 var showroom = await AuthenticatedRequest<ServerShowroom>(HttpMethod.Get, $"{ServerStrings.GetShowroomDetail($"{id}")}?_embed");
                 if (showroom.Status != ServerStatus.OK)
@@ -376,15 +376,15 @@ namespace FENNORIX.ServerComm
             }
 
             var uid = CurrentUser.Id.Value;
-            var shopResponse = await AuthenticatedRequest<ServerComm.Data.UserElements>(HttpMethod.Get, ServerStrings.GetUserElements(uid.ToString()));
-            if (shopResponse.Status != ServerStatus.OK)
+            var elementsResponse = await AuthenticatedRequest<UserElements>(HttpMethod.Get, ServerStrings.GetUserElements(uid.ToString()));
+            if (elementsResponse.Status != ServerStatus.OK)
             {
-                return new ServerResponse<List<string>>(shopResponse.Status);
+                return new ServerResponse<List<string>>(elementsResponse.Status);
             }
 
             // The card lookup is keyed by the association id from the user's elements, not by the
             // user id.
-            var cardsResponse = await AuthenticatedRequest<List<UserCard>>(HttpMethod.Get, ServerStrings.GetUserCards(shopResponse.Response.IdAssociato.ToString()));
+            var cardsResponse = await AuthenticatedRequest<List<UserCard>>(HttpMethod.Get, ServerStrings.GetUserCards(elementsResponse.Response.IdAssociato.ToString()));
             if (cardsResponse.Status != ServerStatus.OK)
             {
                 return new ServerResponse<List<string>>(cardsResponse.Status);
