@@ -1246,7 +1246,7 @@ namespace FENNORIX.ServerComm
                 return new ServerResponse<List<MainPageElement>>(res.Status);
             }
 
-            var hg = res.Response.Values.Select((a) => new MainPageElement()
+            var news = res.Response.Values.Select((a) => new MainPageElement()
             {
                 ExternalUrl = a.Url,
                 ImageUrl = a.Image,
@@ -1254,7 +1254,7 @@ namespace FENNORIX.ServerComm
                 Subtitle = "DISCOVER"
             }).ToList();
 
-            return new ServerResponse<List<MainPageElement>>(hg, ServerStatus.OK);
+            return new ServerResponse<List<MainPageElement>>(news, ServerStatus.OK);
         }
 
         public static async Task<ServerResponse<List<MainPageAdvertisement>>> GetMainPageFirstAdvertisementAsync()
@@ -1276,13 +1276,13 @@ namespace FENNORIX.ServerComm
                 return new ServerResponse<List<MainPageAdvertisement>>(res.Status);
             }
 
-            var hg = res.Response.Values.Select((a) => new MainPageAdvertisement()
+            var ads = res.Response.Values.Select((a) => new MainPageAdvertisement()
             {
                 ExternalUrl = a.SpotLink,
                 ImageUrl = a.Image
             }).ToList();
 
-            return new ServerResponse<List<MainPageAdvertisement>>(hg, ServerStatus.OK);
+            return new ServerResponse<List<MainPageAdvertisement>>(ads, ServerStatus.OK);
         }
 
         #endregion
