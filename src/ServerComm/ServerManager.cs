@@ -1343,7 +1343,7 @@ namespace FENNORIX.ServerComm
 
             var sd = res.Response.Values.FirstOrDefault();
 
-            var res2 = new SeasonalDiscovery()
+            var discovery = new SeasonalDiscovery()
             {
                 Id = id,
                 Content = sd.Content,
@@ -1352,7 +1352,7 @@ namespace FENNORIX.ServerComm
                 Title = sd.Title,
             };
 
-            return new ServerResponse<SeasonalDiscovery>(res2, ServerStatus.OK);
+            return new ServerResponse<SeasonalDiscovery>(discovery, ServerStatus.OK);
         }
 
         #endregion
