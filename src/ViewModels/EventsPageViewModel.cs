@@ -40,9 +40,9 @@ namespace FENNORIX.ViewModels
         /// Opens the event's Url in the system browser. The Uri constructor throws if Url is not an
         /// absolute URI.
         /// </summary>
-        private void ItemSelectedAction(Event Event)
+        private void ItemSelectedAction(Event selectedEvent)
         {
-            Device.OpenUri(new Uri(Event.Url));
+            Device.OpenUri(new Uri(selectedEvent.Url));
         }
 
         public override void OnNavigatingTo(INavigationParameters parameters)
