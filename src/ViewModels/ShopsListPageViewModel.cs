@@ -183,10 +183,10 @@ namespace FENNORIX.ViewModels
                 AvailableShops = request.Response.OrderBy(s => s.Name).Select(s => new Commandable<Shop>(s, ItemSelectedAction) { Filtered = true }).ToList();
                 // Region choices are the distinct, non-blank regions across all shops' positions,
                 // sorted.
-                AvailableRegions = AvailableShops.SelectMany(s => s.Target.Positions).Select(p => p.Region).Distinct().Where(r => !string.IsNullOrWhiteSpace(r)).Select(r => r).OrderBy(r => r).ToList();
+                AvailableRegions = AvailableShops.SelectMany(s => s.Target.Positions).Select(p => p.Region).Distinct().Where(r => !string.IsNullOrWhiteSpace(r)).OrderBy(r => r).ToList();
                 // Initial choices are the first character of each name, compared as is, so "a" and
                 // "A" are separate entries.
-                AvailableInitials = AvailableShops.Select(s => s.Target.Name.FirstOrDefault().ToString()).Distinct().Where(r => !string.IsNullOrWhiteSpace(r)).Select(r => r).OrderBy(r => r).ToList();
+                AvailableInitials = AvailableShops.Select(s => s.Target.Name.FirstOrDefault().ToString()).Distinct().Where(r => !string.IsNullOrWhiteSpace(r)).OrderBy(r => r).ToList();
                 // Fills FilteredShops from the new list and applies any filter text already set.
                 FilterAction();
             }
