@@ -57,8 +57,8 @@ namespace FENNORIX.ViewModels
             {
                 bool noFilter = string.IsNullOrWhiteSpace(FilterText);
 
-                foreach (var obj in AvailableShowrooms)
-                    obj.Filtered = noFilter || obj.Target.Name.MakeComparable().Contains(FilterText.MakeComparable());
+                foreach (var showroom in AvailableShowrooms)
+                    showroom.Filtered = noFilter || showroom.Target.Name.MakeComparable().Contains(FilterText.MakeComparable());
 
                 if (CurrentPosition!= null)
                 {
@@ -150,8 +150,8 @@ namespace FENNORIX.ViewModels
 
         void UpdateSelectedCommandable()
         {
-            foreach (var comm in AvailableShowrooms)
-                comm.Selected = comm.Target == SelectedShowroom;
+            foreach (var showroom in AvailableShowrooms)
+                showroom.Selected = showroom.Target == SelectedShowroom;
         }
 
         public override void OnNavigatingTo(INavigationParameters parameters)
@@ -169,10 +169,10 @@ namespace FENNORIX.ViewModels
             if (AvailableShowrooms != null)
                 return;
             Loading = true;
-            var sres = await ServerManager.GetShowroomsListAsync();
-            if (sres.Status == ServerStatus.OK)
+            var response = await ServerManager.GetShowroomsListAsync();
+            if (response.Status == ServerStatus.OK)
             {
-                AvailableShowrooms = sres.Response.ConvertAll(s => new Commandable<Showroom>(s, ItemSelectedAction));
+                AvailableShowrooms = response.Response.ConvertAll(s => new Commandable<Showroom>(s, ItemSelectedAction));
 
                 // Regions are distinct, without blanks, and sorted.
                 AvailableRegions = AvailableShowrooms
