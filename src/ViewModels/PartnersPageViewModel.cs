@@ -126,10 +126,10 @@ namespace FENNORIX.ViewModels
 
 		private void UpdateSelectedCommandablePartners()
 		{
-			foreach (var n in AvailablePartners) {
+			foreach (var partner in AvailablePartners) {
 				// Compares references, not Equals, so only the very same partner instance is
 				// marked.
-				n.Selected = n.Target == SelectedPartner;
+				partner.Selected = partner.Target == SelectedPartner;
 			}
 		}
 
