@@ -86,16 +86,16 @@ namespace FENNORIX.ViewModels
                 // block navigation.
                 await CheckMapsPermissionsAsync();
                 Shop shop = result as Shop;
-                NavigationParameters n = new NavigationParameters();
-                n.Add("shop", shop);
-                await NonRepeatableNavigateAsync("ShopDetailPage", n);
+                NavigationParameters parameters = new NavigationParameters();
+                parameters.Add("shop", shop);
+                await NonRepeatableNavigateAsync("ShopDetailPage", parameters);
             } else if (result is Showroom)
             {
                 await CheckMapsPermissionsAsync();
                 Showroom showroom = result as Showroom;
-                NavigationParameters n = new NavigationParameters();
-                n.Add("showroom", showroom);
-                await NonRepeatableNavigateAsync("ShowroomDetailPage", n);
+                NavigationParameters parameters = new NavigationParameters();
+                parameters.Add("showroom", showroom);
+                await NonRepeatableNavigateAsync("ShowroomDetailPage", parameters);
             }
             Loading = false;
         }
@@ -195,10 +195,10 @@ namespace FENNORIX.ViewModels
                     return;
             }
             // Comments are requested on every navigation to this page, once a Post is set.
-            var c = await ServerManager.GetCommentsForPostAsync(Post.Id);
-            if (c.Status == ServerStatus.OK)
+            var commentsResponse = await ServerManager.GetCommentsForPostAsync(Post.Id);
+            if (commentsResponse.Status == ServerStatus.OK)
             {
-                Comments = Post.Comments = c.Response;
+                Comments = Post.Comments = commentsResponse.Response;
             }
             else
             {
