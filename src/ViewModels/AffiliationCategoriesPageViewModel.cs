@@ -36,14 +36,14 @@ namespace FENNORIX.ViewModels {
         /// </summary>
         protected override void FilterAction() {
             
-            var tmp = AvailableCategories;
-            if(tmp != null) {
+            var categories = AvailableCategories;
+            if(categories != null) {
                 if (!string.IsNullOrWhiteSpace(FilterText))
-                    tmp = tmp.Where(e => e.Target.Name.MakeComparable().StartsWith(FilterText.MakeComparable()));
+                    categories = categories.Where(e => e.Target.Name.MakeComparable().StartsWith(FilterText.MakeComparable()));
                 if(!string.IsNullOrWhiteSpace(FilterLocationText))
-                    tmp = tmp.Where(e => e.Target.Positions.Any(p => p.Region?.MakeComparable() == FilterLocationText.MakeComparable()));
+                    categories = categories.Where(e => e.Target.Positions.Any(p => p.Region?.MakeComparable() == FilterLocationText.MakeComparable()));
             }
-            FilteredCategories = tmp;
+            FilteredCategories = categories;
         }
 
         private async void OpenCategoryDetailAction(AffiliationCategory category) {

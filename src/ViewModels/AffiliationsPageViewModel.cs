@@ -49,14 +49,14 @@ namespace FENNORIX.ViewModels {
         /// any-position region match both apply when set. A null list stays null.
         /// </summary>
         protected override void FilterAction() {
-            var tmp = AvailableAffiliations;
-            if(tmp != null) {
+            var affiliations = AvailableAffiliations;
+            if(affiliations != null) {
                 if (!string.IsNullOrWhiteSpace(FilterText))
-                    tmp = tmp.Where(e => e.Target.Name.MakeComparable().StartsWith(FilterText.MakeComparable()));
+                    affiliations = affiliations.Where(e => e.Target.Name.MakeComparable().StartsWith(FilterText.MakeComparable()));
                 if (!string.IsNullOrWhiteSpace(FilterLocationText))
-                    tmp = tmp.Where(e => e.Target.Positions.Any(p => p.Region?.MakeComparable() == FilterLocationText.MakeComparable()));
+                    affiliations = affiliations.Where(e => e.Target.Positions.Any(p => p.Region?.MakeComparable() == FilterLocationText.MakeComparable()));
             }
-            FilteredAffiliations = tmp;
+            FilteredAffiliations = affiliations;
         }
 
         /// <summary>
