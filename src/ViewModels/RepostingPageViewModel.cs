@@ -60,18 +60,18 @@ namespace FENNORIX.ViewModels
         {
             // Always start from the full list so each run does not narrow an earlier result. Before
             // the posts load there is no list, and FilteredPosts stays null.
-            IEnumerable<Commandable<Post>> auxList = AvailablePosts;
+            IEnumerable<Commandable<Post>> posts = AvailablePosts;
             if (!string.IsNullOrWhiteSpace(FilterText))
             {
-                auxList = auxList?.Where(e => e.Target.Author.MakeComparable().Contains(FilterText.MakeComparable())
+                posts = posts?.Where(e => e.Target.Author.MakeComparable().Contains(FilterText.MakeComparable())
                                              || e.Target.Title.MakeComparable().Contains(FilterText.MakeComparable()));
             }
             if (FilterMine)
             {
-                auxList = auxList?.Where(e => e.Target.Author.MakeComparable() == ServerManager.CurrentUser.Nickname.MakeComparable());
+                posts = posts?.Where(e => e.Target.Author.MakeComparable() == ServerManager.CurrentUser.Nickname.MakeComparable());
             }
             // The Where clauses are deferred and run each time the list is enumerated.
-            FilteredPosts = auxList;
+            FilteredPosts = posts;
         }
 
         public DelegateCommand AddPost { get; set; }
